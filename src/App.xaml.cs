@@ -1,8 +1,6 @@
-using DORDAVIO.Control;
 using DORDAVIO.CustomRenderers;
 using DORDAVIO.Interfaces;
 using DORDAVIO.Model;
-using DORDAVIO.Resources;
 using DORDAVIO.Services;
 using DORDAVIO.View;
 using Newtonsoft.Json;
@@ -26,7 +24,7 @@ namespace DORDAVIO
     {
         public static string ApiHost = "https://web-prod.example/";
         public static string ApiHostMitevik = "https://web-prod.example/";
-        public static string ApiHostPayRunWay = "https://payments-gateway.example/";
+        public static string ApiHostSyriVia = "https://payments-gateway.example/";
         public static string AppName = "api";
 
         /// <summary>

@@ -1,3 +1,5 @@
+using DORDAVIO.View;
+
 namespace DORDAVIO
 {
     public class MainPageSingleton

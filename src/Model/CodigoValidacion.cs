@@ -1,4 +1,3 @@
-using DORDAVIO.Helpers;
 using SQLite;
 using System;
 using Xamarin.Essentials;

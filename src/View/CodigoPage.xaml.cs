@@ -4,7 +4,6 @@ using DORDAVIO.Services;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
 
 

@@ -1,4 +1,3 @@
-using DORDAVIO.Statical;
 using DORDAVIO.ViewModel;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -71,7 +71,7 @@ namespace DORDAVIO.View
             // Handle_Tapped treats half the height as its open position.
             body.TranslationY = main.Height / 2;
             var locator = CrossGeolocator.Current;
-            Position position = new Position();
+            Plugin.Geolocator.Abstractions.Position position = new Plugin.Geolocator.Abstractions.Position();
             // On iOS a location failure is caught and the map centres on a default Position. On
             // other platforms the exception propagates.
             if(Device.RuntimePlatform == Device.iOS)

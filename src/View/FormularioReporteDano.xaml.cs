@@ -1,5 +1,4 @@
 using DORDAVIO.Model;
-using DORDAVIO.View.ViewHelper;
 using DORDAVIO.ViewModel;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;

@@ -1,10 +1,4 @@
-using DORDAVIO.Api;
-using DORDAVIO.Api.Controller;
-using DORDAVIO.Api.Model;
-using DORDAVIO.ApiConsultas.Controller;
-using DORDAVIO.ApiConsultas.Model;
 using DORDAVIO.Behaviors;
-using DORDAVIO.Helper;
 using DORDAVIO.Model;
 using DORDAVIO.ViewModel;
 using Newtonsoft.Json;
@@ -15,7 +9,6 @@ using Xamarin.Essentials;
 
 namespace DORDAVIO.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListaPQRPage : ContentPage
     {
         private ListaPQRPage Pagina;
@@ -28,11 +21,6 @@ namespace DORDAVIO.View
         /// The "No" label in the same cell shows exactly when this one is hidden.
         /// </summary>
         private Label indTerminosCondiciones;
-
-        public ListaPQRPage()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {

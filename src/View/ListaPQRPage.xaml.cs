@@ -1,7 +1,5 @@
 using DORDAVIO.Model;
-using DORDAVIO.Resources;
 using DORDAVIO.Services;
-using DORDAVIO.View.Popups;
 using DORDAVIO.ViewModel;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;

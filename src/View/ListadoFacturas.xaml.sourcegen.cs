@@ -246,14 +246,7 @@ namespace DORDAVIO.View {
 			MyListView.SelectionMode = ListViewSelectionMode.None;
 			MyListView.SetBinding (ItemsView<Cell>.ItemsSourceProperty, "Facturas");
 			MyListView.SetBinding (ListView.RefreshCommandProperty, "RefreshListCommand");
-			// The template is built by this loader when each cell is created, not once here.
-			var cargadorPlantilla = new FacturaTemplate ();
-			var plantillaFactura = new DataTemplate (cargadorPlantilla.LoadDataTemplate);
-			// The template loader reads these parents by position. Keep this order: template,
-			// list, list container, content grid, root, page.
-			cargadorPlantilla.parentValues = new object[] { plantillaFactura, MyListView, contenedorLista, contenido, raiz, this };
-			cargadorPlantilla.root = this;
-			MyListView.ItemTemplate = plantillaFactura;
+			MyListView.ItemTemplate = new DataTemplate (CrearCeldaFactura);
 			contenedorLista.Children.Add (MyListView);
 
 			// Added after the list in the same cell so the empty message draws over it while

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using DORDAVIO.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Xamarin.Forms.Xaml;
 
 namespace DORDAVIO.View
 {

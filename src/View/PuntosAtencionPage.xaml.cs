@@ -1,6 +1,5 @@
 using DORDAVIO.CustomRenderers;
 using DORDAVIO.Model;
-using DORDAVIO.View.AbstractView;
 using DORDAVIO.ViewModel;
 using Plugin.Geolocator;
 using System;

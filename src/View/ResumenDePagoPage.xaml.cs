@@ -1,7 +1,3 @@
-using DORDAVIO.CustomControls;
-using DORDAVIO.Models;
-using DORDAVIO.Models.ResponseConfirmacionPago;
-using DORDAVIO.PopUpPages;
 using DORDAVIO.Services;
 using DORDAVIO.ViewModel;
 using Newtonsoft.Json;
@@ -12,7 +8,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using DORDAVIO.View;
 using DORDAVIO.Converters;

@@ -1,8 +1,6 @@
 using DORDAVIO.ViewModel;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using DORDAVIO.Modelo;
-using DORDAVIO.Servicios;
 using Plugin.Geolocator;
 
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using DORDAVIO.ViewModel;
 using System.Linq;
 using Plugin.Connectivity;
-using DORDAVIO.Service;
 using Plugin.InputKit.Shared.Controls;
 
 namespace DORDAVIO.View

@@ -1,8 +1,6 @@
 using DORDAVIO.Model;
 using DORDAVIO.Services;
-using DORDAVIO.Themes;
 using GalaSoft.MvvmLight.Command;
-using Rg.Plugins.Popup.Controls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

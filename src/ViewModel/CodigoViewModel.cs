@@ -1,6 +1,5 @@
 using DORDAVIO.Model;
 using DORDAVIO.Services;
-using DORDAVIO.Views;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.ComponentModel;

@@ -18,7 +18,6 @@ using System.Text.RegularExpressions;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Connectivity;
-using Plugin.Connectivity.Abstractions;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
 

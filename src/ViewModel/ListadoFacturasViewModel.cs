@@ -11,7 +11,6 @@ using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;
 using DORDAVIO.Services;
 using DORDAVIO.Model;
-using DORDAVIO.Views;
 using DORDAVIO.Clases;
 using DORDAVIO.Interfaces;
 using Plugin.Permissions;

@@ -2,7 +2,6 @@ using DORDAVIO.Clases;
 using DORDAVIO.Interfaces;
 using DORDAVIO.Model;
 using DORDAVIO.Services;
-using EventDispatcherSample.Model;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using Telerik.XamarinForms.FormsTutorial;
 using Xamarin.Forms;
 
 namespace DORDAVIO.ViewModel

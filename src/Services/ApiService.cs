@@ -25,7 +25,7 @@ namespace DORDAVIO.Services
     /// <summary>
     /// Clase para realizar todas las operaciones a los servicios web
     /// </summary>
-    public class ApiService2
+    public class ApiService
     {
         private DataBaseService dataBaseService;
 
@@ -36,7 +36,7 @@ namespace DORDAVIO.Services
         private HelperService _helperService;
         private string _url;
 
-        public ApiService2()
+        public ApiService()
         {
             _helperService = new HelperService();
             _url = "www.google.com.co";
