@@ -45,12 +45,8 @@ namespace Movil
             CrossFirebasePushNotification.Current.RefreshToken(Telefono.Token);
         }
 
-        // No other app is installed: the link opens in the browser.
-        public Task<bool> Launch(string uri, string phone)
-        {
-            Telefono.Decir("abre", Telefono.Enlaces, uri);
-            return Task.FromResult(true);
-        }
+        // No other app is installed on this phone: none opens.
+        public Task<bool> Launch(string uri, string phone) => Task.FromResult(false);
 
         // The trimming page: the person keeps the whole video; the result goes where the callers read it.
         public void StartNativePage(string path)

@@ -1,0 +1,37 @@
+using System;
+using DORDAVIO.Model;
+using DORDAVIO.Services;
+using DORDAVIO.View;
+using Movil;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DORDAVIO.Tests
+{
+    // Job 1: the start chooses the first page from what the phone has stored.
+    public class InicioTests
+    {
+        [Fact]
+        public void SinUsuarioElRegistro()
+        {
+            Entorno.Instalar();
+            Telefono.Arrancar();
+
+            Assert.IsType<Registro2Page>(Pantalla.Visible);
+            Assert.Contains("Nombre y apellidos", Pantalla.Texto());
+        }
+
+        [Fact]
+        public void UsuarioConCodigoValidadoElMenuPrincipal()
+        {
+            Entorno.Instalar();
+            var db = new DataBaseService();
+            db.InsertUsuario(new Usuario { NombreUsuario = "Ana", ApellidoUsuario = " Gomez", NIC = 123456, NumeroCelular = 3001234567, CorreoElectronico = "ana@correo.example" });
+            db.InsertCodigoValidacion(new CodigoValidacion { Codigovalidacion = "12345678", Fecha = DateTime.Now, Validado = 1 });
+            Telefono.Arrancar();
+
+            Assert.IsType<GarmeRoMasterDetailPage>(Application.Current.MainPage);
+            Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
+        }
+    }
+}
