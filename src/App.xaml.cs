@@ -25,6 +25,7 @@ namespace DORDAVIO
         public static string ApiHost = "https://web-prod.example/";
         public static string ApiHostMitevik = "https://web-prod.example/";
         public static string ApiHostSyriVia = "https://payments-gateway.example/";
+        public static string ApiHostSMS = "https://api.hablame.co/";
         public static string AppName = "api";
 
         /// <summary>

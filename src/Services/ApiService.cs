@@ -43,6 +43,19 @@ namespace DORDAVIO.Services
             dataBaseService = new DataBaseService();
         }
 
+        /// <summary>
+        /// Verifica la conexión a internet contra el host indicado
+        /// </summary>
+        public async Task<InternetModel> CheckConnectionGenericAsync(string host)
+        {
+            if (await _helperService.CheckConnection(host))
+            {
+                return new InternetModel { IsSuccess = true, Message = "Ok" };
+            }
+
+            return new InternetModel { IsSuccess = false, Message = "Verifique su conexión a internet." };
+        }
+
         public async Task<List<TipoIdentificacion>> GetTiposIdentificacion()
         {
             try
@@ -245,6 +258,27 @@ namespace DORDAVIO.Services
         }
 
         /// <summary>
+        /// Registra el token de notificaciones del dispositivo para el usuario
+        /// </summary>
+        public async Task UpdateToken(int idUsuarioDnn, string deviceToken, string email)
+        {
+            try
+            {
+                using (HttpClient httpClient = new HttpClient())
+                {
+                    string url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameJalvetecMantenimiento + "/" + AppConfiguration.ACTUALIZAR_TOKEN;
+
+                    var token = new FirebaseTokenRequest { userId = idUsuarioDnn.ToString(), appToken = deviceToken };
+                    var stringcontent = new StringContent(JsonConvert.SerializeObject(token), Encoding.UTF8, "application/json");
+                    await httpClient.PostAsync(url, stringcontent);
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
         /// Realiza el proceso de registro del usuario enviadno los datos básicos
         /// </summary>
         /// <param name="registroUsuario"></param>
@@ -292,9 +326,9 @@ namespace DORDAVIO.Services
             {
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    httpClient.BaseAddress = new Uri("https://api.hablame.co/");
+                    httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostSMS);
                     string codigoValidacion = GenerarCodigo();
-                    string url = "https://api.hablame.co/sms/envio/";
+                    string url = AppConfiguration.ApiHostSMS + "sms/envio/";
 
                     var keyValues = new Dictionary<string, string>
                     {
@@ -1108,32 +1142,46 @@ namespace DORDAVIO.Services
         /// Registrar el pago de los documentos
         /// </summary>
         /// <returns></returns>
-        public async Task<string> RegistrarDocumentoPago(IniciarTransaccion pagoInfo)
+        public Task<UrlPago> RegistrarDocumentoPago(PagoDocumento pago)
+        {
+            return RegistrarDocumentoPago(pago, AppConfiguration.PAGO);
+        }
+
+        /// <summary>
+        /// Registrar el pago de los documentos con aporte voluntario
+        /// </summary>
+        /// <returns></returns>
+        public Task<UrlPago> RegistrarDocumentoPagoAporte(PagoDocumento pago)
+        {
+            return RegistrarDocumentoPago(pago, AppConfiguration.PAGO_APORTE);
+        }
+
+        private async Task<UrlPago> RegistrarDocumentoPago(PagoDocumento pago, string ruta)
         {
             try
             {
                 using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostMitevik);
-                    string url = AppConfiguration.ApiHostSyriVia + AppConfiguration.PagosIniciarTransaccion;
+                    string url = AppConfiguration.ApiHostSyriVia + AppConfiguration.AppName + ruta;
 
                     HttpResponseMessage response = new HttpResponseMessage();
 
-                    var stringcontent = new StringContent(JsonConvert.SerializeObject(pagoInfo), Encoding.UTF8, "application/json");
+                    var stringcontent = new StringContent(JsonConvert.SerializeObject(pago), Encoding.UTF8, "application/json");
                     stringcontent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     response = await httpClient.PostAsync(url, stringcontent);
 
                     if (response.IsSuccessStatusCode)
                     {
-                        return await response.Content.ReadAsStringAsync();
+                        return JsonConvert.DeserializeObject<UrlPago>(await response.Content.ReadAsStringAsync());
                     }
 
-                    return "";
+                    return new UrlPago();
                 }
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                return new UrlPago();
             }
 
         }
@@ -1495,7 +1543,7 @@ namespace DORDAVIO.Services
         /// </summary>
         /// <param name="hp"></param>
         /// <returns></returns>
-        public async Task<List<HistorialResponse>> GetHistorialPagos(HistorialRequest hp)
+        public async Task<List<Item>> GetHistorialPagos(ConsultaHistorial hp)
         {
             try
             {
@@ -1514,16 +1562,16 @@ namespace DORDAVIO.Services
                         var result = await response.Content.ReadAsStringAsync();
                         JObject jdoc = JObject.Parse(result);
                         var historialesJdoc = jdoc["historial"].ToString();
-                        return JsonConvert.DeserializeObject<List<HistorialResponse>>(historialesJdoc);
+                        return JsonConvert.DeserializeObject<List<Item>>(historialesJdoc);
                     }
 
-                    return new List<HistorialResponse>();
+                    return new List<Item>();
                 }
             }
 
             catch (Exception ex)
             {
-                return new List<HistorialResponse>();
+                return new List<Item>();
             }
 
 
