@@ -15,5 +15,14 @@ namespace DORDAVIO.ViewModel
         /// Each read creates a new RelayCommand bound to NavegarAReportePor.
         /// </summary>
         public ICommand NavigateCommand => new RelayCommand(NavegarAReportePor);
+
+        /// <summary>
+        /// Goes to the page that chooses a damage report by policy or by address, as the
+        /// page's own "Vivienda" tap does.
+        /// </summary>
+        async void NavegarAReportePor()
+        {
+            await App.Navigator.PushAsync(new View.ReporteDanoPorPage());
+        }
     }
 }
