@@ -33,8 +33,9 @@ while (!Telefono.Cerrada)
         case "type": Hacer(() => Pantalla.Escribir(uno, dos)); break;
         case "pick": Hacer(() => Pantalla.Elegir(uno, dos)); break;
         case "back": Hacer(Pantalla.Atras); break;
+        case "swipe": Hacer(Pantalla.Deslizar); break;
         case "web": Hacer(() => Pantalla.Web(resto)); break;
-        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> | back | web <address> | quit"); break;
+        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> | back | swipe | web <address> | quit"); break;
     }
 }
 

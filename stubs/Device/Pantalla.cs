@@ -171,7 +171,7 @@ namespace Movil
         static void Volcar(StringBuilder sb, Page p)
         {
             if (p == null) return;
-            sb.AppendLine($"== {p.Title} ({p.GetType().Name})");
+            sb.AppendLine($"== {p.GetType().Name}{(string.IsNullOrEmpty(p.Title) ? "" : ": " + p.Title)}");
             foreach (var e in Elementos(p))
             {
                 if (e is Cell c && c.Parent is ListView)
@@ -234,7 +234,8 @@ namespace Movil
         static bool Es(Element e, string cual) =>
             string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
             || string.Equals(TextoDe(e)?.Trim(), cual.Trim(), StringComparison.OrdinalIgnoreCase)
-            || e is Image i && string.Equals(System.IO.Path.GetFileNameWithoutExtension(Archivo(i) ?? ""), cual, StringComparison.OrdinalIgnoreCase);
+            || e is Image i && Archivo(i) is string f && (string.Equals(f, cual, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), cual, StringComparison.OrdinalIgnoreCase));
 
         // The n-th visible element (0 first) whose x:Name, text, placeholder, title or image is `cual`.
         public static Element Buscar(string cual, int n = 0)
@@ -331,6 +332,14 @@ namespace Movil
             if (app.MainPage.Navigation.ModalStack.Count > 0) app.MainPage.Navigation.PopModalAsync();
             else app.Quit();
         });
+
+        // A swipe to the right over the page (it opens the side menu).
+        public static void Deslizar()
+        {
+            var v = Elementos(Visible).OfType<View>().FirstOrDefault(x => x.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any(g => g.Direction.HasFlag(SwipeDirection.Right)))
+                ?? throw new InvalidOperationException("Nada se desliza en esta pantalla:\n" + Texto());
+            Telefono.Ejecutar(() => v.GestureRecognizers.OfType<SwipeGestureRecognizer>().First(g => g.Direction.HasFlag(SwipeDirection.Right)).SendSwiped(v, SwipeDirection.Right));
+        }
 
         // The web page shown in the visible web view goes to another address (a link or a redirect).
         public static void Web(string direccion)

@@ -29,7 +29,7 @@ namespace Movil
         public static List<string> Abiertos { get; } = new List<string>();
         public static bool Cerrada { get; internal set; }
 
-        internal static readonly HiloPrincipal Hilo = new HiloPrincipal();
+        internal static HiloPrincipal Hilo = new HiloPrincipal();
 
         public static void Instalar(string carpeta)
         {
@@ -38,6 +38,7 @@ namespace Movil
             Environment.SetEnvironmentVariable("HOME", Carpeta);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Carpeta);
             App.AbsolutePath = Carpeta;
+            Hilo = new HiloPrincipal();
             Xamarin.Forms.Device.PlatformServices = new Plataforma();
             Xamarin.Forms.Device.Info = new Info();
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Recursos());
@@ -190,8 +191,9 @@ namespace Movil
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
+            var hilo = Telefono.Hilo;
             Timer t = null;
-            t = new Timer(_ => Telefono.Hilo.Post(__ =>
+            t = new Timer(_ => hilo.Post(__ =>
             {
                 if (callback()) t.Change(interval, Timeout.InfiniteTimeSpan);
                 else t.Dispose();

@@ -8,7 +8,8 @@ using Xunit;
 
 namespace DORDAVIO.Tests
 {
-    // Job 1: the start chooses the first page from what the phone has stored.
+    // Job 1: the start chooses the first page from what the phone has stored, and sends the push token
+    // of a user the server knows.
     public class InicioTests
     {
         [Fact]
@@ -26,12 +27,13 @@ namespace DORDAVIO.Tests
         {
             Entorno.Instalar();
             var db = new DataBaseService();
-            db.InsertUsuario(new Usuario { NombreUsuario = "Ana", ApellidoUsuario = " Gomez", NIC = 123456, NumeroCelular = 3001234567, CorreoElectronico = "ana@correo.example" });
+            db.InsertUsuario(new Usuario { NombreUsuario = "Ana", ApellidoUsuario = " Maria Ruiz", NIC = 123456, NumeroCelular = 3001234567, CorreoElectronico = "ana.ruiz@correo.example" });
             db.InsertCodigoValidacion(new CodigoValidacion { Codigovalidacion = "12345678", Fecha = DateTime.Now, Validado = 1 });
             Telefono.Arrancar();
 
             Assert.IsType<GarmeRoMasterDetailPage>(Application.Current.MainPage);
             Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
+            Assert.Equal(Telefono.Token, Entorno.Servidor.Estado.UsuarioPorEmail("ana.ruiz@correo.example").token);
         }
     }
 }
