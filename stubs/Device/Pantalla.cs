@@ -207,7 +207,7 @@ namespace Movil
                 case WebView w: return $"web: {(w.Source as UrlWebViewSource)?.Url ?? "(html)"}";
                 case View v when Propiedad(v, "IsChecked") is bool marcado: return $"{{{nombre} {Propiedad(v, "Text")}: {(marcado ? "sí" : "no")}}}";
                 case View v when Tocable(v) && !Elementos(v).Skip(1).Any(h => h is Label || h is Button):
-                    return $"({nombre ?? Archivo(v)})";
+                    return (nombre ?? Archivo(v)) is string n ? $"({n})" : null;
             }
             return null;
         }
