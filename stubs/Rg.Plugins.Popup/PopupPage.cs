@@ -17,5 +17,8 @@ namespace Rg.Plugins.Popup.Pages
             if (CloseWhenBackgroundIsClicked)
                 PopupNavigation.Instance.Quitar(this);
         }
+
+        // A popup that doesn't take the back button leaves it to the phone, which closes it.
+        protected override bool OnBackButtonPressed() => false;
     }
 }
