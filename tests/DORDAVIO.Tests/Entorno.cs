@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using DORDAVIO.Model;
+using DORDAVIO.Services;
 using Movil;
-using Server;
+using ServidorPrueba = Server.ServidorPrueba;
 
 namespace DORDAVIO.Tests
 {
@@ -18,6 +20,17 @@ namespace DORDAVIO.Tests
             Telefono.Instalar(Directory.CreateTempSubdirectory().FullName);
             AppConfiguration.ApiHost = AppConfiguration.ApiHostMitevik = AppConfiguration.ApiHostSyriVia = AppConfiguration.ApiHostSMS = Servidor.Url;
             AppConfiguration.AZURE_STORAGE_CONNECTIONSTRING = "UseDevelopmentStorage=true";
+        }
+
+        // A phone where the server's seeded user (Ana) registered and validated her code, started on
+        // the main shell.
+        public static void Registrado()
+        {
+            Instalar();
+            var db = new DataBaseService();
+            db.InsertUsuario(new Usuario { NombreUsuario = "Ana", ApellidoUsuario = " Maria Ruiz", NIC = 123456, NumeroCelular = 3001234567, CorreoElectronico = "ana.ruiz@correo.example", IdUsuarioDnn = 101, TipoDocumento = 1, NumeroDocumento = "12345678" });
+            db.InsertCodigoValidacion(new CodigoValidacion { Codigovalidacion = "12345678", Fecha = DateTime.Now, Validado = 1 });
+            Telefono.Arrancar();
         }
     }
 }

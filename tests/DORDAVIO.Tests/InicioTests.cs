@@ -1,6 +1,4 @@
 using System;
-using DORDAVIO.Model;
-using DORDAVIO.Services;
 using DORDAVIO.View;
 using Movil;
 using Xamarin.Forms;
@@ -25,11 +23,7 @@ namespace DORDAVIO.Tests
         [Fact]
         public void UsuarioConCodigoValidadoElMenuPrincipal()
         {
-            Entorno.Instalar();
-            var db = new DataBaseService();
-            db.InsertUsuario(new Usuario { NombreUsuario = "Ana", ApellidoUsuario = " Maria Ruiz", NIC = 123456, NumeroCelular = 3001234567, CorreoElectronico = "ana.ruiz@correo.example" });
-            db.InsertCodigoValidacion(new CodigoValidacion { Codigovalidacion = "12345678", Fecha = DateTime.Now, Validado = 1 });
-            Telefono.Arrancar();
+            Entorno.Registrado();
 
             Assert.IsType<GarmeRoMasterDetailPage>(Application.Current.MainPage);
             Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
