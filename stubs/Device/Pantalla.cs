@@ -19,6 +19,7 @@ namespace Movil
         static List<Page> mostradas = new List<Page>();
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
+        static readonly ConditionalWeakTable<NavigationPage, object> pilas = new ConditionalWeakTable<NavigationPage, object>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
         public static Queue<string> Respuestas { get; } = new Queue<string>();
@@ -106,6 +107,13 @@ namespace Movil
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
                 p.IsPlatformEnabled = true;
+            // As the renderer does on a pop: the page leaves the screen while it is still in the stack.
+            foreach (var n in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas).OfType<NavigationPage>())
+                if (!pilas.TryGetValue(n, out _))
+                {
+                    pilas.Add(n, n);
+                    ((INavigationPageController)n).PopRequested += (s, a) => a.Page.SendDisappearing();
+                }
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
@@ -234,10 +242,12 @@ namespace Movil
         static bool Es(Element e, string cual) =>
             string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
             || string.Equals(TextoDe(e)?.Trim(), cual.Trim(), StringComparison.OrdinalIgnoreCase)
+            || cual == "()" && e is Label l && Tocable(l) && string.IsNullOrWhiteSpace(TextoDe(l))
             || e is Image i && Archivo(i) is string f && (string.Equals(f, cual, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), cual, StringComparison.OrdinalIgnoreCase));
 
-        // The n-th visible element (0 first) whose x:Name, text, placeholder, title or image is `cual`.
+        // The n-th visible element (0 first) whose x:Name, text, placeholder, title or image is `cual`
+        // ("()": an empty touchable label, as Texto shows it).
         public static Element Buscar(string cual, int n = 0)
         {
             var e = Elementos(Visible).Where(x => Es(x, cual)).Skip(n).FirstOrDefault();
