@@ -2158,7 +2158,7 @@ namespace DORDAVIO.Services
                     CloudStorageAccount storageAccount = CloudStorageAccount.Parse(AppConfiguration.AZURE_STORAGE_CONNECTIONSTRING);
 
                     CloudBlobClient blobClient = storageAccount.CreateCloudBlobClient();
-                    CloudBlobContainer container = blobClient.GetContainerReference(AppConfiguration.AZURE_STORAGE_BLOB_CONTAINER_PQR);
+                    CloudBlobContainer container = blobClient.GetContainerReference(AppConfiguration.AZURE_STORAGE_BLOB_CONTAINER);
 
                     await container.CreateIfNotExistsAsync();
                     blockBlob = container.GetBlockBlobReference(archivo.FileName);
