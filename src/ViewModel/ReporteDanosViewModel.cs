@@ -4,7 +4,7 @@ using DORDAVIO.Model;
 namespace DORDAVIO.ViewModel
 {
     /// <summary>
-    /// Menu view model for the damage section; it starts open with a single entry.
+    /// Menu view model for the damage section; it starts open with its two entries.
     /// </summary>
     public class ReporteDanosViewModel : BaseViewModel
     {
@@ -35,6 +35,12 @@ namespace DORDAVIO.ViewModel
             items.Add(new ReporteDanoMenuItem
             {
                 texto = "Reporte de daños",
+                imagen = "ic_reporte_menu.png"
+            });
+
+            items.Add(new ReporteDanoMenuItem
+            {
+                texto = "Mis reportes",
                 imagen = "ic_reporte_menu.png"
             });
         }
