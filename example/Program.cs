@@ -25,8 +25,11 @@ while (!Telefono.Cerrada)
     Console.Write(Pantalla.Texto() + "> ");
     var linea = Console.ReadLine();
     if (linea == null || linea.Trim() == "quit") break;
-    var partes = linea.Trim().Split(' ', 3);
-    string uno = partes.Length > 1 ? partes[1] : "", resto = string.Join(" ", partes.Skip(1)), dos = partes.Length > 2 ? partes[2] : "";
+    var partes = linea.Trim().Split(' ', 2);
+    string resto = partes.Length > 1 ? partes[1] : "";
+    // A name with spaces goes in quotes: type "Digite municipio" Cartagena
+    int fin = resto.StartsWith("\"") ? resto.IndexOf('"', 1) : resto.IndexOf(' ');
+    string uno = (fin < 0 ? resto : resto.Substring(0, fin)).Trim('"'), dos = fin < 0 ? "" : resto.Substring(fin + 1).Trim();
     switch (partes[0])
     {
         case "tap": Hacer(() => Pantalla.Tocar(resto)); break;
@@ -35,7 +38,7 @@ while (!Telefono.Cerrada)
         case "back": Hacer(Pantalla.Atras); break;
         case "swipe": Hacer(Pantalla.Deslizar); break;
         case "web": Hacer(() => Pantalla.Web(resto)); break;
-        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> | back | swipe | web <address> | quit"); break;
+        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> (a name with spaces in quotes) | back | swipe | web <address> | quit"); break;
     }
 }
 
