@@ -18,6 +18,7 @@ namespace Movil
         static readonly object suscriptor = new object();
         static List<Page> mostradas = new List<Page>();
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
+        static readonly ConditionalWeakTable<NavigationPage, NavigationPage> vigiladas = new ConditionalWeakTable<NavigationPage, NavigationPage>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
@@ -102,6 +103,11 @@ namespace Movil
                 {
                     p.IsPlatformEnabled = true;
                     if (!antes.Contains(p)) p.SendAppearing();
+                    if (p is NavigationPage n && vigiladas.TryAdd(n, n))
+                    {
+                        ((INavigationPageController)n).PopRequested += (s, a) => Sale(n.CurrentPage);
+                        ((INavigationPageController)n).PopToRootRequested += (s, a) => Sale(n.CurrentPage);
+                    }
                 }
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
@@ -109,6 +115,14 @@ namespace Movil
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
+        }
+
+        // As the renderers do, a page being popped disappears while it is still on its stack.
+        static void Sale(Page p)
+        {
+            var idas = Mostradas(p).Where(mostradas.Contains).Reverse().ToList();
+            mostradas = mostradas.Except(idas).ToList();
+            foreach (var x in idas) x.SendDisappearing();
         }
 
         static IEnumerable<Page> Pilas(Page p) =>
@@ -146,7 +160,7 @@ namespace Movil
             var items = l.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             for (int i = 0; i < items.Count; i++)
             {
-                if (items[i] == null || !celdas.TryGetValue(items[i], out var c))
+                if (items[i] == null || !celdas.TryGetValue(items[i], out var c) || c.Parent != l)
                     celdas[items[i] ?? new object()] = c = l.TemplatedItems[i];
                 yield return c;
             }

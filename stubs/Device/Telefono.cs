@@ -43,6 +43,8 @@ namespace Movil
             Xamarin.Forms.Device.Info = new Info();
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Recursos());
             GpsActivo = true;
+            Plugin.Permissions.CrossPermissions.Current.Status.Clear();
+            Plugin.Permissions.CrossPermissions.Current.Answers.Clear();
             Cerrada = false;
             Enlaces.Clear(); Avisos.Clear(); Abiertos.Clear();
             Token = Guid.NewGuid().ToString("N");
@@ -185,7 +187,7 @@ namespace Movil
         public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             await http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Almacen();
 
         public void OpenUriAction(Uri uri) => Telefono.Decir("abre", Telefono.Enlaces, uri.ToString());
 
@@ -207,6 +209,18 @@ namespace Movil
         }
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
+    }
+
+    // The app's private storage (Xamarin.Forms keeps its image cache there): a folder of the phone.
+    class Almacen : IIsolatedStorageFile
+    {
+        static string R(string ruta) => Path.Combine(Telefono.Carpeta, "almacen", ruta);
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(R(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(R(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(R(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(R(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new FileStream(R(path), mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(R(path), mode, access, share));
     }
 
     // Animations are not drawn: the ticker says the system has them off, so they end at once.

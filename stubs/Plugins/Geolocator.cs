@@ -3,6 +3,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Geolocator.Abstractions
 {
@@ -27,9 +29,11 @@ namespace Plugin.Geolocator
         // Where the phone is (null: no fix).
         public Position Position { get; set; }
 
-        // Without a fix the request waits out its timeout.
+        // Location access is asked for first (refused: the request fails); without a fix it waits out its timeout.
         public async Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
         {
+            if (!CrossPermissions.Current.Pedir(Permission.Location))
+                throw new UnauthorizedAccessException("Location permission denied");
             if (Position != null)
                 return Position;
             await Task.Delay(timeout ?? Timeout.InfiniteTimeSpan, token ?? CancellationToken.None);
