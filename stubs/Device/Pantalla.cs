@@ -20,7 +20,6 @@ namespace Movil
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
         static readonly ConditionalWeakTable<NavigationPage, NavigationPage> vigiladas = new ConditionalWeakTable<NavigationPage, NavigationPage>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
-        static readonly ConditionalWeakTable<NavigationPage, object> pilas = new ConditionalWeakTable<NavigationPage, object>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
         public static Queue<string> Respuestas { get; } = new Queue<string>();
@@ -113,13 +112,6 @@ namespace Movil
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
                 p.IsPlatformEnabled = true;
-            // As the renderer does on a pop: the page leaves the screen while it is still in the stack.
-            foreach (var n in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas).OfType<NavigationPage>())
-                if (!pilas.TryGetValue(n, out _))
-                {
-                    pilas.Add(n, n);
-                    ((INavigationPageController)n).PopRequested += (s, a) => a.Page.SendDisappearing();
-                }
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
