@@ -24,9 +24,10 @@ namespace DORDAVIO.DataBase
             CreateTable<FechaSync>();
         }
 
+        // A news item the server sends again replaces the stored one (its id is the key).
         public int Insert<T>(T item)
         {
-            return base.Insert(item);
+            return item is Noticia ? InsertOrReplace(item) : base.Insert(item);
         }
 
         /// <summary>

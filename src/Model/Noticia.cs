@@ -5,7 +5,7 @@ namespace DORDAVIO.Model
 {
 	/// <summary>
 	/// Cached locally with SQLite-net; id_Noticias is the primary key, so storing a news item with
-	/// an existing id clashes with that row.
+	/// an existing id replaces that row.
 	/// </summary>
 	public class Noticia
 	{
