@@ -73,7 +73,7 @@ namespace DORDAVIO.ViewModel
             // When the server count equals the locally read count, the local records are updated;
             // only counts are compared, not which notices they are.
             if(totalNewsServer == totalNewsLocal)
-                dbser.ActualizarNoticiasEliminadasBoletinesPrensa();
+                dbser.ActualizarNoticiasEliminadasSuspensionServicios();
 
             // A new collection replaces the old one, so a refresh never keeps stale items.
             NoticiasNovedadesLista = new ObservableCollection<Noticia>();
