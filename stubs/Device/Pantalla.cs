@@ -19,6 +19,7 @@ namespace Movil
         static List<Page> mostradas = new List<Page>();
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
+        static readonly ConditionalWeakTable<NavigationPage, object> pilas = new ConditionalWeakTable<NavigationPage, object>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
         public static Queue<string> Respuestas { get; } = new Queue<string>();
@@ -105,7 +106,16 @@ namespace Movil
                 }
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
+            {
                 p.IsPlatformEnabled = true;
+                // As the renderer does: the page that a pop takes off disappears while it is still on top.
+                if (p is NavigationPage n && !pilas.TryGetValue(n, out _))
+                {
+                    pilas.Add(n, null);
+                    ((INavigationPageController)n).PopRequested += (s, a) => n.CurrentPage.SendDisappearing();
+                    ((INavigationPageController)n).PopToRootRequested += (s, a) => n.CurrentPage.SendDisappearing();
+                }
+            }
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
@@ -252,8 +262,10 @@ namespace Movil
 
         static void Tocar(Element e)
         {
-            if (e is VisualElement ve && !ve.IsEnabled)
-                throw new InvalidOperationException($"«{TextoDe(e) ?? e.StyleId}» está desactivado");
+            // A disabled layout keeps the touches from what it holds (Android's renderers intercept them).
+            for (var d = e; d != null; d = d.Parent)
+                if (d is VisualElement ve && !ve.IsEnabled)
+                    throw new InvalidOperationException($"«{TextoDe(e) ?? e.StyleId}» está desactivado");
             switch (e)
             {
                 case Button b: ((IButtonController)b).SendClicked(); return;
