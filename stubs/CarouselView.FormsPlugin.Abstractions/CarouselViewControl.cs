@@ -1,4 +1,5 @@
-// Stand-in for the CarouselView.FormsPlugin package: the carousel that XAML uses, as a plain view holding its items and their template.
+// Stand-in for the CarouselView.FormsPlugin package: the carousel that XAML uses, as a plain view that
+// lays out one view per item from its template (the pages a person swipes through).
 using System.Collections;
 using Xamarin.Forms;
 
@@ -8,9 +9,15 @@ namespace CarouselView.FormsPlugin.Abstractions
 
     public enum IndicatorsShape { Circle }
 
-    public class CarouselViewControl : View
+    public class CarouselViewControl : ContentView
     {
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CarouselViewControl));
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CarouselViewControl),
+            propertyChanged: (b, antes, ahora) => BindableLayout.SetItemsSource(((CarouselViewControl)b).Content, (IEnumerable)ahora));
+
+        public CarouselViewControl()
+        {
+            Content = new StackLayout();
+        }
 
         public IEnumerable ItemsSource
         {
@@ -18,7 +25,12 @@ namespace CarouselView.FormsPlugin.Abstractions
             set => SetValue(ItemsSourceProperty, value);
         }
 
-        public DataTemplate ItemTemplate { get; set; }
+        public DataTemplate ItemTemplate
+        {
+            get => BindableLayout.GetItemTemplate(Content);
+            set => BindableLayout.SetItemTemplate(Content, value);
+        }
+
         public CarouselViewOrientation Orientation { get; set; }
         public Color IndicatorsTintColor { get; set; }
         public Color ArrowsTintColor { get; set; }
