@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using DORDAVIO.Model;
 using DORDAVIO.Services;
 using Movil;
@@ -18,6 +19,9 @@ namespace DORDAVIO.Tests
         public static void Instalar()
         {
             Telefono.Instalar(Directory.CreateTempSubdirectory().FullName);
+            // A new app process: no view model or cached page of an earlier test's app.
+            typeof(ViewModel.MainViewModel).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            new MainPageSingleton();
             AppConfiguration.ApiHost = AppConfiguration.ApiHostMitevik = AppConfiguration.ApiHostSyriVia = AppConfiguration.ApiHostSMS = Servidor.Url;
             AppConfiguration.AZURE_STORAGE_CONNECTIONSTRING = "UseDevelopmentStorage=true";
         }
