@@ -20,7 +20,7 @@ namespace DORDAVIO.Tests
         public void NoticiaLeidaBajaElContadorYLaRetiradaDesaparece()
         {
             var servidor = Entorno.Servidor.Estado;
-            var nueva = new Server.Noticia { id_Noticias = servidor.Nuevo(), ds_Titulo = "Corte en Bocagrande", ds_Cuerpo = "Sin agua el martes.", cd_TipoNoticia = "1", ind_Activo = true, dt_Modificado = DateTime.Now };
+            var nueva = new Server.Noticia { id_Noticias = servidor.Nuevo(), ds_Titulo = "Corte en Bocagrande", ds_Cuerpo = "Sin agua el martes.", cd_TipoNoticia = "1", ind_Activo = true, dt_Modificado = DateTime.Now.AddMinutes(-1) };
             servidor.noticias.Add(nueva);
             Entorno.Registrado();
             Assert.Equal("6", Contador());
