@@ -20,7 +20,6 @@ namespace Movil
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
         static readonly ConditionalWeakTable<NavigationPage, NavigationPage> vigiladas = new ConditionalWeakTable<NavigationPage, NavigationPage>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
-        static readonly ConditionalWeakTable<NavigationPage, object> pilas = new ConditionalWeakTable<NavigationPage, object>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
         public static Queue<string> Respuestas { get; } = new Queue<string>();
@@ -112,16 +111,7 @@ namespace Movil
                 }
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
-            {
                 p.IsPlatformEnabled = true;
-                // As the renderer does: the page that a pop takes off disappears while it is still on top.
-                if (p is NavigationPage n && !pilas.TryGetValue(n, out _))
-                {
-                    pilas.Add(n, null);
-                    ((INavigationPageController)n).PopRequested += (s, a) => n.CurrentPage.SendDisappearing();
-                    ((INavigationPageController)n).PopToRootRequested += (s, a) => n.CurrentPage.SendDisappearing();
-                }
-            }
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
