@@ -31,7 +31,7 @@ namespace DORDAVIO.ViewModel
         public ApiService apiService;
         public DataBaseService dataBaseService;
         private readonly string[] extImages = { ".png", ".jpg", ".jpeg", ".gif" };
-        private readonly string[] extVideos = { ".mp4", ".wmv", ".avi", ".mov", ".mkv", "m4v" };
+        private readonly string[] extVideos = { ".mp4", ".wmv", ".avi", ".mov", ".mkv", ".m4v" };
         private string DirectoryName = "DirReporteDano";
         private string fileNameFoto = "RepDanoFoto.jpg";
         private string fileNameVideo = "RepDanoVideo.mp4";

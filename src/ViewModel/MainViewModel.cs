@@ -422,7 +422,7 @@ namespace DORDAVIO.ViewModel
 
         /// <summary>
         /// Menu order here is the order shown in the drawer. PageName is what NavigationService
-        /// receives; the Aseo entry has an empty PageName.
+        /// receives.
         /// </summary>
         private void LoadMenuOptions()
         {
@@ -467,7 +467,13 @@ namespace DORDAVIO.ViewModel
             {
                 Icon = "m_AseoBlanco.png",
                 Title = "Aseo",
-                PageName = ""
+                PageName = "AseoPage"
+            });
+            Menu.Add(new MenuItemViewModel
+            {
+                Icon = "ic_denuncia_fraude_blanco.png",
+                Title = "Denuncia de fraude",
+                PageName = "DenunciaFraudePage"
             });
             Menu.Add(new MenuItemViewModel
             {

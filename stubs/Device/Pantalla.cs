@@ -6,6 +6,8 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using DORDAVIO;
+using DORDAVIO.CustomRenderers;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -204,6 +206,7 @@ namespace Movil
                 case InputView i: return $"[{nombre} «{Propiedad(i, "Placeholder")}»: {i.Text}]";
                 case Switch s: return $"{{{nombre}: {(s.IsToggled ? "sí" : "no")}}}";
                 case Pin pin: return $"({pin.Label})";
+                case CustomMapLocationSetter _: return $"({nombre})";
                 case WebView w: return $"web: {(w.Source as UrlWebViewSource)?.Url ?? "(html)"}";
                 case View v when Propiedad(v, "IsChecked") is bool marcado: return $"{{{nombre} {Propiedad(v, "Text")}: {(marcado ? "sí" : "no")}}}";
                 case View v when Tocable(v) && !Elementos(v).Skip(1).Any(h => h is Label || h is Button):
@@ -231,8 +234,10 @@ namespace Movil
             return null;
         }
 
+        // "" is a touchable label still without text (shown "()").
         static bool Es(Element e, string cual) =>
-            string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
+            cual.Trim() == "" && e is Label l && Tocable(l) && string.IsNullOrEmpty(TextoDe(l))
+            || string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
             || string.Equals(TextoDe(e)?.Trim(), cual.Trim(), StringComparison.OrdinalIgnoreCase)
             || e is Image i && Archivo(i) is string f && (string.Equals(f, cual, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), cual, StringComparison.OrdinalIgnoreCase));
@@ -260,6 +265,7 @@ namespace Movil
                 case ImageButton ib: ((IButtonController)ib).SendClicked(); return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case Pin p: p.SendTap(); return;
+                case CustomMapLocationSetter m: Ubicar(m); return;
                 case InputView _: case Picker _: case DatePicker _: Enfocar((VisualElement)e, true); Enfocar((VisualElement)e, false); return;
             }
             for (var x = e; x != null && !(x is Page); x = x.Parent)
@@ -281,6 +287,14 @@ namespace Movil
                 }
             }
             throw new InvalidOperationException($"«{TextoDe(e) ?? e.StyleId}» no responde al toque");
+        }
+
+        // The location setter's renderer: a touch picks the middle of the map shown and hands it to
+        // the app with its address (this phone has no geocoder: the coordinates stand for it).
+        static void Ubicar(Map m)
+        {
+            App.PosicionDelFraude = m.VisibleRegion?.Center ?? new Position();
+            App.DireccionSeleccionada = string.Format(CultureInfo.InvariantCulture, "{0:0.#####}, {1:0.#####}", App.PosicionDelFraude.Latitude, App.PosicionDelFraude.Longitude);
         }
 
         static void Enfocar(VisualElement v, bool si) => ((IElementController)v).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, si);

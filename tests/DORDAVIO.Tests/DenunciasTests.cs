@@ -1,0 +1,156 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text.Json.Nodes;
+using DORDAVIO.View;
+using DORDAVIO.ViewModel;
+using Microsoft.WindowsAzure.Storage;
+using Microsoft.WindowsAzure.Storage.Blob;
+using Movil;
+using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
+using Plugin.Media;
+using Xunit;
+
+namespace DORDAVIO.Tests
+{
+    // Jobs 18 and 19: the fraud report (drawer, map location, photo and video) and the cleaning
+    // request (home tile and drawer), each with its zip in azurite and the server's answer shown.
+    public class DenunciasTests
+    {
+        static void Abrir(string tile, bool menu = true)
+        {
+            Entorno.Registrado();
+            MainViewModel.GetInstance().DenunciaFraudes = null; // kept in a static: a new phone has none
+            CrossGeolocator.Current.Position = new Position { Latitude = 10.41, Longitude = -75.536 };
+            if (menu) Pantalla.Deslizar();
+            Pantalla.Tocar(tile);
+        }
+
+        static void Enviar(string mensaje)
+        {
+            Pantalla.Tocar("Enviar");
+            Assert.Contains(mensaje, Pantalla.Alertas.Last());
+        }
+
+        static void Describir(string texto)
+        {
+            Pantalla.Tocar("");
+            Pantalla.Escribir("ComentariosEditor", texto);
+            Pantalla.Tocar("Aceptar");
+        }
+
+        // The files in the zip that azurite holds for the report.
+        static string[] Subido(string contenedor, JsonObject reporte)
+        {
+            var nombre = reporte["Adjunto"]["FileName"].ToString();
+            var blobs = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference(contenedor)
+                .ListBlobsSegmentedAsync(nombre, null).Result.Results.OfType<CloudBlockBlob>();
+            var zip = new MemoryStream();
+            blobs.Single().DownloadToStreamAsync(zip).Wait();
+            return new ZipArchive(zip).Entries.Select(e => e.Name).ToArray();
+        }
+
+        [Fact]
+        public void DenunciaDeFraudeDesdeElMenuConUbicacionFotoYVideo()
+        {
+            Abrir("Denuncia de fraude");
+            Assert.IsType<DenunciaFraudePage>(Pantalla.Visible);
+            Describir("Conexión directa al poste de la esquina");
+            Pantalla.Tocar("mitevikgps");
+            Pantalla.Tocar("MainMap");
+            Pantalla.Tocar("Guardar ubicación");
+            Assert.Contains("10.41, -75.536", Pantalla.Texto());
+            Pantalla.Tocar("camara");
+            Pantalla.Tocar("deviceIconCamara");
+            Pantalla.Tocar("tomarVideo");
+            Pantalla.Tocar("deviceIconVideo");
+            Pantalla.Tocar("Enviar");
+
+            var d = Entorno.Servidor.Estado.denuncias.Last();
+            Assert.Contains($"Denuncia de fraude {d["id_DenunciaFraude"]} guardada con éxito.", Pantalla.Alertas.Last());
+            Assert.Equal("Ana| Maria Ruiz|10.41|-75.536", $"{d["cd_Nombres"]}|{d["cd_Apellidos"]}|{d["Latitud"]}|{d["Longitud"]}");
+            Assert.Equal(new[] { "FotoFraude.jpg", "FraudeVideo.mp4" }, Subido("denuncia-fraudes-adjuntos", d));
+        }
+
+        [Fact]
+        public void DenunciaIncompletaDaElMensajeDeCadaCampo()
+        {
+            Abrir("Denuncia de fraude");
+            int antes = Entorno.Servidor.Estado.denuncias.Count;
+            Pantalla.Escribir("Digite nombre", "");
+            Enviar("El campo nombres y apellidos es requerido.");
+            Pantalla.Escribir("Digite nombre", "Ana Ruiz");
+            Pantalla.Escribir("Digite correo electrónico", "");
+            Enviar("El campo correo electrónico es requerido.");
+            Pantalla.Escribir("Digite correo electrónico", "ana@correo");
+            Enviar("Correo invalido.");
+            Pantalla.Escribir("Digite correo electrónico", "ana@correo.co x");
+            Enviar("Correo inválido.");
+            Pantalla.Escribir("Digite correo electrónico", "ana@correo.co");
+            Pantalla.Escribir("Digite teléfono", "12345");
+            Enviar("El campo Teléfono debe tener entre 7 y 10 dígitos.");
+            Pantalla.Escribir("Digite teléfono", "");
+            Enviar("El campo descripción y ubicación del fraude es requerido.");
+            Describir("Medidor adulterado");
+            Enviar("Debe seleccionar una ubicación del fraude.");
+            Pantalla.Tocar("mitevikgps");
+            Pantalla.Tocar("Guardar ubicación");
+            Assert.Contains("Debe seleccionar una ubicación válida en el mapa.", Pantalla.Alertas.Last());
+            Pantalla.Atras();
+            Telefono.GpsActivo = false;
+            Pantalla.Tocar("mitevikgps");
+            Assert.Contains("es necesario activar el GPS", Telefono.Avisos.Last());
+            Assert.Equal(antes, Entorno.Servidor.Estado.denuncias.Count);
+        }
+
+        [Fact]
+        public void SolicitudDeAseoDesdeElInicioConVideoDeLaGaleria()
+        {
+            Abrir("m_Aseo", false);
+            Assert.IsType<AseoPage>(Pantalla.Visible);
+            Pantalla.Escribir("Digite municipio", "Cartagena");
+            Pantalla.Elegir("pikTipoSoli", "Recolección de podas");
+            Describir("Ramas cortadas frente a la casa");
+            CrossMedia.Current.VideoPath = Path.Combine(Telefono.Carpeta, "poda.m4v");
+            File.WriteAllBytes(CrossMedia.Current.VideoPath, new byte[] { 0, 0, 0, 8, 102, 114, 101, 101 });
+            Pantalla.Tocar("Cargar video");
+            Pantalla.Tocar("FileVideo");
+            CrossMedia.Current.VideoPath = null;
+            Pantalla.Tocar("Enviar");
+
+            Assert.Contains("Su reporte ha sido recibido", Pantalla.Texto());
+            var r = Entorno.Servidor.Estado.reportesAseo.Last();
+            Assert.Equal("Ana|Maria Ruiz|123456|Recolección de podas|Cartagena", $"{r["cd_Nombres"]}|{r["cd_Apellidos"]}|{r["cd_Poliza"]}|{r["cd_TipoSolicitud"]}|{r["cd_Municipio"]}");
+            Assert.Equal(new[] { "poda.m4v" }, Subido("reporte-aseo", r));
+        }
+
+        [Fact]
+        public void AseoDesdeElMenuIncompletoDaElMensajeDeCadaCampo()
+        {
+            Abrir("Aseo");
+            Assert.IsType<AseoPage>(Pantalla.Visible);
+            Pantalla.Escribir("Digite nombre", "");
+            Enviar("El campo Nombres es requerido.");
+            Pantalla.Escribir("Digite nombre", "Ana");
+            Pantalla.Escribir("Digite Apellidos", "");
+            Enviar("El campo Apellido es requerido.");
+            Pantalla.Escribir("Digite Apellidos", "Ruiz");
+            Pantalla.Escribir("Digite correo electrónico", "ana.correo");
+            Enviar("Correo inválido.");
+            Pantalla.Escribir("Digite correo electrónico", "ana@correo.co");
+            Pantalla.Elegir("pkDireccion", "Otra");
+            Enviar("El campo dirreción o punto de referencia es requerido.");
+            Pantalla.Escribir("Digite dirección o punto de referencia", "Calle 5 # 3-20");
+            Enviar("El campo municipio es requerido.");
+            Pantalla.Escribir("Digite municipio", "Turbaco");
+            Pantalla.Escribir("Digite teléfono", "300");
+            Enviar("El campo Teléfono debe tener entre 7 y 10 dígitos.");
+            Pantalla.Escribir("Digite teléfono", "");
+            Enviar("El campo Tipo de daño es requerido.");
+            Pantalla.Elegir("pikTipoSoli", "Recolección de escombros");
+            Enviar("El campo Descripción del daño es requerido.");
+            Assert.IsType<AseoPage>(Pantalla.Visible);
+        }
+    }
+}
