@@ -12,6 +12,8 @@ var servidor = args.Length > 0 ? args[0] : "http://127.0.0.1:5080/";
 Telefono.Instalar(args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "telefono"));
 AppConfiguration.ApiHost = AppConfiguration.ApiHostMitevik = AppConfiguration.ApiHostSyriVia = AppConfiguration.ApiHostSMS = servidor;
 AppConfiguration.AZURE_STORAGE_CONNECTIONSTRING = args.Length > 1 ? args[1] : "UseDevelopmentStorage=true";
+// Where the phone's GPS finds it: Cartagena.
+Plugin.Geolocator.CrossGeolocator.Current.Position = new Plugin.Geolocator.Abstractions.Position { Latitude = 10.41, Longitude = -75.536 };
 Pantalla.Preguntar = (texto, opciones) =>
 {
     Console.Write($"  {string.Join(" / ", opciones)}? ");
