@@ -248,12 +248,11 @@ namespace Movil
             return null;
         }
 
-        // "" is a touchable label still without text (shown "()").
+        // "" or "()" is a touchable label still without text (shown "()").
         static bool Es(Element e, string cual) =>
-            cual.Trim() == "" && e is Label l && Tocable(l) && string.IsNullOrEmpty(TextoDe(l))
+            (cual.Trim() == "" || cual == "()") && e is Label l && Tocable(l) && string.IsNullOrWhiteSpace(TextoDe(l))
             || string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
             || string.Equals(TextoDe(e)?.Trim(), cual.Trim(), StringComparison.OrdinalIgnoreCase)
-            || cual == "()" && e is Label l && Tocable(l) && string.IsNullOrWhiteSpace(TextoDe(l))
             || e is Image i && Archivo(i) is string f && (string.Equals(f, cual, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), cual, StringComparison.OrdinalIgnoreCase));
 
