@@ -496,6 +496,7 @@ namespace DORDAVIO.ViewModel
                 // empty collection.
                 HistorialPagos = new ObservableCollection<Item>();
             }
+            SinRegistros = !lstHistPago.Any();
 
             // IsRunning is cleared only on this path; if either request throws, the async void
             // method ends without resetting it.

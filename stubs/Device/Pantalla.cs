@@ -285,9 +285,9 @@ namespace Movil
 
         static void Enfocar(VisualElement v, bool si) => ((IElementController)v).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, si);
 
-        static T Campo<T>(string nombre) where T : View =>
+        static T Campo<T>(string nombre, int n = 0) where T : View =>
             Elementos(Visible).OfType<View>().Where(e => Es(e, nombre))
-                .Select(e => e as T ?? Elementos(e).OfType<T>().FirstOrDefault()).FirstOrDefault(e => e != null)
+                .Select(e => e as T ?? Elementos(e).OfType<T>().FirstOrDefault()).Where(e => e != null).Skip(n).FirstOrDefault()
             ?? throw new InvalidOperationException($"No se ve el campo «{nombre}»:\n{Texto()}");
 
         // Types into an entry, editor or date picker (by x:Name or placeholder), as the keyboard does.
@@ -303,10 +303,10 @@ namespace Movil
             });
         }
 
-        // Chooses an item of a picker (by x:Name or title), as its dialog does.
-        public static void Elegir(string nombre, string item)
+        // Chooses an item of the n-th picker (by x:Name or title), as its dialog does.
+        public static void Elegir(string nombre, string item, int n = 0)
         {
-            var k = Campo<Picker>(nombre);
+            var k = Campo<Picker>(nombre, n);
             int i = k.Items.ToList().FindIndex(x => string.Equals(x?.Trim(), item.Trim(), StringComparison.OrdinalIgnoreCase));
             if (i < 0) throw new InvalidOperationException($"«{nombre}» no tiene «{item}»: {string.Join(" | ", k.Items)}");
             Telefono.Ejecutar(() =>

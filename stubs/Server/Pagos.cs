@@ -37,7 +37,7 @@ namespace Server
                     documento = u.S("num_identificacion"),
                     tipoDocumento = u.S("tipo_identificacion"),
                     facturas = bills.Select(f => f.NumeroFactura).ToList(),
-                    aporte = b.S("aporteVoluntario") == "true" ? Estado.Num(b.S("valorAporte") ?? "0") : 0,
+                    aporte = p.Ctx.Request.Path.Value.EndsWith("Aporte") && b.S("aporteVoluntario") == "true" ? Estado.Num(b.S("valorAporte") ?? "0") : 0,
                     creado = Estado.Ahora
                 };
                 x.referencia = x.id.ToString();
