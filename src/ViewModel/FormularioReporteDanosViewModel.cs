@@ -37,7 +37,7 @@ namespace DORDAVIO.ViewModel
         List<FileModel> LstFile;
 
         string[] extImages = new[] { ".png", ".jpg", ".jpeg", ".gif" };
-        string[] extVideos = new[] { ".mp4", ".wmv", ".avi", ".mov", ".mkv", "m4v" };
+        string[] extVideos = new[] { ".mp4", ".wmv", ".avi", ".mov", ".mkv", ".m4v" };
 
         //carpeta a guardar los archivos
         string DirectoryName = "DirReporteDano";

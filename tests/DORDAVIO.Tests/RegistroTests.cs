@@ -45,6 +45,7 @@ namespace DORDAVIO.Tests
             var db = new DataBaseService();
             Assert.Equal("Pedro", db.GetUsuario("").NombreUsuario);
             Assert.Equal(1, db.GetCodigoValidacion().Validado);
+            Assert.Contains(Entorno.Servidor.Estado.UsuarioPorEmail("pedro.perez@correo.example").favoritos, f => f.nic == "345678");
 
             Telefono.Arrancar();
             Assert.IsType<GarmeRoMasterDetailPage>(Application.Current.MainPage);
