@@ -30,13 +30,21 @@ while (!Telefono.Cerrada)
     switch (partes[0])
     {
         case "tap": Hacer(() => Pantalla.Tocar(resto)); break;
-        case "type": Hacer(() => Pantalla.Escribir(uno, dos)); break;
+        case "type": Hacer(() => Escribir(resto)); break;
         case "pick": Hacer(() => Pantalla.Elegir(uno, dos)); break;
         case "back": Hacer(Pantalla.Atras); break;
         case "swipe": Hacer(Pantalla.Deslizar); break;
         case "web": Hacer(() => Pantalla.Web(resto)); break;
-        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> | back | swipe | web <address> | quit"); break;
+        default: Console.WriteLine("tap <text or name> | type <name>[#n] [=] <text> | pick <name> <item> | back | swipe | web <address> | quit"); break;
     }
+}
+
+// type <name> <text>: a name with spaces ends at " = "; "#n" after it types into its n-th field (0 first).
+static void Escribir(string resto)
+{
+    int igual = resto.IndexOf(" = "), corte = igual >= 0 ? igual : resto.IndexOf(' ');
+    var nombre = (corte < 0 ? resto : resto[..corte]).Split('#');
+    Pantalla.Escribir(nombre[0], corte < 0 ? "" : resto[(corte + (igual >= 0 ? 3 : 1))..], nombre.Length > 1 ? int.Parse(nombre[1]) : 0);
 }
 
 static void Hacer(Action accion)

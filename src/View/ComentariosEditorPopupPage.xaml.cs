@@ -11,6 +11,7 @@ namespace DORDAVIO.View
     public partial class ComentariosEditorPopupPage : PopupPage
     {
         FormularioPQR2ViewModel FormularioPQR2ViewModelOk;
+        FormularioPQRViewModel FormularioPQRViewModelOk;
 
         public ComentariosEditorPopupPage()
         {
@@ -28,11 +29,20 @@ namespace DORDAVIO.View
             this.ComentariosEditor.Text = this.FormularioPQR2ViewModelOk.Comentarios;
         }
 
+        // The legacy PQR form's description.
+        public ComentariosEditorPopupPage(FormularioPQRViewModel formularioPQRViewModel)
+        {
+            InitializeComponent();
+            this.FormularioPQRViewModelOk = formularioPQRViewModel;
+            this.ComentariosEditor.Text = formularioPQRViewModel.Comentarios;
+        }
+
         private async void BtnAceptar(object sender, EventArgs e)
         {
             // The text is written back before the popup closes, so the form already holds the new
             // description when it becomes visible again.
-            this.FormularioPQR2ViewModelOk.Comentarios = this.ComentariosEditor.Text;
+            if (FormularioPQRViewModelOk != null) FormularioPQRViewModelOk.Comentarios = this.ComentariosEditor.Text;
+            else this.FormularioPQR2ViewModelOk.Comentarios = this.ComentariosEditor.Text;
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
 

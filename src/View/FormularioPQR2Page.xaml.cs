@@ -89,7 +89,7 @@ namespace DORDAVIO.View
 
                 if (filedata is null) // Si no selecciona archivo
                 {
-                    formularioPQR2ViewModel.filedata = null;
+                    formularioPQR2ViewModel.filedata = new FileToApi();
                     NombreArchivo.IsVisible = false;
                     loaded = false; // Usado para consultar si ya cargó el selecionador de archivos.
 

@@ -67,7 +67,6 @@ namespace DORDAVIO.View
 
             comentariosPopup = new ComentariosPopup();
 
-            formularioPQRViewModel.TipoDeIdentificacion = App.TipoDeIdentificacion;
             pkrTipoIdentificacion.ItemsSource = formularioPQRViewModel.TipoDeIdentificacion;
             pkrTipoIdentificacion.SelectedIndex = App.TipoDocumento;
 
@@ -97,7 +96,7 @@ namespace DORDAVIO.View
                 // pick.
                 if (filedata == null)
                 {
-                    formularioPQRViewModel.filedata = null;
+                    formularioPQRViewModel.filedata = new FileToApi();
                     NombreArchivo.IsVisible = false;
                     loaded = false;
                     var status = await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
@@ -247,6 +246,7 @@ namespace DORDAVIO.View
 
         private async void ComentariosEditorPopup(object sender, EventArgs e)
         {
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new ComentariosEditorPopupPage(formularioPQRViewModel));
         }
 
         private void Pais_TextChanged(object sender, TextChangedEventArgs e)

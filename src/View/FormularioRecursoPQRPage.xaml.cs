@@ -99,7 +99,7 @@ namespace DORDAVIO.View
                 // attached is dropped, and only a denied storage permission gets an explanation.
                 if (filedata == null)
                 {
-                    formularioPQR2ViewModel.filedata = null;
+                    formularioPQR2ViewModel.filedata = new FileToApi();
                     NombreArchivo.IsVisible = false;
                     loaded = false;
 

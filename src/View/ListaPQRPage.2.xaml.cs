@@ -138,6 +138,11 @@ namespace DORDAVIO.View
 
             stackContenido.Children.Add(gridConsulta);
 
+            // Abre el formulario de radicación (Button_Clicked).
+            var btnRadicar = new Button { Text = "Radicar PQR", TextColor = Color.White, BorderRadius = 8, BackgroundColor = Color.FromHex("#71B841") };
+            btnRadicar.Clicked += Button_Clicked;
+            stackContenido.Children.Add(btnRadicar);
+
             // Resultado de la consulta
             var gridDatos = new Grid();
             gridDatos.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleFormu");

@@ -889,9 +889,8 @@ namespace DORDAVIO.ViewModel
                 await messageService.ShowMessage("PQR", "El campo número de identificación es requerido.");
                 return;
             }
-            // The city requirement is checked on Municipio, yet nm_Municipio is sent as null
-            // below.
-            if (string.IsNullOrEmpty(Municipio)) {
+            // nm_Municipio is sent as null below.
+            if (string.IsNullOrEmpty(Ciudad)) {
 
                 await messageService.ShowMessage("PQR", "El campo Ciudad es requerido.");
                 return;

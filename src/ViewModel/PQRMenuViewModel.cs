@@ -7,7 +7,7 @@ using System.Collections.ObjectModel;
 namespace DORDAVIO.ViewModel
 {
     /// <summary>
-    /// Static two-option complaints (PQR) menu built once in the constructor.
+    /// Static three-option complaints (PQR) menu built once in the constructor.
     /// </summary>
     public class PQRMenuViewModel : BaseViewModel
     {
@@ -34,6 +34,7 @@ namespace DORDAVIO.ViewModel
             items = new ObservableCollection<ReporteDanoMenuItem>();
             items.Add(new ReporteDanoMenuItem { texto = "Radicación de PQR", imagen = "ic_pqr.png" });
             items.Add(new ReporteDanoMenuItem { texto = "Presentación de recursos", imagen = "PQR_PresRecu.png" });
+            items.Add(new ReporteDanoMenuItem { texto = "Consulta de PQR", imagen = "ic_pqr.png" });
 
 
         }

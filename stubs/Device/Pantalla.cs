@@ -19,6 +19,8 @@ namespace Movil
         static List<Page> mostradas = new List<Page>();
         static readonly ConditionalWeakTable<WebView, string> cargadas = new ConditionalWeakTable<WebView, string>();
         static readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> filas = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
+        // As Android's renderer does, a popped page disappears while it is still on its stack.
+        static readonly ConditionalWeakTable<NavigationPage, object> navegaciones = new ConditionalWeakTable<NavigationPage, object>();
 
         // Answers to the next alerts or action sheets (the text of the chosen button), in order.
         public static Queue<string> Respuestas { get; } = new Queue<string>();
@@ -105,7 +107,14 @@ namespace Movil
                 }
             }
             foreach (var p in new[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).SelectMany(Pilas))
+            {
                 p.IsPlatformEnabled = true;
+                if (p is NavigationPage n && !navegaciones.TryGetValue(n, out _))
+                {
+                    navegaciones.Add(n, null);
+                    ((INavigationPageController)n).PopRequested += (s, a) => { if (mostradas.Remove(a.Page)) a.Page.SendDisappearing(); };
+                }
+            }
             foreach (var w in Elementos(Visible, false).OfType<WebView>())
                 if (w.Source is UrlWebViewSource u && (!cargadas.TryGetValue(w, out var url) || url != u.Url))
                     Navegar(w, u.Url);
@@ -285,15 +294,15 @@ namespace Movil
 
         static void Enfocar(VisualElement v, bool si) => ((IElementController)v).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, si);
 
-        static T Campo<T>(string nombre) where T : View =>
+        static T Campo<T>(string nombre, int n = 0) where T : View =>
             Elementos(Visible).OfType<View>().Where(e => Es(e, nombre))
-                .Select(e => e as T ?? Elementos(e).OfType<T>().FirstOrDefault()).FirstOrDefault(e => e != null)
+                .Select(e => e as T ?? Elementos(e).OfType<T>().FirstOrDefault()).Where(e => e != null).Skip(n).FirstOrDefault()
             ?? throw new InvalidOperationException($"No se ve el campo «{nombre}»:\n{Texto()}");
 
-        // Types into an entry, editor or date picker (by x:Name or placeholder), as the keyboard does.
-        public static void Escribir(string nombre, string texto)
+        // Types into the n-th entry, editor or date picker (by x:Name or placeholder), as the keyboard does.
+        public static void Escribir(string nombre, string texto, int n = 0)
         {
-            View v = Elementos(Visible).OfType<DatePicker>().FirstOrDefault(e => Es(e, nombre)) ?? (View)Campo<InputView>(nombre);
+            View v = Elementos(Visible).OfType<DatePicker>().FirstOrDefault(e => Es(e, nombre)) ?? (View)Campo<InputView>(nombre, n);
             Telefono.Ejecutar(() =>
             {
                 Enfocar(v, true);

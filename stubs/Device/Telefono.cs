@@ -38,6 +38,9 @@ namespace Movil
             Environment.SetEnvironmentVariable("HOME", Carpeta);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Carpeta);
             App.AbsolutePath = Carpeta;
+            // Each install is a new process: the app's singletons start again.
+            foreach (var t in typeof(App).Assembly.GetTypes())
+                t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             Hilo = new HiloPrincipal();
             Xamarin.Forms.Device.PlatformServices = new Plataforma();
             Xamarin.Forms.Device.Info = new Info();
