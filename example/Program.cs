@@ -26,25 +26,25 @@ while (!Telefono.Cerrada)
     var linea = Console.ReadLine();
     if (linea == null || linea.Trim() == "quit") break;
     var partes = linea.Trim().Split(' ', 3);
-    string uno = partes.Length > 1 ? partes[1] : "", resto = string.Join(" ", partes.Skip(1)), dos = partes.Length > 2 ? partes[2] : "";
+    string resto = string.Join(" ", partes.Skip(1));
     switch (partes[0])
     {
         case "tap": Hacer(() => Pantalla.Tocar(resto)); break;
-        case "type": Hacer(() => Escribir(resto)); break;
-        case "pick": Hacer(() => Pantalla.Elegir(uno, dos)); break;
+        case "type": Hacer(() => { var (nombre, n, texto) = Partir(resto); Pantalla.Escribir(nombre, texto, n); }); break;
+        case "pick": Hacer(() => { var (nombre, _, item) = Partir(resto); Pantalla.Elegir(nombre, item); }); break;
         case "back": Hacer(Pantalla.Atras); break;
         case "swipe": Hacer(Pantalla.Deslizar); break;
         case "web": Hacer(() => Pantalla.Web(resto)); break;
-        default: Console.WriteLine("tap <text or name> | type <name>[#n] [=] <text> | pick <name> <item> | back | swipe | web <address> | quit"); break;
+        default: Console.WriteLine("tap <text or name> | type <name>[#n] [=] <text> | pick <name> [=] <item> | back | swipe | web <address> | quit"); break;
     }
 }
 
-// type <name> <text>: a name with spaces ends at " = "; "#n" after it types into its n-th field (0 first).
-static void Escribir(string resto)
+// "<name> <text>": a name with spaces ends at " = "; "#n" after it means its n-th field (0 first).
+static (string, int, string) Partir(string resto)
 {
     int igual = resto.IndexOf(" = "), corte = igual >= 0 ? igual : resto.IndexOf(' ');
     var nombre = (corte < 0 ? resto : resto[..corte]).Split('#');
-    Pantalla.Escribir(nombre[0], corte < 0 ? "" : resto[(corte + (igual >= 0 ? 3 : 1))..], nombre.Length > 1 ? int.Parse(nombre[1]) : 0);
+    return (nombre[0], nombre.Length > 1 ? int.Parse(nombre[1]) : 0, corte < 0 ? "" : resto[(corte + (igual >= 0 ? 3 : 1))..]);
 }
 
 static void Hacer(Action accion)
