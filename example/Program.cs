@@ -27,21 +27,26 @@ while (!Telefono.Cerrada)
     Console.Write(Pantalla.Texto() + "> ");
     var linea = Console.ReadLine();
     if (linea == null || linea.Trim() == "quit") break;
-    var partes = linea.Trim().Split(' ', 2);
-    string resto = partes.Length > 1 ? partes[1] : "";
-    // A name with spaces goes in quotes: type "Digite municipio" Cartagena
-    int fin = resto.StartsWith("\"") ? resto.IndexOf('"', 1) : resto.IndexOf(' ');
-    string uno = (fin < 0 ? resto : resto.Substring(0, fin)).Trim('"'), dos = fin < 0 ? "" : resto.Substring(fin + 1).Trim();
+    var partes = linea.Trim().Split(' ', 3);
+    string resto = string.Join(" ", partes.Skip(1));
     switch (partes[0])
     {
         case "tap": Hacer(() => Pantalla.Tocar(resto)); break;
-        case "type": Hacer(() => Pantalla.Escribir(uno, dos)); break;
-        case "pick": Hacer(() => Pantalla.Elegir(uno, dos)); break;
+        case "type": Hacer(() => { var (nombre, n, texto) = Partir(resto); Pantalla.Escribir(nombre, texto, n); }); break;
+        case "pick": Hacer(() => { var (nombre, _, item) = Partir(resto); Pantalla.Elegir(nombre, item); }); break;
         case "back": Hacer(Pantalla.Atras); break;
         case "swipe": Hacer(Pantalla.Deslizar); break;
         case "web": Hacer(() => Pantalla.Web(resto)); break;
-        default: Console.WriteLine("tap <text or name> | type <name> <text> | pick <name> <item> (a name with spaces in quotes) | back | swipe | web <address> | quit"); break;
+        default: Console.WriteLine("tap <text or name> | type <name>[#n] [=] <text> | pick <name> [=] <item> | back | swipe | web <address> | quit"); break;
     }
+}
+
+// "<name> <text>": a name with spaces ends at " = "; "#n" after it means its n-th field (0 first).
+static (string, int, string) Partir(string resto)
+{
+    int igual = resto.IndexOf(" = "), corte = igual >= 0 ? igual : resto.IndexOf(' ');
+    var nombre = (corte < 0 ? resto : resto[..corte]).Split('#');
+    return (nombre[0], nombre.Length > 1 ? int.Parse(nombre[1]) : 0, corte < 0 ? "" : resto[(corte + (igual >= 0 ? 3 : 1))..]);
 }
 
 static void Hacer(Action accion)

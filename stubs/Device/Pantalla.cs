@@ -321,10 +321,10 @@ namespace Movil
                 .Select(e => e as T ?? Elementos(e).OfType<T>().FirstOrDefault()).Where(e => e != null).Skip(n).FirstOrDefault()
             ?? throw new InvalidOperationException($"No se ve el campo «{nombre}»:\n{Texto()}");
 
-        // Types into an entry, editor or date picker (by x:Name or placeholder), as the keyboard does.
-        public static void Escribir(string nombre, string texto)
+        // Types into the n-th entry, editor or date picker (by x:Name or placeholder), as the keyboard does.
+        public static void Escribir(string nombre, string texto, int n = 0)
         {
-            View v = Elementos(Visible).OfType<DatePicker>().FirstOrDefault(e => Es(e, nombre)) ?? (View)Campo<InputView>(nombre);
+            View v = Elementos(Visible).OfType<DatePicker>().FirstOrDefault(e => Es(e, nombre)) ?? (View)Campo<InputView>(nombre, n);
             Telefono.Ejecutar(() =>
             {
                 Enfocar(v, true);

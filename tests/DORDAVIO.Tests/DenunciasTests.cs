@@ -21,7 +21,6 @@ namespace DORDAVIO.Tests
         static void Abrir(string tile, bool menu = true)
         {
             Entorno.Registrado();
-            MainViewModel.GetInstance().DenunciaFraudes = null; // kept in a static: a new phone has none
             CrossGeolocator.Current.Position = new Position { Latitude = 10.41, Longitude = -75.536 };
             if (menu) Pantalla.Deslizar();
             Pantalla.Tocar(tile);
