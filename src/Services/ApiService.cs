@@ -1369,7 +1369,7 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostMitevik);
                     httpClient.Timeout = new TimeSpan(0, 0, 30);
-                    httpClient.MaxResponseContentBufferSize = long.MaxValue;
+                    httpClient.MaxResponseContentBufferSize = int.MaxValue;
                     string url = string.Empty;
 
                     if (documento.TipoDocumento == "CAF")

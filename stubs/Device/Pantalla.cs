@@ -146,7 +146,7 @@ namespace Movil
             var items = l.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             for (int i = 0; i < items.Count; i++)
             {
-                if (items[i] == null || !celdas.TryGetValue(items[i], out var c))
+                if (items[i] == null || !celdas.TryGetValue(items[i], out var c) || c.Parent != l)
                     celdas[items[i] ?? new object()] = c = l.TemplatedItems[i];
                 yield return c;
             }
