@@ -46,8 +46,12 @@ namespace Movil
             Xamarin.Forms.Device.Info = new Info();
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Recursos());
             GpsActivo = true;
-            Plugin.Permissions.CrossPermissions.Current.Status.Clear();
-            Plugin.Permissions.CrossPermissions.Current.Answers.Clear();
+            // A new phone's own services: online, no permission given yet, no position, camera and files as they come.
+            Plugin.Connectivity.CrossConnectivity.Current = new Plugin.Connectivity.CrossConnectivity();
+            Plugin.Permissions.CrossPermissions.Current = new Plugin.Permissions.CrossPermissions();
+            Plugin.Geolocator.CrossGeolocator.Current = new Plugin.Geolocator.CrossGeolocator();
+            Plugin.Media.CrossMedia.Current = new Plugin.Media.CrossMedia();
+            Plugin.FilePicker.CrossFilePicker.Current = new Plugin.FilePicker.CrossFilePicker();
             Cerrada = false;
             Enlaces.Clear(); Avisos.Clear(); Abiertos.Clear();
             Token = Guid.NewGuid().ToString("N");

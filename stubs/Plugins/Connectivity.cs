@@ -5,7 +5,7 @@ namespace Plugin.Connectivity
 {
     public class CrossConnectivity
     {
-        public static CrossConnectivity Current { get; } = new CrossConnectivity();
+        public static CrossConnectivity Current { get; set; } = new CrossConnectivity();
 
         public bool IsConnected { get; set; } = true;
 

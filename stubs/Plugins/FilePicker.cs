@@ -25,7 +25,7 @@ namespace Plugin.FilePicker
 {
     public class CrossFilePicker
     {
-        public static CrossFilePicker Current { get; } = new CrossFilePicker();
+        public static CrossFilePicker Current { get; set; } = new CrossFilePicker();
 
         // The file the user picks (null: a blank image named adjunto.jpg).
         public string FilePath { get; set; }

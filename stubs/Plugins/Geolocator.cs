@@ -24,7 +24,7 @@ namespace Plugin.Geolocator
 {
     public class CrossGeolocator : IGeolocator
     {
-        public static CrossGeolocator Current { get; } = new CrossGeolocator();
+        public static CrossGeolocator Current { get; set; } = new CrossGeolocator();
 
         // Where the phone is (null: no fix).
         public Position Position { get; set; }

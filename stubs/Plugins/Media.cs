@@ -49,7 +49,7 @@ namespace Plugin.Media
 {
     public class CrossMedia : IMedia
     {
-        public static CrossMedia Current { get; } = new CrossMedia();
+        public static CrossMedia Current { get; set; } = new CrossMedia();
 
         public bool IsCameraAvailable { get; set; } = true;
         public bool IsTakeVideoSupported { get; set; } = true;

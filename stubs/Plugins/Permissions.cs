@@ -14,7 +14,7 @@ namespace Plugin.Permissions
 {
     public class CrossPermissions
     {
-        public static CrossPermissions Current { get; } = new CrossPermissions();
+        public static CrossPermissions Current { get; set; } = new CrossPermissions();
 
         // What the phone holds now (missing: Unknown).
         public Dictionary<Permission, PermissionStatus> Status { get; } = new Dictionary<Permission, PermissionStatus>();

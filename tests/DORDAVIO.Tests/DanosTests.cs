@@ -9,7 +9,6 @@ using Microsoft.WindowsAzure.Storage.Blob;
 using Movil;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
-using Plugin.Media;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Xunit;
@@ -23,8 +22,6 @@ namespace DORDAVIO.Tests
         static void AlFormulario()
         {
             Entorno.Registrado();
-            CrossConnectivity.Current.IsConnected = true;
-            CrossMedia.Current.PhotoPath = CrossMedia.Current.VideoPath = null;
             Pantalla.Tocar("m_ReporteDanos");
             Pantalla.Tocar("Reporte de daños");
         }
@@ -87,7 +84,6 @@ namespace DORDAVIO.Tests
             Enviar("Reporte de daños: El campo Descripción del daño es requerido.");
             CrossConnectivity.Current.IsConnected = false;
             Enviar("Conectividad: Verifique su conexión a internet.");
-            CrossConnectivity.Current.IsConnected = true;
 
             Assert.Equal(antes, Entorno.Servidor.Estado.reportesDano.Count);
         }
@@ -95,11 +91,11 @@ namespace DORDAVIO.Tests
         [Fact]
         public async Task MisReportesPorEstadoYPagina()
         {
+            Entorno.Registrado();
             using (var http = new HttpClient())
                 for (int i = 1; i <= 5; i++)
                     (await http.PostAsync(Entorno.Servidor.Url + "Api/Gateway.Commons/FormularioReporteDanos/PostAppPostApp",
                         new StringContent("{\"cd_Nombres\":\"Ana\",\"cd_Email\":\"ana.ruiz@correo.example\",\"cd_Direccion\":\"CL 90 # 1-0" + i + "\"}"))).EnsureSuccessStatusCode();
-            Entorno.Registrado();
             Pantalla.Tocar("m_ReporteDanos");
             Pantalla.Tocar("Mis reportes");
 

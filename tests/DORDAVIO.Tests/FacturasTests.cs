@@ -21,20 +21,12 @@ namespace DORDAVIO.Tests
     public class FacturasTests : IDisposable
     {
         static Server.Estado Servidor => Entorno.Servidor.Estado;
-        readonly List<Server.Factura> facturas = Servidor.facturas.ToList();
-        readonly string[] estados = Servidor.facturas.Select(f => f.Estado).ToArray();
 
-        // The server and the app's statics are shared by every test: the bills, the chosen policies, the
-        // connection and the permissions go back as they were.
+        // The app's statics outlive a test: the chosen policies go back as a new start has them.
         public void Dispose()
         {
             App.Polizas = "Todas";
             App.PolizasStr = "(Todas)";
-            for (int i = 0; i < facturas.Count; i++) facturas[i].Estado = estados[i];
-            Servidor.facturas = facturas;
-            CrossConnectivity.Current.IsConnected = true;
-            CrossPermissions.Current.Status.Clear();
-            CrossPermissions.Current.Answers.Clear();
         }
 
         static void AbrirMisFacturas()

@@ -19,10 +19,9 @@ namespace DORDAVIO.Tests
         [Fact]
         public void NoticiaLeidaBajaElContadorYLaRetiradaDesaparece()
         {
+            Server.Noticia nueva = null;
+            Entorno.Registrado(s => s.noticias.Add(nueva = new Server.Noticia { id_Noticias = s.Nuevo(), ds_Titulo = "Corte en Bocagrande", ds_Cuerpo = "Sin agua el martes.", cd_TipoNoticia = "1", ind_Activo = true, dt_Modificado = DateTime.Now.AddMinutes(-1) }));
             var servidor = Entorno.Servidor.Estado;
-            var nueva = new Server.Noticia { id_Noticias = servidor.Nuevo(), ds_Titulo = "Corte en Bocagrande", ds_Cuerpo = "Sin agua el martes.", cd_TipoNoticia = "1", ind_Activo = true, dt_Modificado = DateTime.Now.AddMinutes(-1) };
-            servidor.noticias.Add(nueva);
-            Entorno.Registrado();
             Assert.Equal("6", Contador());
 
             Pantalla.Tocar("m_Ahorro");

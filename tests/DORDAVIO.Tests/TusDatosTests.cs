@@ -9,23 +9,13 @@ using Xunit;
 namespace DORDAVIO.Tests
 {
     // Jobs 9 and 10 (and EditFavoritePage of 23): Tu información shows the user's data and manages the favourite policies.
-    public class TusDatosTests : IDisposable
+    public class TusDatosTests
     {
         static Server.Usuario Ana => Entorno.Servidor.Estado.UsuarioPorEmail("ana.ruiz@correo.example");
-        readonly Server.Favorito[] favoritos = Ana.favoritos.Select(f => new Server.Favorito { nic = f.nic, alias = f.alias }).ToArray();
-        readonly string celular = Ana.celular;
 
-        // The server is shared by every test: Ana's data and the phone's connection go back as they were.
-        public void Dispose()
+        static void AbrirTuInformacion(Action antes = null)
         {
-            Ana.favoritos = favoritos.ToList();
-            Ana.celular = celular;
-            CrossConnectivity.Current.IsConnected = true;
-        }
-
-        static void AbrirTuInformacion()
-        {
-            Entorno.Registrado();
+            Entorno.Registrado(s => antes?.Invoke());
             Ana.celular = "3109876543";
             Pantalla.Tocar("m_TuInformacion");
         }
@@ -42,8 +32,7 @@ namespace DORDAVIO.Tests
         [Fact]
         public void SinConexionLosDatosGuardadosYElAviso()
         {
-            CrossConnectivity.Current.IsConnected = false;
-            AbrirTuInformacion();
+            AbrirTuInformacion(() => CrossConnectivity.Current.IsConnected = false);
 
             Assert.Contains("Ana  Maria Ruiz\n3001234567\nana.ruiz@correo.example", Pantalla.Texto());
             Assert.Contains("Verifique su conexión a internet.", Telefono.Avisos);
@@ -96,8 +85,7 @@ namespace DORDAVIO.Tests
         [Fact]
         public void AliasVacioYLaUltimaPolizaSeRechazan()
         {
-            Ana.favoritos.RemoveAt(1);
-            AbrirTuInformacion();
+            AbrirTuInformacion(() => Ana.favoritos.RemoveAt(1));
             Pantalla.Tocar("EditAlias", 0);
             Pantalla.Escribir("Alias", " ");
             Pantalla.Tocar("Aceptar");
