@@ -1,11 +1,7 @@
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using DORDAVIO.View;
-using Microsoft.WindowsAzure.Storage;
-using Microsoft.WindowsAzure.Storage.Blob;
 using Movil;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
@@ -48,11 +44,7 @@ namespace DORDAVIO.Tests
             Assert.IsType<ReporteDanosMenuPage>(Pantalla.Paginas.Last(p => !(p is Rg.Plugins.Popup.Pages.PopupPage)));
             var r = Entorno.Servidor.Estado.reportesDano.Last();
             Assert.Equal(("Tubo roto en la esquina.", "123456", "CL 30 # 17-40"), (r["ds_DescripcionDano"].ToString(), r["cd_Poliza"].ToString(), r["cd_Direccion"].ToString()));
-            var contenedor = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference("reporte-danos-adjuntos");
-            var blob = (await contenedor.ListBlobsSegmentedAsync(null)).Results.OfType<CloudBlockBlob>().Single(b => b.Name == r["Adjunto"]["FileName"].ToString());
-            var zip = new MemoryStream();
-            await blob.DownloadToStreamAsync(zip);
-            Assert.Equal(new[] { "RepDanoFoto.jpg", "RepDanoVideo.mp4" }, new ZipArchive(zip).Entries.Select(x => x.Name).OrderBy(x => x));
+            Assert.Equal(new[] { "RepDanoFoto.jpg", "RepDanoVideo.mp4" }, Entorno.EnElZip(Entorno.Blob("reporte-danos-adjuntos", r["Adjunto"]["FileName"].ToString())));
         }
 
         [Fact]

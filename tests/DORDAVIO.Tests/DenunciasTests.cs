@@ -1,11 +1,7 @@
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text.Json.Nodes;
 using DORDAVIO.View;
-using DORDAVIO.ViewModel;
-using Microsoft.WindowsAzure.Storage;
-using Microsoft.WindowsAzure.Storage.Blob;
 using Movil;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
@@ -40,15 +36,8 @@ namespace DORDAVIO.Tests
         }
 
         // The files in the zip that azurite holds for the report.
-        static string[] Subido(string contenedor, JsonObject reporte)
-        {
-            var nombre = reporte["Adjunto"]["FileName"].ToString();
-            var blobs = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference(contenedor)
-                .ListBlobsSegmentedAsync(nombre, null).Result.Results.OfType<CloudBlockBlob>();
-            var zip = new MemoryStream();
-            blobs.Single().DownloadToStreamAsync(zip).Wait();
-            return new ZipArchive(zip).Entries.Select(e => e.Name).ToArray();
-        }
+        static string[] Subido(string contenedor, JsonObject reporte) =>
+            Entorno.EnElZip(Entorno.Blob(contenedor, reporte["Adjunto"]["FileName"].ToString()));
 
         [Fact]
         public void DenunciaDeFraudeDesdeElMenuConUbicacionFotoYVideo()

@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Microsoft.WindowsAzure.Storage;
+using Microsoft.WindowsAzure.Storage.Blob;
 using DORDAVIO.Model;
 using DORDAVIO.Services;
 using Movil;
@@ -32,6 +36,19 @@ namespace DORDAVIO.Tests
             db.InsertCodigoValidacion(new CodigoValidacion { Codigovalidacion = "12345678", Fecha = DateTime.Now, Validado = 1 });
             antes?.Invoke(Servidor.Estado);
             Telefono.Arrancar();
+        }
+
+        // The blob that azurite holds under that name in that container.
+        public static CloudBlockBlob Blob(string contenedor, string nombre) =>
+            CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference(contenedor)
+                .ListBlobsSegmentedAsync(nombre, null).Result.Results.OfType<CloudBlockBlob>().Single(b => b.Name == nombre);
+
+        // The names of the files in a zip that azurite holds.
+        public static string[] EnElZip(CloudBlockBlob blob)
+        {
+            var zip = new MemoryStream();
+            blob.DownloadToStreamAsync(zip).Wait();
+            return new ZipArchive(zip).Entries.Select(e => e.Name).OrderBy(n => n).ToArray();
         }
     }
 }

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using DORDAVIO.View;
-using Microsoft.WindowsAzure.Storage;
 using Movil;
 using Plugin.FilePicker;
 using Xunit;
@@ -44,9 +43,7 @@ namespace DORDAVIO.Tests
         // The file the server was told of, as azurite's container lists it.
         static string Subido(JsonObject pqr)
         {
-            var nombre = pqr["Adjunto"]["FileName"].ToString();
-            var contenedor = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference("adjuntos-pqr");
-            var blob = contenedor.ListBlobsSegmentedAsync(nombre, null).Result.Results.OfType<Microsoft.WindowsAzure.Storage.Blob.CloudBlockBlob>().Single();
+            var blob = Entorno.Blob("adjuntos-pqr", pqr["Adjunto"]["FileName"].ToString());
             Assert.Equal(pqr["cd_RutaContenedorAzure"].ToString(), blob.Uri.ToString());
             return blob.DownloadTextAsync().Result;
         }
