@@ -153,7 +153,7 @@ namespace DORDAVIO
 
         public static string AppNameMitevikRadicacionPQR2 = "Api/Gateway.Commons/FormularioReportePQR";
         public static string AppNameMitevikDORDAVIOFormularioAseo = "API/Gateway.Commons/Formularios/PostApp";
-        public static string AppNameMitevikReporteDanos = "Api/Gateway.Commons/FormularioReporteDanos/PostApp";
+        public static string AppNameMitevikReporteDanos = "Api/Gateway.Commons/FormularioReporteDanos/";
         public static string PSE_INICIARPAGO = "api/Payments/PagoPse";
         public static string ACTUALIZAR_TOKEN = "Notification/UpdateToken";
     }

@@ -2237,7 +2237,7 @@ namespace DORDAVIO.Services
             using (HttpClient httpClient = new HttpClient())
             {
 
-                string url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameMitevikReporteDanos + AppConfiguration.GET_REPORTE_DANO
+                string url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameMitevikGetReporteDanos + AppConfiguration.GET_REPORTE_DANO
                     + "?cdEmail=" + correo
                     + "&pageIndex=" + Pagina
                     + "&pageSize=" + Registros;

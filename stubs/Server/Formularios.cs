@@ -96,10 +96,10 @@ namespace Server
                 e.Log.LogInformation("{nombre}: radicado {id} ({email})", nombre, id, r.S("cd_Email"));
                 return new { id = id.ToString(), Mensaje = nombre + ": radicado " + id + "." };
             }
-            Post(RD + "/PostAppPostApp", p => Reporte(p, e.reportesDano, "id_ReporteDano", "Reporte de daño"));
+            Post(RD + "/PostApp", p => Reporte(p, e.reportesDano, "id_ReporteDano", "Reporte de daño"));
             Post(Rutas.GC + "/Formularios/PostApp", p => Reporte(p, e.reportesAseo, "id_ReporteAseo", "Reporte de aseo"));
             Post("/API/GatewayMitevik.FormularioDenunciaFraudes/DenunciaFraudes/PostApp", p => Reporte(p, e.denuncias, "id_DenunciaFraude", "Denuncia de fraude"));
-            Get(RD + "/PostAppReporteDanos/Get", p =>
+            Get("/API/GatewayMitevik.ListadoReporteDano/ReporteDanos/Get", p =>
             {
                 var lista = e.reportesDano.Where(r => string.Equals(r.S("cd_Email"), p.Q("cdEmail")?.Trim(), StringComparison.OrdinalIgnoreCase))
                     .OrderByDescending(r => r.S("dt_Creado")).ToList();

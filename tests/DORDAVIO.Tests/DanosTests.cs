@@ -86,7 +86,7 @@ namespace DORDAVIO.Tests
             Entorno.Registrado();
             using (var http = new HttpClient())
                 for (int i = 1; i <= 5; i++)
-                    (await http.PostAsync(Entorno.Servidor.Url + "Api/Gateway.Commons/FormularioReporteDanos/PostAppPostApp",
+                    (await http.PostAsync(Entorno.Servidor.Url + "Api/Gateway.Commons/FormularioReporteDanos/PostApp",
                         new StringContent("{\"cd_Nombres\":\"Ana\",\"cd_Email\":\"ana.ruiz@correo.example\",\"cd_Direccion\":\"CL 90 # 1-0" + i + "\"}"))).EnsureSuccessStatusCode();
             Pantalla.Tocar("m_ReporteDanos");
             Pantalla.Tocar("Mis reportes");
