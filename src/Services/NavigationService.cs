@@ -172,8 +172,8 @@ namespace DORDAVIO.Services
                                 if (status == PermissionStatus.Granted)
                                 {
                                     // This page is created and stored in the view model but not
-                                    // pushed here. While ManteProgPage is set, IsRunning stays
-                                    // true after the switch.
+                                    // pushed here. While ManteProgPage is set (until its view model
+                                    // has pushed it), IsRunning stays true after the switch.
                                     if (mainViewModel.ManteProgPage == null)
                                     {
                                         mainViewModel.ManteProgPage = new MantenimientoProgramadoPage();

@@ -210,6 +210,7 @@ namespace DORDAVIO.ViewModel
                         var tarea = App.Navigator.PushAsync(mainViewModel.ManteProgPage);
                         mainViewModel.IsRunning = true;
                         await tarea;
+                        mainViewModel.ManteProgPage = null;
                         mainViewModel.IsRunning = true;
                     }
                     await messagingService.ShowMessage("Suspensiones programadas ", "No hay suspensiones programadas en la zona.");
@@ -254,10 +255,12 @@ namespace DORDAVIO.ViewModel
                 // Asignar al mapa
                 mapa.CustomPins = new List<CustomPin>(LcustomPin);
                 // The page is pushed here only while the main busy flag is still set; the flag is
-                // then cleared so a later refresh does not push it again.
+                // then cleared so a later refresh does not push it again, and the shown page is
+                // released so it no longer counts as pending.
                 if (mainViewModel.IsRunning == true)
                 {
                     await App.Navigator.PushAsync(mainViewModel.ManteProgPage);
+                    mainViewModel.ManteProgPage = null;
                     mainViewModel.IsRunning = false;
                 }
             }

@@ -97,6 +97,19 @@ namespace DORDAVIO.Tests
             Assert.Contains($"- Manga, Cuarta Avenida | Fecha programada | Hora inicio | Hora fin | {fecha} | 08:00 | 16:00", texto);
             Assert.Contains("- Bocagrande, Castillogrande", texto);
             Assert.DoesNotContain("Barranquilla", texto);
+
+            // Once shown, the suspensions page no longer keeps the home page busy, also after a tap
+            // that stays on it (GPS off: a toast, no page).
+            Pantalla.Atras();
+            Pantalla.Tocar("m_TuInformacion");
+            Assert.IsType<TusDatosPage>(Pantalla.Visible);
+            Pantalla.Atras();
+            Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
+            Assert.False(DORDAVIO.ViewModel.MainViewModel.GetInstance().IsRunning);
+            Telefono.GpsActivo = false;
+            Pantalla.Tocar("m_SuspensionesProgramadas");
+            Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
+            Assert.False(DORDAVIO.ViewModel.MainViewModel.GetInstance().IsRunning);
         }
 
         [Fact]
