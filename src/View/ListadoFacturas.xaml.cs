@@ -80,6 +80,10 @@ namespace DORDAVIO.View
 
         private void PickerRegistros_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // The page size is set when the page binds, before the state picker has its state:
+            // the list loads once, when that state is chosen.
+            if (ListadoFacturasVM.EstadoDocumento == null)
+                return;
             ListadoFacturasVM.IsRunning = true;
             ListadoFacturasVM.Pagina = 1;
             ListadoFacturasVM.FiltrarFacturasPoliza();

@@ -68,6 +68,7 @@ namespace Server
             tiposSolicitud, conceptos, tiposReclamo, tipologias, causales, recursosPuntos, consejos, tecnicos;
         public List<JsonObject> reportesDano, pqrs = new List<JsonObject>(), reportesAseo = new List<JsonObject>(), denuncias = new List<JsonObject>();
         public List<Sms> sms = new List<Sms>();
+        public List<string> pedidos = new List<string>();   // each request's path and query, in order
         public Dictionary<string, byte[]> archivos = new Dictionary<string, byte[]>();
         internal ILogger Log;
         private int secuencia = 1000;

@@ -125,6 +125,7 @@ namespace Server
                 // The reply is written out under the lock too, since it may read the state lazily.
                 lock (estado)
                 {
+                    estado.pedidos.Add(c.Request.Path + c.Request.QueryString);
                     var respuesta = ruta(p);
                     resultado = respuesta as IResult ?? Texto(JsonSerializer.Serialize(respuesta, Opciones));
                 }

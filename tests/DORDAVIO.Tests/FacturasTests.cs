@@ -56,9 +56,8 @@ namespace DORDAVIO.Tests
         public void MisFacturasPorPolizaEstadoYPagina()
         {
             AbrirMisFacturas();
-            // Opening loads twice (page size, then state) and either reply may come last: the state is chosen again.
-            Pantalla.Tocar("Por pagar");
-            Pantalla.Tocar("Por pagar");
+            // Opening asks for the bills once, of the state the picker shows.
+            Assert.Contains("estadoPago=2&", Assert.Single(Servidor.pedidos, p => p.Contains("/GetFacturasApp")));
             Assert.Equal(DelServidor("POR_PAGAR"), Numeros().OrderBy(n => n));
 
             Pantalla.Tocar("Por pagar");
