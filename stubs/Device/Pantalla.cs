@@ -169,7 +169,7 @@ namespace Movil
         }
 
         // The visible page as text: title, labels, [entries], <pickers>, {switches}, (buttons and
-        // other touchable things), - list rows, the top popup.
+        // other touchable things), - list rows, a running activity indicator, the top popup.
         public static string Texto()
         {
             var sb = new StringBuilder();
@@ -209,7 +209,7 @@ namespace Movil
 
         static string Linea(Element e)
         {
-            string nombre = e.StyleId;
+            string nombre = Nombre(e);
             switch (e)
             {
                 case Label l: return Tocable(l) ? $"({TextoDe(l)})" : TextoDe(l);
@@ -222,6 +222,7 @@ namespace Movil
                 case Pin pin: return $"({pin.Label})";
                 case CustomMapLocationSetter _: return $"({nombre})";
                 case WebView w: return $"web: {(w.Source as UrlWebViewSource)?.Url ?? "(html)"}";
+                case ActivityIndicator a when a.IsRunning: return "... cargando ...";
                 case View v when Propiedad(v, "IsChecked") is bool marcado: return $"{{{nombre} {Propiedad(v, "Text")}: {(marcado ? "sí" : "no")}}}";
                 case View v when Tocable(v) && !Elementos(v).Skip(1).Any(h => h is Label || h is Button):
                     return (nombre ?? Archivo(v)) is string n ? $"({n})" : null;
@@ -229,6 +230,8 @@ namespace Movil
             return null;
         }
 
+        // A switch without x:Name goes by "switch" (its n-th one: Tocar's n).
+        static string Nombre(Element e) => e.StyleId ?? (e is Switch ? "switch" : null);
         static bool Tocable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
         static object Propiedad(object o, string nombre) => o.GetType().GetProperty(nombre)?.GetValue(o);
         static string Archivo(View v) => ((v as Image)?.Source as FileImageSource)?.File;
@@ -251,7 +254,7 @@ namespace Movil
         // "" or "()" is a touchable label still without text (shown "()").
         static bool Es(Element e, string cual) =>
             (cual.Trim() == "" || cual == "()") && e is Label l && Tocable(l) && string.IsNullOrWhiteSpace(TextoDe(l))
-            || string.Equals(e.StyleId, cual, StringComparison.OrdinalIgnoreCase)
+            || string.Equals(Nombre(e), cual, StringComparison.OrdinalIgnoreCase)
             || string.Equals(TextoDe(e)?.Trim(), cual.Trim(), StringComparison.OrdinalIgnoreCase)
             || e is Image i && Archivo(i) is string f && (string.Equals(f, cual, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(System.IO.Path.GetFileNameWithoutExtension(f), cual, StringComparison.OrdinalIgnoreCase));

@@ -81,7 +81,7 @@ namespace Movil
         }
 
         // Pumps the main thread until the condition holds (or the app is idle, without one).
-        public static bool Esperar(Func<bool> hasta = null, int segundos = 20) => Hilo.Bombear(hasta, TimeSpan.FromSeconds(segundos));
+        public static bool Esperar(Func<bool> hasta = null, double segundos = 20) => Hilo.Bombear(hasta, TimeSpan.FromSeconds(segundos));
 
         internal static void Decir(string que, List<string> lista, string texto)
         {
