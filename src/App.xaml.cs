@@ -264,10 +264,10 @@ namespace DORDAVIO
             var x = MainPageSingleton.GetInstance();
 
             DORDAVIO.Model.ValidarCodigo validacionFor2Step = dataBaseService.GetValidarCodigo();
-            // A stored phone number plus an existing two-step record that is not marked validated
-            // (Validado != 1) goes straight to the main page. With no phone number or no two-step
-            // record, the decision falls to the validation code below.
-            if (!String.IsNullOrEmpty(NumeroCelular) && validacionFor2Step != null && validacionFor2Step.Validado != 1)
+            // A stored phone number plus an existing two-step record that is marked validated
+            // (Validado == 1) goes straight to the main page. Otherwise the decision falls to the
+            // validation code below.
+            if (!String.IsNullOrEmpty(NumeroCelular) && validacionFor2Step != null && validacionFor2Step.Validado == 1)
             {
                 MainPage = new GarmeRoMasterDetailPage();
             }

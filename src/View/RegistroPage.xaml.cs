@@ -75,15 +75,14 @@ namespace DORDAVIO.View
             }
 
             // This returns without a message, so any feedback for empty fields has to come from
-            // the validation above.
-            if (string.IsNullOrEmpty(NIC.Text) || string.IsNullOrEmpty(NumeroCelular.Text))
+            // the validation above. A policy or phone that is not a number returns the same way.
+            if (string.IsNullOrEmpty(NIC.Text) || string.IsNullOrEmpty(NumeroCelular.Text)
+                || !long.TryParse(NIC.Text, out long nic) || !long.TryParse(NumeroCelular.Text, out long numero))
             {
                 registroVM.IsRunning = false;
                 return;
             }
 
-            long nic = Convert.ToInt64(NIC.Text);
-            long numero = Convert.ToInt64(NumeroCelular.Text);
             string[] nameSplit = new string[0];
             string nombre = Nombre.Text.Trim();
             // Split on single spaces, so "Ana Maria Ruiz" gives three parts and passes. A double

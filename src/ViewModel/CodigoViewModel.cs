@@ -85,8 +85,8 @@ namespace DORDAVIO.ViewModel
         }
 
         /// <summary>
-        /// Async void with an empty catch: any failure, including in navigation or the favourite
-        /// calls, is swallowed and the user gets no message.
+        /// Async void: any failure, including in navigation or the favourite calls, is shown to
+        /// the user as a message.
         /// </summary>
         public async void ValidarCodigo()
         {
@@ -161,8 +161,9 @@ namespace DORDAVIO.ViewModel
 
                 navigationService.SetMainPage();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await messagingService.ShowMessage("Error", ex.Message);
             }
 
         }

@@ -510,8 +510,8 @@ namespace DORDAVIO.ViewModel
         }
 
         /// <summary>
-        /// Called from the constructor and publicly; swOpen stops overlapping runs, but a thrown
-        /// exception skips the reset to true, and later calls then do nothing.
+        /// Called from the constructor and publicly; swOpen stops overlapping runs. A failed load
+        /// ends quietly, and a later call tries again.
         /// </summary>
         public async void LoadTipoDocumentos()
         {
@@ -549,9 +549,6 @@ namespace DORDAVIO.ViewModel
                     catch (Exception excep)
                     {
                         var prueba = excep.Message;
-                        // Rethrown from an async void method, so it goes to the synchronization
-                        // context instead of to any caller.
-                        throw;
                     }
                 }
                 else

@@ -302,8 +302,7 @@ namespace DORDAVIO.ViewModel
         }
 
         /// <summary>
-        /// Checks the stored user in a fixed order and shows only the first error found. Note that
-        /// the email format is read from the CorreoElectronico property, not from UsuarioLocal.
+        /// Checks the stored user in a fixed order and shows only the first error found.
         /// </summary>
         private async Task<bool> ValidarEntradas()
         {
@@ -325,9 +324,9 @@ namespace DORDAVIO.ViewModel
 
             string pattern = @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
 
-            if (Regex.IsMatch(CorreoElectronico.Trim(), pattern))
+            if (Regex.IsMatch(UsuarioLocal.CorreoElectronico.Trim(), pattern))
             {
-                var errors = Regex.Replace(CorreoElectronico.Trim(), pattern, String.Empty);
+                var errors = Regex.Replace(UsuarioLocal.CorreoElectronico.Trim(), pattern, String.Empty);
                 if (errors.Length > 0)
                 {
                     resp = false;

@@ -1,4 +1,6 @@
 using System;
+using DORDAVIO.Model;
+using DORDAVIO.Services;
 using DORDAVIO.View;
 using Movil;
 using Xamarin.Forms;
@@ -18,6 +20,18 @@ namespace DORDAVIO.Tests
 
             Assert.IsType<Registro2Page>(Pantalla.Visible);
             Assert.Contains("Nombre y apellidos", Pantalla.Texto());
+        }
+
+        [Fact]
+        public void CodigoRechazadoVuelveAlRegistro()
+        {
+            Entorno.Instalar();
+            var db = new DataBaseService();
+            db.InsertUsuario(new Usuario { NombreUsuario = "Pedro", ApellidoUsuario = " Perez", NIC = 345678, NumeroCelular = 3009998877, CorreoElectronico = "pedro.perez@correo.example" });
+            db.InsertValidarCodigo(new ValidarCodigo { Digitado = "11111111", Validado = 0 });
+            Telefono.Arrancar();
+
+            Assert.IsType<Registro2Page>(Pantalla.Visible);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using DORDAVIO.Services;
 using DORDAVIO.View;
@@ -71,6 +72,21 @@ namespace DORDAVIO.Tests
         }
 
         [Fact]
+        public void TiposDeDocumentoMalosSeCarganDeNuevoAlVolver()
+        {
+            Entorno.Instalar();
+            var tipos = Entorno.Servidor.Estado.tiposIdentificacion;
+            tipos.Insert(0, new JsonObject { ["Value"] = 9 });
+            Telefono.Arrancar();
+            Assert.IsType<Registro2Page>(Pantalla.Visible);
+
+            tipos.RemoveAt(0);
+            Telefono.Arrancar();
+            Llenar("Pedro Perez", "345678", "pedro.perez@correo.example");
+            Assert.IsType<CodigoPage>(Pantalla.Visible);
+        }
+
+        [Fact]
         public void ElInicioSinNombrePideElRegistro()
         {
             Entorno.Instalar();
@@ -81,6 +97,8 @@ namespace DORDAVIO.Tests
 
             Llenar("Marta Diaz", "", "marta.diaz@correo.example", "Iniciar sesión");
             Assert.Contains("La póliza no puede estar vacío.", Pantalla.Alertas.Last());
+            Llenar("Marta Diaz", "345-678", "marta.diaz@correo.example", "Iniciar sesión");
+            Assert.IsType<RegistroPage>(Pantalla.Visible);
             Llenar("Marta Diaz", "345678", "marta.diaz@correo.example", "Iniciar sesión");
             Assert.IsType<CodigoPage>(Pantalla.Visible);
             Assert.NotNull(Entorno.Servidor.Estado.UsuarioPorEmail("marta.diaz@correo.example"));
