@@ -631,9 +631,10 @@ namespace DORDAVIO.ViewModel
                 noticiasfinales.Add(noticia);
             }
             // When nothing is active the method returns early without updating the stored sync
-            // date or TotalNoticiasSinLeer.
+            // date; TotalNoticiasSinLeer is counted again, since items may have been deleted.
             if (!noticiasfinales.Any())
             {
+                TotalNoticiasSinLeer = dataBaseService.GetNoticiasToCount().Count().ToString();
                 IsRunning = false;
                 return;
             }
