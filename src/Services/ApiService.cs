@@ -479,7 +479,7 @@ namespace DORDAVIO.Services
 
                         var ArrayFavorites = ListaNicFavoritos.ToArray();
                         var ArrayDatosEnergy = LstDatosEnergyResponse.ToArray();
-                        for (int i = 0; i < ArrayFavorites.Count(); i++)
+                        for (int i = 0; i < ArrayFavorites.Count() && i < ArrayDatosEnergy.Length; i++)
                         {
                             ArrayFavorites[i].Circuito = ArrayDatosEnergy[i].circuito;
                             ArrayFavorites[i].Alias = ArrayDatosEnergy[i].alias;

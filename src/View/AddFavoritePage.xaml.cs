@@ -48,8 +48,7 @@ namespace DORDAVIO.View
                     Nic = eNic.Text,
                     SuscribePoliza = false,
                 };
-                // The alias is sent in a second call after the add, whatever the add returned, so
-                // EditFavoriteNic also runs when AddFavoriteNic reported an error.
+                // The alias is sent in a second call, only when the add succeeded.
                 var resp = await apiService.AddFavoriteNic(f);
 
                 EditAliasRequest r = new EditAliasRequest
@@ -59,7 +58,10 @@ namespace DORDAVIO.View
                     alias = eAlias.Text
                 };
 
-                await apiService.EditFavoriteNic(r);
+                if (!resp.Error)
+                {
+                    await apiService.EditFavoriteNic(r);
+                }
 
                 if (resp.Error)
                 {

@@ -82,7 +82,7 @@ namespace DORDAVIO.View
 
         private void eAlias_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var text = e.NewTextValue;
+            var text = e.NewTextValue ?? string.Empty;
 
             text = text.ToUpper();
 

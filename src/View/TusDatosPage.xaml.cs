@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DORDAVIO.Interfaces;
 using DORDAVIO.Model;
 using DORDAVIO.Services;
@@ -62,7 +63,7 @@ namespace DORDAVIO.View
                 {
                     await messagingService.ShowMessage("Error", "La lista no tiene pólizas.");
                 }
-                else if (TusDatosvm.ListaNicFavoritos.Count == 1)
+                else if (TusDatosvm.ListaNicFavoritos.Count == 1 || TusDatosvm.ListaNicFavoritos.Count > 1 && TusDatosvm.ListaNicFavoritos.All(f => f.Seleccionado))
                 {
                     await messagingService.ShowMessage("Error", "No puede eliminar todos sus favoritos, debe conservar al menos uno de ellos.");
                 }

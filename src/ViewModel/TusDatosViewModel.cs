@@ -395,9 +395,14 @@ namespace DORDAVIO.ViewModel
         /// </summary>
         async void Deletefavorite()
         {
-            // Only a list of exactly one is refused; selecting every item in a longer list still
-            // reaches the delete call.
-            if (ListaNicFavoritos.Count == 1)
+            if (ListaNicFavoritos == null)
+            {
+                await messagingService.ShowMessage("Error", "La lista no tiene pólizas.");
+                return;
+            }
+
+            // A list of exactly one is refused, and so is selecting every item of a longer list.
+            if (ListaNicFavoritos.Count == 1 || ListaNicFavoritos.Count > 1 && ListaNicFavoritos.All(f => f.Seleccionado))
             {
                 await messagingService.ShowMessage("Error", "No puede eliminar todos sus favoritos, debe conservar al menos uno de ellos.");
                 return;
@@ -456,10 +461,16 @@ namespace DORDAVIO.ViewModel
         /// <summary>
         /// The command parameter is expected to be the ResponseFavorites item itself, despite the
         /// parameter name; the cast throws otherwise. It is marked selected so the delete call
-        /// treats it like a checked item.
+        /// treats it like a checked item. The last favourite is kept.
         /// </summary>
         async void TapCancelFavorite(object Alias)
         {
+            if (ListaNicFavoritos.Count == 1)
+            {
+                await messagingService.ShowMessage("Error", "No puede eliminar todos sus favoritos, debe conservar al menos uno de ellos.");
+                return;
+            }
+
             var respuesta = await messagingService.ShowAllMessage("Confirmación", "¿Desea eliminar favorito seleccionado?", "Si", "No");
             if (respuesta)
             {

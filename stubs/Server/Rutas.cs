@@ -91,7 +91,7 @@ namespace Server
             Post(M + "/NicFavorito/GetSuscripciones", p => Favoritos(e.Usuario(p.Q("idUsuarioDnn"), null)));
             Post(POL + "/Get", p => new
             {
-                Table1 = p.Cuerpo.AsArray().Select(x => new
+                Table1 = p.Cuerpo.AsArray().Where(x => e.Cuenta(x.S("poliza")) != null).Select(x => new
                 {
                     poliza = x.S("poliza"),
                     circuito = e.Cuenta(x.S("poliza"))?.circuito,

@@ -30,12 +30,23 @@ namespace DORDAVIO.Tests
         }
 
         [Fact]
+        public void PolizaSinDatosDeEnergiaSigueEnLaLista()
+        {
+            AbrirTuInformacion(() => Entorno.Servidor.Estado.cuentas.RemoveAll(c => c.nic == "234567"));
+
+            Assert.Contains("CASA | 123456", Pantalla.Texto());
+            Assert.Contains("LOCAL | 234567", Pantalla.Texto());
+        }
+
+        [Fact]
         public void SinConexionLosDatosGuardadosYElAviso()
         {
             AbrirTuInformacion(() => CrossConnectivity.Current.IsConnected = false);
 
             Assert.Contains("Ana  Maria Ruiz\n3001234567\nana.ruiz@correo.example", Pantalla.Texto());
             Assert.Contains("Verifique su conexión a internet.", Telefono.Avisos);
+            Telefono.Ejecutar(() => ((TusDatosPage)Pantalla.Visible).TusDatosvm.DeleteFavoriteCommand.Execute(null));
+            Assert.Equal("Error: La lista no tiene pólizas. [Aceptar]", Pantalla.Alertas.Last());
         }
 
         [Fact]
@@ -86,16 +97,36 @@ namespace DORDAVIO.Tests
         public void AliasVacioYLaUltimaPolizaSeRechazan()
         {
             AbrirTuInformacion(() => Ana.favoritos.RemoveAt(1));
+            var vm = ((TusDatosPage)Pantalla.Visible).TusDatosvm;
             Pantalla.Tocar("EditAlias", 0);
             Pantalla.Escribir("Alias", " ");
             Pantalla.Tocar("Aceptar");
             Pantalla.Tocar("Cancelar");
             Pantalla.Tocar("switchSeleccion", 0);
             Pantalla.Tocar("trash");
+            Pantalla.Respuestas.Enqueue("Si");
+            Telefono.Ejecutar(() => vm.TapCancelFavoriteCommand.Execute(vm.ListaNicFavoritos[0]));
 
-            Assert.Equal(new[] { "Error: El Alias no puede estar vacío [Aceptar]", "Error: No puede eliminar todos sus favoritos, debe conservar al menos uno de ellos. [Aceptar]" },
+            var ultima = "Error: No puede eliminar todos sus favoritos, debe conservar al menos uno de ellos. [Aceptar]";
+            Assert.Equal(new[] { "Error: El Alias no puede estar vacío [Aceptar]", ultima, ultima },
                 Pantalla.Alertas.Where(a => a.StartsWith("Error")));
             Assert.Equal(new[] { "123456:CASA" }, Ana.favoritos.Select(f => f.nic + ":" + f.alias));
+        }
+
+        [Fact]
+        public void TodasLasPolizasSeleccionadasSeRechazan()
+        {
+            AbrirTuInformacion();
+            var vm = ((TusDatosPage)Pantalla.Visible).TusDatosvm;
+            Pantalla.Tocar("switchSeleccion", 0);
+            Pantalla.Tocar("switchSeleccion", 1);
+            Pantalla.Respuestas.Enqueue("Si");
+            Pantalla.Tocar("trash");
+            Pantalla.Respuestas.Enqueue("Si");
+            Telefono.Ejecutar(() => vm.DeleteFavoriteCommand.Execute(null));
+
+            Assert.Equal(2, Pantalla.Alertas.Count(a => a.StartsWith("Error: No puede eliminar todos sus favoritos")));
+            Assert.Equal(2, Ana.favoritos.Count);
         }
 
         [Fact]
@@ -104,6 +135,8 @@ namespace DORDAVIO.Tests
             AbrirTuInformacion();
             var pagina = (TusDatosPage)Pantalla.Visible;
             Telefono.Ejecutar(() => pagina.OnFavoriteEditTapped(null, new TappedEventArgs(pagina.TusDatosvm.ListaNicFavoritos[0])));
+            Pantalla.Escribir("eAlias", "casa principal");
+            Assert.Contains("[eAlias «Alias»: ]", Pantalla.Texto());
             Pantalla.Escribir("eAlias", "casita");
             Pantalla.Tocar("Aceptar");
 
