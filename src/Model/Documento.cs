@@ -27,9 +27,7 @@ namespace DORDAVIO.Model
             }
             set
             {
-                // This setter assigns the property itself, so any assignment recurses until stack
-                // overflow.
-                ValorString = value;
+                // The text always comes from Valor, so an assigned text is not kept.
             }
         }
         public string NIC { get; set; }
@@ -43,7 +41,7 @@ namespace DORDAVIO.Model
             }
             set
             {
-                VenceString = value;
+                // The text always comes from Vence, so an assigned text is not kept.
             }
         }
         public string Consumo { get; set; }

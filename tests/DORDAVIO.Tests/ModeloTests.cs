@@ -1,5 +1,6 @@
 using System;
 using DORDAVIO.Model;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace DORDAVIO.Tests
@@ -14,6 +15,11 @@ namespace DORDAVIO.Tests
             Assert.Equal("$ 15.000,00", documento.ValorString);
             Assert.Equal("03-05-2026", documento.VenceString);
             Assert.Equal("", new Documento().VenceString);
+
+            // A row that carries the texts too maps onto the model; they still come from Valor and Vence.
+            documento = JsonConvert.DeserializeObject<Documento>("{\"Valor\": 15000, \"ValorString\": \"15000\", \"Vence\": \"2026-03-05T00:00:00\", \"VenceString\": \"2026-03-05\"}");
+            Assert.Equal("$ 15.000,00", documento.ValorString);
+            Assert.Equal("03-05-2026", documento.VenceString);
         }
     }
 }
