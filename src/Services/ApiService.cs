@@ -1409,7 +1409,7 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostMitevik);
                     httpClient.Timeout = new TimeSpan(0, 0, 30);
-                    httpClient.MaxResponseContentBufferSize = long.MaxValue;
+                    httpClient.MaxResponseContentBufferSize = int.MaxValue;
                     string url = string.Empty;
 
                     url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameJalvetecOficinaVirtualCommons + AppConfiguration.PDF_GETVOLANTEPAGO + "?id=" + documento.NumeroFactura + "&tipoDocumento=" + documento.TipoDocumento + "&ind_Representacion=true";
@@ -1444,7 +1444,7 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostMitevik);
                     httpClient.Timeout = new TimeSpan(0, 0, 30);
-                    httpClient.MaxResponseContentBufferSize = long.MaxValue;
+                    httpClient.MaxResponseContentBufferSize = int.MaxValue;
                     string url = string.Empty;
 
                     url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameJalvetecOficinaVirtualCommons + AppConfiguration.PDF_GETRECIBOCAJA + "?id=" + documento.cd_NumeroReciboCaja;

@@ -68,7 +68,7 @@ namespace DORDAVIO.View
                 bool itAdded = false;
                 bool vale = true;
                 int favCount = App.ListaFavoritos.Count;
-                int switchCount = SeleccionarPolizaVM.Polizas.Where(x => x.Seleccionado = true).Count();
+                int switchCount = SeleccionarPolizaVM.Polizas.Where(x => x.Seleccionado == true).Count();
                 // When counts match, the whole shown collection becomes ListaFavoritos2 and the
                 // label becomes "(Todas)".
                 if (favCount == switchCount)
@@ -153,8 +153,10 @@ namespace DORDAVIO.View
                         itAdded = false;
                     }
                 }
-                // In this path the parent's page number is left unchanged before the refresh.
+                // The filter changed, so the invoice list restarts from page one before
+                // refreshing.
                 App.Polizas = polizasS;
+                LFVMPadre.Pagina = 1;
                 LFVMPadre.Refrescar();
 
                 await PopupNavigation.Instance.PopAsync();

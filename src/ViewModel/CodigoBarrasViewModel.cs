@@ -15,10 +15,9 @@ namespace DORDAVIO.ViewModel
             {
                 // Renders the code at 300 by 130; with an empty or null code the image source
                 // stays null and nothing is shown.
-                var image = barcodeService.ConvertImageStream(codigo.cd_CodigoBarras, 300, 130);
 
-                // The lambda returns the same stream object each time the image source is loaded.
-                BarcodeImageSource = ImageSource.FromStream(() => image);
+                // The lambda renders a new stream each time the image source is loaded.
+                BarcodeImageSource = ImageSource.FromStream(() => barcodeService.ConvertImageStream(codigo.cd_CodigoBarras, 300, 130));
             }
         }
     }

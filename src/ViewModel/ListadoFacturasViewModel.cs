@@ -681,8 +681,7 @@ namespace DORDAVIO.ViewModel
 
         /// <summary>
         /// Unlike the other loaders, this reads EstadoDocumento.Value without a null check, so a
-        /// state must already be selected. It also does not check connectivity, and it does not
-        /// filter out AV documents.
+        /// state must already be selected. It also does not check connectivity.
         /// </summary>
         public async void FiltrarFacturasEstado()
         {
@@ -737,7 +736,9 @@ namespace DORDAVIO.ViewModel
                             break;
                         }
                     }
-                    Facturas.Add(doc);
+                    //Si no es una cuenta AV la muestro en listado
+                    if (doc.TipoDocumento != "AV")
+                        Facturas.Add(doc);
 
                 }
             }
@@ -1008,9 +1009,8 @@ namespace DORDAVIO.ViewModel
             string[] res = Facturas.Where(f => f.Seleccionado == true && f.TipoDocumento == "CA")
             .Select(f => f.NumeroFactura).ToArray();
 
-            // The confirmation is shown even when no CA row is selected. In that case, no call is
-            // made, and the success alert and refresh still follow.
-            if (await messagingService.ShowAllMessage("Eliminar cuentas agrupadas", "¿Esta seguro que desea eliminar las cuentas agrupadas seleccionadas?", "Si", "No"))
+            // Without a selected CA row nothing is asked, removed or reloaded.
+            if (res.Length > 0 && await messagingService.ShowAllMessage("Eliminar cuentas agrupadas", "¿Esta seguro que desea eliminar las cuentas agrupadas seleccionadas?", "Si", "No"))
             {
 
                 // The accounts are removed one request at a time, in list order. A failure partway

@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Threading;
 using DORDAVIO.Interfaces;
 using DORDAVIO.Model;
+using DORDAVIO.Services;
 using DORDAVIO.View;
 using Movil;
 using Plugin.Connectivity;
@@ -82,6 +83,16 @@ namespace DORDAVIO.Tests
         }
 
         [Fact]
+        public void FiltrarPorEstadoNoMuestraCuentasAV()
+        {
+            AbrirMisFacturas();
+            Servidor.facturas.Add(new Server.Factura { TipoDocumento = "AV", Estado = "POR_PAGAR", NumeroFactura = "900109", NIC = "123456", Vence = new DateTime(2027, 1, 20) });
+            Telefono.Ejecutar(((ListadoFacturas)Pantalla.Visible).ListadoFacturasVM.FiltrarFacturasEstado);
+            Assert.DoesNotContain("900109", Numeros());
+            Assert.Contains("900101", Numeros());
+        }
+
+        [Fact]
         public void SinPolizaElegidaSinCoincidenciasOSinConexionSuMensaje()
         {
             AbrirMisFacturas();
@@ -142,6 +153,13 @@ namespace DORDAVIO.Tests
             var pdf = new HttpClient().GetByteArrayAsync(Entorno.Servidor.Url + "DesktopModules/Gateway.Commons/API/Pdf/Get?id=900101").Result;
             Assert.EndsWith("900101.pdf", Telefono.Abiertos.Single());
             Assert.Equal(pdf, File.ReadAllBytes(Telefono.Abiertos.Single()));
+
+            // The cash receipt and the payment slip are downloaded the same way.
+            Telefono.Ejecutar(() => ((ListadoFacturas)Pantalla.Visible).ListadoFacturasVM.DescargarReciboCajaCommand.Execute(new Documento { NumeroFactura = "900104", cd_NumeroReciboCaja = "RC880104" }));
+            Assert.EndsWith("RCA900104.pdf", Telefono.Abiertos.Last());
+            Assert.Equal(new HttpClient().GetByteArrayAsync(Entorno.Servidor.Url + "DesktopModules/Gateway.Commons/API/Pdf/GetReciboCaja?id=RC880104").Result, File.ReadAllBytes(Telefono.Abiertos.Last()));
+            Assert.Equal(new HttpClient().GetByteArrayAsync(Entorno.Servidor.Url + "DesktopModules/Gateway.Commons/API/Pdf/GetVolantePagoCBView?id=900101").Result,
+                new ApiService().DescargarVolantePago(new Documento { NumeroFactura = "900101", TipoDocumento = "FV" }).Result);
         }
 
         [Fact]
@@ -150,11 +168,15 @@ namespace DORDAVIO.Tests
             AbrirMisFacturas();
             TocarEn("Codigo_Barra.png", "900101");
             var imagen = (Image)Assert.IsType<CodigoBarrasPage>(Pantalla.Visible).Content;
-            var mostrada = new MemoryStream();
-            ((StreamImageSource)imagen.Source).Stream(CancellationToken.None).Result.CopyTo(mostrada);
             var esperada = new MemoryStream();
             DependencyService.Get<IBarcodeService>().ConvertImageStream(Servidor.Factura("900101").cd_CodigoBarras, 300, 130).CopyTo(esperada);
-            Assert.Equal(esperada.ToArray(), mostrada.ToArray());
+            // Loaded again (the page reappears), the image is the same.
+            for (int vez = 0; vez < 2; vez++)
+            {
+                var mostrada = new MemoryStream();
+                ((StreamImageSource)imagen.Source).Stream(CancellationToken.None).Result.CopyTo(mostrada);
+                Assert.Equal(esperada.ToArray(), mostrada.ToArray());
+            }
 
             Pantalla.Atras();
             TocarEn("Codigo_Barra.png", "900202");
