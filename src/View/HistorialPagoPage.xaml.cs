@@ -46,7 +46,7 @@ public partial class HistorialPagoPage : global::Xamarin.Forms.ContentPage {
             {
                 EstadoTransaccion select = ((Picker)sender).SelectedItem as EstadoTransaccion;
                 if (select == null) return;
-                hpvm.EstadoTransaccionFilter = select.Value;
+                hpvm.EstadoTransaccionFilter = select.Key;
                 hpvm.GetHistorial();
             }
         }

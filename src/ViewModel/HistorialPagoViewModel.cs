@@ -449,10 +449,11 @@ namespace DORDAVIO.ViewModel
                 ch = new ConsultaHistorial();
             }
             // Every request carries the same configured credential and contract; only user, bank,
-            // dates and page come from the screen state.
+            // transaction state, dates and page come from the screen state.
             ch.PassPOL = AppConfiguration.PASS_POL;
             ch.cd_Banco = BancoFilter;
             ch.cd_Contrato = AppConfiguration.CONTRATO_JALVETEC;
+            ch.cd_EstadoTransaccion = EstadoTransaccionFilter;
             ch.cd_Usuario = App.CorreoElectronico;
             ch.dt_Final = FechaFinal;
             ch.dt_Inicial = FechaInicial;

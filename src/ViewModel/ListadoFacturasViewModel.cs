@@ -823,8 +823,8 @@ namespace DORDAVIO.ViewModel
         /// </summary>
         public async void Pagar(Documento documento)
         {
-            // Every exception in this block is swallowed, including parse, network and navigation
-            // failures. The only visible effect is that IsRunning is cleared after the try block.
+            // Any exception in this block, a parse, network or navigation failure, gives the same
+            // alert as a payment that could not start, and IsRunning is cleared after the try block.
             try
             {
                 DocumentoConAporte = documento;
@@ -865,6 +865,7 @@ namespace DORDAVIO.ViewModel
                 {
                     Apellido = infoUsuario.Apellido;
                 }
+                objetoPago.userInfo.Apellido = Apellido;
 
                 objetoPago.aporteVoluntario = App.AporteVoluntatio;
                 objetoPago.valorAporte = App.ValorAporte;
@@ -888,6 +889,7 @@ namespace DORDAVIO.ViewModel
             }
             catch (Exception)
             {
+                DependencyService.Get<IMessage>().ShortAlert("Ocurrio un error al iniciar el pago de esta factura, por favor contacte a soporte.");
             }
 
             this.IsRunning = false;

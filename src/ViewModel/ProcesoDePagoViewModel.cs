@@ -161,14 +161,15 @@ namespace DORDAVIO.ViewModel
 
 
 
-            // IsRunning is cleared only on the success branch; after a failed start or an
-            // exception from IniciarPago the busy indicator stays on.
+            // IsRunning is cleared on both branches below.
             IsRunning = true;
             PagoRequest pagoRequest = new PagoRequest()
             {
                 Contrato = AppConfiguration.CONTRATO_JALVETEC,
                 Gateway = "PSE",
-                ReferenciaPago = this.pago.ReferenciaPago,
+                // Without a loaded payment (no path, or its loading failed) no reference is sent,
+                // and the start is refused below.
+                ReferenciaPago = this.pago?.ReferenciaPago,
                 datosAdicionales = new DatosAdicionales()
                 {
                     CodigoBancoSeleccionado = int.Parse(this.Banco.financialInstitutionCode),
@@ -190,6 +191,7 @@ namespace DORDAVIO.ViewModel
             }
             else
             {
+                IsRunning = false;
                 await this.messagingService.ShowMessage("Información", $"No se pudo crear la transacción, por favor intente más tarde o comuníquese con la empresa al la linea 116 o al correo electrónico cliente@servicios.example.");
                 return;
             }
@@ -203,8 +205,7 @@ namespace DORDAVIO.ViewModel
 
         /// <summary>
         /// Fills both pickers, then, when a payment path is given, fetches and flattens that
-        /// payment for binding. Every exception is swallowed, so a failure leaves the lists partly
-        /// filled and IsRunning true.
+        /// payment for binding. A failure leaves the lists partly filled and shows its error.
         /// </summary>
         public async void InicializarDatosAsync( string respuesta) 
         {
@@ -284,15 +285,14 @@ namespace DORDAVIO.ViewModel
                         IVAFormato = pago.DetallePago.DetallesConceptoPago.First().IVAFormato,
                         Concepto = pago.DetallePago.DetallesConceptoPago.First().Concepto
                     };
-
-                    // Reached only when a payment path was given; with an empty one the busy flag
-                    // is never cleared.
-                    IsRunning = false;
                 }
+
+                IsRunning = false;
             }
             catch (Exception ex)
             {
-
+                IsRunning = false;
+                await this.messagingService.ShowMessage("Error", ex.Message);
             }
         }
 

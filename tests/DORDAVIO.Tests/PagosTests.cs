@@ -62,6 +62,22 @@ namespace DORDAVIO.Tests
         }
 
         [Fact]
+        public void PagoSinApellidoEnElPerfilOSinPerfil()
+        {
+            MisFacturas();
+            // A profile without surname: the payment carries the surname the phone keeps.
+            Servidor.usuarios.Single(u => u.id == 101).nombre = "Ana";
+            var pago = Pagar("900101");
+            Assert.EndsWith("Maria Ruiz", pago.nombre);
+            Pantalla.Atras();
+
+            // The profile can't be fetched: no payment starts, and the person is told.
+            AppConfiguration.ApiHost = "http://127.0.0.1:1/";
+            Assert.Same(pago, Pagar("900102"));
+            Assert.Contains("Ocurrio un error al iniciar el pago de esta factura, por favor contacte a soporte.", Telefono.Avisos);
+        }
+
+        [Fact]
         public void AporteVoluntarioDesdeSuPopup()
         {
             MisFacturas();
@@ -108,12 +124,30 @@ namespace DORDAVIO.Tests
 
             Pantalla.Tocar("Iniciar pago");
             Assert.StartsWith("Información: No se pudo crear la transacción", Pantalla.Alertas.Last());
+            Assert.DoesNotContain("... cargando ...", Pantalla.Texto());
 
             Telefono.Ejecutar(() => App.Navigator.PushAsync(new ResumenDePagoPage(pago.referencia)));
             var resumen = Pantalla.Texto();
             Assert.Contains("APROBADA", resumen);
             Assert.Contains("BANCOLOMBIA", resumen);
             Assert.Contains("TR" + pago.referencia, resumen);
+        }
+
+        [Fact]
+        public void PagoPseSinPagoOConUnoDesconocido()
+        {
+            Entorno.Registrado();
+            Telefono.Ejecutar(() => new NavigationService().NavigateParameter("ProcesoDePagoPage", ""));
+            Assert.DoesNotContain("... cargando ...", Pantalla.Texto());
+            Pantalla.Elegir("Seleccione", "BANCOLOMBIA", 1);
+            Pantalla.Elegir("Seleccione", "Natural");
+            Pantalla.Tocar("Iniciar pago");
+            Assert.StartsWith("Información: No se pudo crear la transacción", Pantalla.Alertas.Last());
+
+            // A payment the server doesn't know: its loading error is shown.
+            Telefono.Ejecutar(() => new NavigationService().NavigateParameter("ProcesoDePagoPage", Entorno.Servidor.Url + "pasarela/pago/999/"));
+            Assert.StartsWith("Error: ", Pantalla.Alertas.Last());
+            Assert.DoesNotContain("... cargando ...", Pantalla.Texto());
         }
 
         [Fact]
@@ -149,6 +183,21 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("BANCO DAVIVIENDA");
             Pantalla.Tocar("BANCO POPULAR");
             Assert.Contains("No hay registros para mostrar.", Pantalla.Texto());
+        }
+
+        [Fact]
+        public void HistorialDePagosPorEstado()
+        {
+            Entorno.Registrado();
+            Pantalla.Tocar("m_PagaTuFactura");
+            Pantalla.Tocar("Historial de pagos PSE");
+            // The state's code, as the state picker's handler sets it; then a refresh.
+            var historial = ((HistorialPagoPage)Pantalla.Visible).hpvm;
+            Telefono.Ejecutar(() => { historial.EstadoTransaccionFilter = "50"; historial.RefreshListCommand.Execute(null); });
+            var texto = Pantalla.Texto();
+            Assert.Contains("TR70003", texto);
+            Assert.DoesNotContain("TR70001", texto);
+            Assert.DoesNotContain("TR70002", texto);
         }
     }
 }
