@@ -681,8 +681,7 @@ namespace DORDAVIO.ViewModel
 
         /// <summary>
         /// Unlike the other loaders, this reads EstadoDocumento.Value without a null check, so a
-        /// state must already be selected. It also does not check connectivity, and it does not
-        /// filter out AV documents.
+        /// state must already be selected. It also does not check connectivity.
         /// </summary>
         public async void FiltrarFacturasEstado()
         {
@@ -737,7 +736,9 @@ namespace DORDAVIO.ViewModel
                             break;
                         }
                     }
-                    Facturas.Add(doc);
+                    //Si no es una cuenta AV la muestro en listado
+                    if (doc.TipoDocumento != "AV")
+                        Facturas.Add(doc);
 
                 }
             }
@@ -822,8 +823,8 @@ namespace DORDAVIO.ViewModel
         /// </summary>
         public async void Pagar(Documento documento)
         {
-            // Every exception in this block is swallowed, including parse, network and navigation
-            // failures. The only visible effect is that IsRunning is cleared after the try block.
+            // Any exception in this block, a parse, network or navigation failure, gives the same
+            // alert as a payment that could not start, and IsRunning is cleared after the try block.
             try
             {
                 DocumentoConAporte = documento;
@@ -864,6 +865,7 @@ namespace DORDAVIO.ViewModel
                 {
                     Apellido = infoUsuario.Apellido;
                 }
+                objetoPago.userInfo.Apellido = Apellido;
 
                 objetoPago.aporteVoluntario = App.AporteVoluntatio;
                 objetoPago.valorAporte = App.ValorAporte;
@@ -887,6 +889,7 @@ namespace DORDAVIO.ViewModel
             }
             catch (Exception)
             {
+                DependencyService.Get<IMessage>().ShortAlert("Ocurrio un error al iniciar el pago de esta factura, por favor contacte a soporte.");
             }
 
             this.IsRunning = false;
@@ -1008,9 +1011,8 @@ namespace DORDAVIO.ViewModel
             string[] res = Facturas.Where(f => f.Seleccionado == true && f.TipoDocumento == "CA")
             .Select(f => f.NumeroFactura).ToArray();
 
-            // The confirmation is shown even when no CA row is selected. In that case, no call is
-            // made, and the success alert and refresh still follow.
-            if (await messagingService.ShowAllMessage("Eliminar cuentas agrupadas", "¿Esta seguro que desea eliminar las cuentas agrupadas seleccionadas?", "Si", "No"))
+            // Without a selected CA row nothing is asked, removed or reloaded.
+            if (res.Length > 0 && await messagingService.ShowAllMessage("Eliminar cuentas agrupadas", "¿Esta seguro que desea eliminar las cuentas agrupadas seleccionadas?", "Si", "No"))
             {
 
                 // The accounts are removed one request at a time, in list order. A failure partway
