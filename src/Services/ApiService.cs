@@ -381,7 +381,7 @@ namespace DORDAVIO.Services
                 using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostSyriVia);
-                    string url2 = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameJalvetecGatewayAppMobileExterno + AppConfiguration.SEND_EMAIL_COD_VERIFICACION + "?email=" + correo + "&codigoVerificacion=" + codigo;
+                    string url2 = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameJalvetecGatewayAppMobileExterno + AppConfiguration.SEND_EMAIL_COD_VERIFICACION + "?email=" + Uri.EscapeDataString(correo) + "&codigoVerificacion=" + codigo;
 
                     HttpResponseMessage response = new HttpResponseMessage();
                     StringContent stringcontent = new StringContent(String.Empty, Encoding.UTF8, "application/json");
@@ -428,7 +428,7 @@ namespace DORDAVIO.Services
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHost);
-                    string url = AppConfiguration.ApiHost + AppConfiguration.AppNameJalvetecMantenimiento + "/NicFavorito/GetNicList?email=" + email + "&idUsuarioDnn=" + idusuarioDnn;
+                    string url = AppConfiguration.ApiHost + AppConfiguration.AppNameJalvetecMantenimiento + "/NicFavorito/GetNicList?email=" + Uri.EscapeDataString(email) + "&idUsuarioDnn=" + idusuarioDnn;
 
                     HttpResponseMessage response = new HttpResponseMessage();
                     response = await httpClient.PostAsync(url, null);
@@ -518,7 +518,7 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHost);
                     string url = AppConfiguration.AppNameJalvetecMantenimiento + "/NicFavorito/AgregarNicFavorito" +
-                                    "?email=" + favorite.CorreoElectronico +
+                                    "?email=" + Uri.EscapeDataString(favorite.CorreoElectronico) +
                                     "&nic=" + favorite.Nic +
                                     "&suscribirPoliza=" + (favorite.SuscribePoliza == true ? "true" : "false") +
                                     "&idUsuarioDnn=" + favorite.IdUsuarioDnn;
@@ -623,7 +623,7 @@ namespace DORDAVIO.Services
                     if (item.Seleccionado == true)
                     {
                         var url = AppConfiguration.ApiHost + AppConfiguration.AppNameJalvetecMantenimiento + "/NicFavorito/BorrarNicFavoritos"
-                                + "?email=" + App.CorreoElectronico
+                                + "?email=" + Uri.EscapeDataString(App.CorreoElectronico)
                                 + "&idUsuarioDnn=" + App.IdUsuarioDnn;
                         httpClient.BaseAddress = new Uri(url);
 
@@ -708,7 +708,7 @@ namespace DORDAVIO.Services
                 using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHostMitevik);
-                    string url = AppConfiguration.ApiHostMitevik + "DesktopModules/Gateway.Maestro.MantProgramado/API/NicFavorito/ValidarNic?nic=" + nic + "&email=" + email;
+                    string url = AppConfiguration.ApiHostMitevik + "DesktopModules/Gateway.Maestro.MantProgramado/API/NicFavorito/ValidarNic?nic=" + nic + "&email=" + Uri.EscapeDataString(email);
 
                     HttpResponseMessage response = await httpClient.GetAsync(url);
 
@@ -2238,7 +2238,7 @@ namespace DORDAVIO.Services
             {
 
                 string url = AppConfiguration.ApiHostMitevik + AppConfiguration.AppNameMitevikGetReporteDanos + AppConfiguration.GET_REPORTE_DANO
-                    + "?cdEmail=" + correo
+                    + "?cdEmail=" + Uri.EscapeDataString(correo)
                     + "&pageIndex=" + Pagina
                     + "&pageSize=" + Registros;
 
@@ -2464,7 +2464,7 @@ namespace DORDAVIO.Services
             using (HttpClient httpClient = new HttpClient())
             {
                 string url = AppConfiguration.ApiHost + AppConfiguration.AppNameJalvetecMantenimiento + AppConfiguration.INFORMACION_USUARIO
-                        + "?email=" + correoElectronico;
+                        + "?email=" + Uri.EscapeDataString(correoElectronico);
 
                 httpClient.BaseAddress = new Uri(AppConfiguration.ApiHost + AppConfiguration.AppName);
                 var stringcontent = new StringContent(JsonConvert.SerializeObject(correoElectronico), Encoding.UTF8, "application/json");

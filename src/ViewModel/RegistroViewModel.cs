@@ -203,8 +203,8 @@ namespace DORDAVIO.ViewModel
                 if (App.IdUsuarioDnn <= 0)
                 {
                     App.IdUsuarioDnn = await apiService.GetUsuarioDnn(UsuarioLocal.CorreoElectronico);
-                    UsuarioLocal.IdUsuarioDnn = App.IdUsuarioDnn;
                 }
+                UsuarioLocal.IdUsuarioDnn = App.IdUsuarioDnn;
                 // The user is saved locally and copied into App before the registration call, so
                 // these values remain even if registration fails.
                 ValidateRegisteredUserData(UsuarioLocal);
