@@ -32,11 +32,19 @@ namespace DORDAVIO.View
         }
 
 		public async void ComoLlegarClicked (object sender, EventArgs e) {
-            var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
-            // Convert.ToString uses the current culture, so in locales with a decimal comma a
-            // latitude of -12,0464 would read as an extra coordinate; replacing ',' with '.' keeps
-            // each point as "lat,lng". Timeout is 5 seconds.
-            Device.OpenUri(new Uri("http://maps.google.com/maps?saddr=" + Convert.ToString(position.Latitude).Replace(',', '.') + "," + Convert.ToString(position.Longitude).Replace(',', '.') + "&daddr=" + Convert.ToString(CusPin.Position.Latitude).Replace(',', '.') + "," + Convert.ToString(CusPin.Position.Longitude).Replace(',', '.') + "&directionsmode=transit"));
+            try
+            {
+                var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
+                // Convert.ToString uses the current culture, so in locales with a decimal comma a
+                // latitude of -12,0464 would read as an extra coordinate; replacing ',' with '.' keeps
+                // each point as "lat,lng". Timeout is 5 seconds.
+                Device.OpenUri(new Uri("http://maps.google.com/maps?saddr=" + Convert.ToString(position.Latitude).Replace(',', '.') + "," + Convert.ToString(position.Longitude).Replace(',', '.') + "&daddr=" + Convert.ToString(CusPin.Position.Latitude).Replace(',', '.') + "," + Convert.ToString(CusPin.Position.Longitude).Replace(',', '.') + "&directionsmode=transit"));
+            }
+            catch (Exception)
+            {
+                // No fix in time, GPS off or permission denied: no route, the location message.
+                await DisplayAlert("Servicios de ubicación de Google", "Al parecer su dispositivo presenta problemas para obtener la ubicación.", "Ok");
+            }
 		}
     }
 }

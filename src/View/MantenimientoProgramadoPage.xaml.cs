@@ -170,14 +170,14 @@ namespace DORDAVIO.View
             try
             {
                 var locator = Plugin.Geolocator.CrossGeolocator.Current;
-                // Waits up to 30 seconds for a fix; on timeout the map keeps its current region.
-                // Other exceptions are not caught here.
+                // Waits up to 30 seconds for a fix; on timeout or any other failure (GPS off,
+                // permission denied) the map keeps its current region.
                 var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(30));
 
                 var position2 = new Position(position.Latitude, position.Longitude);
                 MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position2.Latitude, position2.Longitude), Distance.FromMeters(500)));
             }
-            catch (TaskCanceledException)
+            catch (Exception)
             {
             }
         }

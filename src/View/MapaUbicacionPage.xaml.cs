@@ -36,15 +36,15 @@ namespace DORDAVIO.View
         {
             try
             {
-                // Waits up to 30 seconds for a fix; only a cancellation is caught, so other
-                // geolocator failures escape this async void handler.
+                // Waits up to 30 seconds for a fix; on timeout or any other failure (GPS off,
+                // permission denied) the map keeps its current region.
                 var ubicacion = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(30));
                 var position = new Position(ubicacion.Latitude, ubicacion.Longitude);
                 // Centres the map on the user with a 500 metre radius so a nearby point can be
                 // picked.
                 MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), new Distance(500)));
             }
-            catch (System.Threading.Tasks.TaskCanceledException)
+            catch (Exception)
             {
             }
         }

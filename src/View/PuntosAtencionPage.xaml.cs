@@ -135,15 +135,15 @@ namespace DORDAVIO.View
                PanelList.TranslationY = main.Height / 2;
             try
             {
-                // A 500 ms timeout keeps the page from waiting long for a fix. A timeout surfaces
-                // as TaskCanceledException, which is swallowed, so the map keeps its current
-                // region.
+                // A 500 ms timeout keeps the page from waiting long for a fix. A timeout or any
+                // other failure (GPS off, permission denied) is swallowed, so the map keeps its
+                // current region.
                 var _position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(500));
                 var _resultPosition = new Position(_position.Latitude, _position.Longitude);
 
                 MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(_resultPosition.Latitude, _resultPosition.Longitude), Distance.FromMeters(500)));
             }
-            catch (TaskCanceledException)
+            catch (Exception)
             {
 
             }

@@ -143,8 +143,9 @@ namespace DORDAVIO.View
 
             try
             {
-                // A 500 ms timeout keeps the wait short; if it runs out, the TaskCanceledException
-                // below is swallowed and the map keeps its current region.
+                // A 500 ms timeout keeps the wait short; if it runs out or the lookup fails (GPS
+                // off, permission denied), the exception is swallowed and the map keeps its current
+                // region.
                 var puntoActual = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromMilliseconds(500));
                 var posicionConvertida = new Position(puntoActual.Latitude, puntoActual.Longitude);
 
@@ -153,7 +154,7 @@ namespace DORDAVIO.View
                     new Position(posicionConvertida.Latitude, posicionConvertida.Longitude), Distance.FromMeters(500)));
             }
 
-            catch (TaskCanceledException) { }
+            catch (Exception) { }
         }
 
         private void ListaDirecciones_ItemTapped(object sender, ItemTappedEventArgs e)

@@ -206,12 +206,13 @@ namespace DORDAVIO.ViewModel
                         IsOpenPushAsync = false;
                         mainViewModel.IsRunning = true;
                         // With no results the page is still pushed the first time, so the message
-                        // below appears over it.
+                        // below appears over it; the flag is then cleared so a later refresh with
+                        // results does not push it again.
                         var tarea = App.Navigator.PushAsync(mainViewModel.ManteProgPage);
                         mainViewModel.IsRunning = true;
                         await tarea;
                         mainViewModel.ManteProgPage = null;
-                        mainViewModel.IsRunning = true;
+                        mainViewModel.IsRunning = false;
                     }
                     await messagingService.ShowMessage("Suspensiones programadas ", "No hay suspensiones programadas en la zona.");
                     ListMantenimiento.Clear();
@@ -268,6 +269,7 @@ namespace DORDAVIO.ViewModel
             {
                 var prueba = e.Message;
                 await messagingService.ShowMessage("Error RefreshMapa", $"{e.Message}");
+                mainViewModel.IsRunning = false;
             }
         }
         #endregion

@@ -464,12 +464,17 @@ namespace DORDAVIO.ViewModel
         }
 
         public Command TapImageCommand => new Command(TrazarRuta);        
-        private void TrazarRuta(object coordenada)
+        private async void TrazarRuta(object coordenada)
         {
             CoordenadaResponse coordenadaResponse = (CoordenadaResponse)coordenada;
+            // Posicion is null if location was never obtained: no route, the location message.
+            if (this.Posicion == null)
+            {
+                await this.messagingService.ShowMessage("Servicios de ubicación de Google", "Al parecer su dispositivo presenta problemas para obtener la ubicación.");
+                return;
+            }
             // Decimal commas are replaced with dots so coordinates in a comma-decimal culture
-            // still form a valid query, e.g. "4,61" becomes "4.61". Posicion is null if location
-            // was never obtained.
+            // still form a valid query, e.g. "4,61" becomes "4.61".
             Device.OpenUri(new Uri("http://maps.google.com/maps?saddr=" + Convert.ToString(this.Posicion.Latitude).Replace(',','.') + "," + Convert.ToString(this.Posicion.Longitude).Replace(',', '.') + "&daddr=" + coordenadaResponse.latitud.ToString().Replace(',', '.') + "," + coordenadaResponse.longitud.ToString().Replace(',', '.') + "&directionsmode=transit"));
 
         }

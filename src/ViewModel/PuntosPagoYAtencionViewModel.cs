@@ -429,9 +429,15 @@ namespace DORDAVIO.ViewModel
         /// The coordinates are written with a dot as the decimal separator, because the text comes
         /// from the current culture. For example, 4,61 becomes 4.61 so the URL parses.
         /// </summary>
-        private void TrazarRuta(object coordenada)
+        private async void TrazarRuta(object coordenada)
         {
             var mapCoordenada = (CoordenadaResponse)coordenada;
+            // With no position from start-up there is no route, only the location message.
+            if (Posicion == null)
+            {
+                await messagingService.ShowMessage("Servicios de ubicación de Google", "Al parecer su dispositivo presenta problemas para obtener la ubicación.");
+                return;
+            }
             Device.OpenUri(new Uri("http://maps.google.com/maps?" + "saddr=" + Convert.ToString(Posicion.Latitude).Replace(',', '.') + "," + Convert.ToString(Posicion.Longitude).Replace(',', '.') + "&daddr=" + mapCoordenada.latitud.ToString().Replace(',', '.') + "," + mapCoordenada.longitud.ToString().Replace(',', '.') + "&directionsmode=transit"));
         }
 
@@ -450,6 +456,11 @@ namespace DORDAVIO.ViewModel
         private async void FiltrarPunto(object PuntodePagoResource)
         {
             await PopupNavigation.Instance.PopAsync(true);
+            // Without points (the start-up location lookup failed) there is nothing to redraw.
+            if (ListaCoordenadas == null)
+            {
+                return;
+            }
             var puntosAFiltrar = PuntoPagoResources.ToList();
             RedrawPinsOnMap(CurrentMapa, puntosAFiltrar);
         }

@@ -267,10 +267,12 @@ namespace Movil
             return e ?? throw new InvalidOperationException($"No se ve «{cual}» en la pantalla:\n{Texto()}");
         }
 
-        public static void Tocar(string cual, int n = 0)
+        // luego: what else happens on the phone at once, before the app goes on (the person turns
+        // location off as a page opens).
+        public static void Tocar(string cual, int n = 0, Action luego = null)
         {
             var e = Buscar(cual, n);
-            Telefono.Ejecutar(() => Tocar(e));
+            Telefono.Ejecutar(() => { Tocar(e); luego?.Invoke(); });
         }
 
         static void Tocar(Element e)

@@ -6,6 +6,8 @@ using Movil;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Media;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 using Xunit;
 
 namespace DORDAVIO.Tests
@@ -85,6 +87,10 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("mitevikgps");
             Pantalla.Tocar("Guardar ubicación");
             Assert.Contains("Debe seleccionar una ubicación válida en el mapa.", Pantalla.Alertas.Last());
+            Pantalla.Atras();
+            // Location access turned off as the map opens: the map still opens.
+            Pantalla.Tocar("mitevikgps", 0, () => CrossPermissions.Current.Status[Permission.Location] = CrossPermissions.Current.Answers[Permission.Location] = PermissionStatus.Denied);
+            Assert.IsType<MapaUbicacionPage>(Pantalla.Visible);
             Pantalla.Atras();
             Telefono.GpsActivo = false;
             Pantalla.Tocar("mitevikgps");

@@ -12,11 +12,18 @@ using Xunit;
 namespace DORDAVIO.Tests
 {
     // Jobs 11 and 12: payment points and offices on the map (pins, icons, details, filter, no location,
-    // nothing near) and scheduled suspensions (map and list, GPS off, permission refused, nothing near).
+    // nothing near, location lost) and scheduled suspensions (map and list, GPS off, permission
+    // refused, location lost, nothing near).
     public class MapasTests
     {
         static void Ubicar(double latitud, double longitud) =>
             CrossGeolocator.Current.Position = new Position { Latitude = latitud, Longitude = longitud };
+
+        // The person turns the app's location access off (as a page opens: Pantalla.Tocar's luego).
+        static void QuitarUbicacion() =>
+            CrossPermissions.Current.Status[Permission.Location] = CrossPermissions.Current.Answers[Permission.Location] = PermissionStatus.Denied;
+
+        const string sinUbicacion = "Servicios de ubicación de Google: Al parecer su dispositivo presenta problemas para obtener la ubicación.";
 
         [Fact]
         public void PuntosDePagoYOficinasCercaEnElMapa()
@@ -55,6 +62,12 @@ namespace DORDAVIO.Tests
             Assert.DoesNotContain("Corresponsal", Pantalla.Texto());
             Pantalla.Tocar("Oficina Los Ejecutivos / Cartagena");
             Assert.Contains("AV Pedro de Heredia # 31-40\nL-V 8:00-16:00", Pantalla.Texto());
+
+            // No fix within the five seconds: the location message and no directions.
+            CrossGeolocator.Current.Position = null;
+            Pantalla.Tocar("¿CÓMO LLEGAR?");
+            Assert.StartsWith(sinUbicacion, Pantalla.Alertas.Single());
+            Assert.Single(Telefono.Enlaces);
         }
 
         [Fact]
@@ -81,6 +94,21 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("Puntos de pago");
             Telefono.Esperar(() => Pantalla.Alertas.Any());
             Assert.StartsWith("Puntos de pago y atención: No hay puntos de pago y atención en la zona.", Pantalla.Alertas.Single());
+
+            // Location access turned off as each map opens: the page stays, with the location
+            // message, and the filter has nothing to redraw.
+            Pantalla.Atras();
+            Pantalla.Tocar("Puntos de pago", 0, QuitarUbicacion);
+            Telefono.Esperar(() => Pantalla.Alertas.Count == 2);
+            Assert.StartsWith(sinUbicacion, Pantalla.Alertas.Last());
+            Pantalla.Tocar("Filtrar");
+            Pantalla.Tocar("Buscar");
+            Assert.IsType<PuntosPagoYAtencionPage>(Pantalla.Visible);
+            Pantalla.Atras();
+            CrossPermissions.Current.Status[Permission.Location] = PermissionStatus.Granted;
+            Pantalla.Tocar("Oficinas de atención", 0, QuitarUbicacion);
+            Assert.IsType<PuntosAtencionPage>(Pantalla.Visible);
+            Assert.StartsWith(sinUbicacion, Pantalla.Alertas.Last());
         }
 
         [Fact]
@@ -110,6 +138,12 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("m_SuspensionesProgramadas");
             Assert.IsType<GarmeRoMasterDetailPageDetail>(Pantalla.Visible);
             Assert.False(DORDAVIO.ViewModel.MainViewModel.GetInstance().IsRunning);
+
+            // Location turned off as the page opens: the page still shows the suspensions.
+            Telefono.GpsActivo = true;
+            Pantalla.Tocar("m_SuspensionesProgramadas", 0, QuitarUbicacion);
+            Assert.IsType<MantenimientoProgramadoPage>(Pantalla.Visible);
+            Assert.Contains("- Bocagrande, Castillogrande", Pantalla.Texto());
         }
 
         [Fact]
@@ -132,6 +166,13 @@ namespace DORDAVIO.Tests
             Telefono.Esperar(() => Pantalla.Alertas.Count == 2);
             Assert.IsType<MantenimientoProgramadoPage>(Pantalla.Visible);
             Assert.StartsWith("Suspensiones programadas : No hay suspensiones programadas en la zona.", Pantalla.Alertas.Last());
+
+            // One scheduled since then shows on "Buscar en esta área", on the same page.
+            Entorno.Servidor.Estado.mantenimientos.Add(new Server.Mantenimiento { latitud = 4.651, longitud = -74.061, sectores = "Chapinero", inicio = "08:00", fin = "12:00", dias = 1 });
+            Pantalla.Tocar("Buscar en esta área");
+            Assert.Equal(2, Pantalla.Alertas.Count);
+            Assert.Contains("- Chapinero", Pantalla.Texto());
+            Assert.Single(App.Navigator.Navigation.NavigationStack.OfType<MantenimientoProgramadoPage>());
         }
     }
 }
