@@ -363,8 +363,8 @@ namespace DORDAVIO.ViewModel
 
 
         /// <summary>
-        /// Sets Visible for every point of the given type, then rebuilds the pins from all visible
-        /// points except type "7", with the selected-position pin last.
+        /// Sets Visible for every point of the given type, then rebuilds the pins from the visible
+        /// type "7" points, as RefreshMapa does, with the selected-position pin last.
         /// </summary>
         public void RedrawPinsOnMap(CustomMap map, string puntoPago, bool ocultar)
         {
@@ -377,6 +377,8 @@ namespace DORDAVIO.ViewModel
                 }
             }
             map.Pins.Clear();
+            App.CustomPins = new List<CustomPin>();
+            map.CustomPins = new List<CustomPin>();
             ListPuntosPagosAtencion.Clear();
 
             // Reseteo lista
@@ -391,7 +393,7 @@ namespace DORDAVIO.ViewModel
             {
                 if (item.Visible)
                 {
-                    if (item.cd_PuntoPago != "7")
+                    if (item.cd_PuntoPago == "7")
                     {
                         var pin = new CustomPin
                         {
@@ -406,9 +408,8 @@ namespace DORDAVIO.ViewModel
 
 
                         pin.Clicked += Pin_ClickedAsync;
-                        // map.CustomPins is not cleared here, so each redraw appends duplicates of
-                        // the pins it already holds.
                         map.CustomPins.Add(pin);
+                        App.CustomPins.Add(pin);
 
                         map.Pins.Add(pin);
 
@@ -488,6 +489,8 @@ namespace DORDAVIO.ViewModel
         {
             try
             {
+                // Counted as a user refresh, so RefreshMapa clears the old pins.
+                this.contadorTaps++;
                 var position = new Position(this.Posicion.Latitude, this.Posicion.Longitude);
                
                     this.CurrentMapa.CurrentMapPosition = position;

@@ -348,6 +348,8 @@ namespace DORDAVIO.ViewModel
             }
             //Volver a dibujar pines
             map.Pins.Clear();
+            App.CustomPins = new List<CustomPin>();
+            map.CustomPins = new List<CustomPin>();
             ListPuntosPagosAtencion.Clear();
             // The list is rebuilt from every coordinate, copied, then cleared again, so in the end
             // it holds only the points that are drawn.
@@ -369,9 +371,8 @@ namespace DORDAVIO.ViewModel
                         EsPuntoPago = coordenada.cd_PuntoPago
                     };
                     pinPuntoPagoAtencion.Clicked += Pin_ClickedAsync;
-                    // map.CustomPins is added to here but never cleared, so each filter pass
-                    // appends more entries to it.
                     map.CustomPins.Add(pinPuntoPagoAtencion);
+                    App.CustomPins.Add(pinPuntoPagoAtencion);
                     map.Pins.Add(pinPuntoPagoAtencion);
                     ListPuntosPagosAtencion.Add(coordenada);
                 }
@@ -482,6 +483,8 @@ namespace DORDAVIO.ViewModel
         {
             try
             {
+                // Counted like a search, so RefreshMapa clears the old pins first.
+                contadorTaps++;
                 var posActual = new Position(Posicion.Latitude, Posicion.Longitude);
                 CurrentMapa.CurrentMapPosition = posActual;
                 await RefreshMapa(CurrentMapa, posActual);
