@@ -348,6 +348,8 @@ namespace DORDAVIO.ViewModel
             }
             //Volver a dibujar pines
             map.Pins.Clear();
+            App.CustomPins = new List<CustomPin>();
+            map.CustomPins = new List<CustomPin>();
             ListPuntosPagosAtencion.Clear();
             // The list is rebuilt from every coordinate, copied, then cleared again, so in the end
             // it holds only the points that are drawn.
@@ -369,9 +371,8 @@ namespace DORDAVIO.ViewModel
                         EsPuntoPago = coordenada.cd_PuntoPago
                     };
                     pinPuntoPagoAtencion.Clicked += Pin_ClickedAsync;
-                    // map.CustomPins is added to here but never cleared, so each filter pass
-                    // appends more entries to it.
                     map.CustomPins.Add(pinPuntoPagoAtencion);
+                    App.CustomPins.Add(pinPuntoPagoAtencion);
                     map.Pins.Add(pinPuntoPagoAtencion);
                     ListPuntosPagosAtencion.Add(coordenada);
                 }
@@ -429,9 +430,15 @@ namespace DORDAVIO.ViewModel
         /// The coordinates are written with a dot as the decimal separator, because the text comes
         /// from the current culture. For example, 4,61 becomes 4.61 so the URL parses.
         /// </summary>
-        private void TrazarRuta(object coordenada)
+        private async void TrazarRuta(object coordenada)
         {
             var mapCoordenada = (CoordenadaResponse)coordenada;
+            // With no position from start-up there is no route, only the location message.
+            if (Posicion == null)
+            {
+                await messagingService.ShowMessage("Servicios de ubicación de Google", "Al parecer su dispositivo presenta problemas para obtener la ubicación.");
+                return;
+            }
             Device.OpenUri(new Uri("http://maps.google.com/maps?" + "saddr=" + Convert.ToString(Posicion.Latitude).Replace(',', '.') + "," + Convert.ToString(Posicion.Longitude).Replace(',', '.') + "&daddr=" + mapCoordenada.latitud.ToString().Replace(',', '.') + "," + mapCoordenada.longitud.ToString().Replace(',', '.') + "&directionsmode=transit"));
         }
 
@@ -450,6 +457,11 @@ namespace DORDAVIO.ViewModel
         private async void FiltrarPunto(object PuntodePagoResource)
         {
             await PopupNavigation.Instance.PopAsync(true);
+            // Without points (the start-up location lookup failed) there is nothing to redraw.
+            if (ListaCoordenadas == null)
+            {
+                return;
+            }
             var puntosAFiltrar = PuntoPagoResources.ToList();
             RedrawPinsOnMap(CurrentMapa, puntosAFiltrar);
         }
@@ -471,6 +483,8 @@ namespace DORDAVIO.ViewModel
         {
             try
             {
+                // Counted like a search, so RefreshMapa clears the old pins first.
+                contadorTaps++;
                 var posActual = new Position(Posicion.Latitude, Posicion.Longitude);
                 CurrentMapa.CurrentMapPosition = posActual;
                 await RefreshMapa(CurrentMapa, posActual);
