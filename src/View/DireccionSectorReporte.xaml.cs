@@ -72,8 +72,7 @@ namespace DORDAVIO.View
             body.TranslationY = main.Height / 2;
             var locator = CrossGeolocator.Current;
             Plugin.Geolocator.Abstractions.Position position = new Plugin.Geolocator.Abstractions.Position();
-            // On iOS a location failure is caught and the map centres on a default Position. On
-            // other platforms the exception propagates.
+            // A location failure is caught and the map centres on a default Position.
             if(Device.RuntimePlatform == Device.iOS)
             {
                 try
@@ -86,7 +85,13 @@ namespace DORDAVIO.View
             }
             else
             {
-                position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(500));
+                try
+                {
+                    position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(500));
+                }catch(Exception ex)
+                {
+                    var mensaje = ex.Message;
+                }
             }
             var p = new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude);
             // Show a 500-metre radius around the position so nearby addresses are visible.

@@ -79,8 +79,7 @@ namespace DORDAVIO.View
             IGeolocator locator = CrossGeolocator.Current;
             Plugin.Geolocator.Abstractions.Position posicion = new Plugin.Geolocator.Abstractions.Position();
 
-            // On iOS a failed or timed-out fix is swallowed, so the map centres on a default
-            // Position. On other platforms the exception escapes this async void method.
+            // A failed or timed-out fix is swallowed, so the map centres on a default Position.
             if (Device.RuntimePlatform == "iOS")
             {
                 try
@@ -94,7 +93,13 @@ namespace DORDAVIO.View
             }
             else
             {
-                posicion = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
+                try
+                {
+                    posicion = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
+                }
+                catch (Exception)
+                {
+                }
             }
 
             var Posicion = new Xamarin.Forms.Maps.Position(posicion.Latitude, posicion.Longitude);

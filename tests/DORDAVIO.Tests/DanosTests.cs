@@ -160,6 +160,13 @@ namespace DORDAVIO.Tests
                 CrossPermissions.Current.Answers.Remove(Permission.Location);
                 CrossPermissions.Current.Status.Remove(Permission.Location);
             }
+
+            // No location fix comes: the address pages open all the same.
+            Pantalla.Tocar("ic_puntos_pago_atencion");
+            Assert.IsType<DireccionViviendaReporte>(Pantalla.Visible);
+            Telefono.Ejecutar(() => App.Navigator.PushAsync(new ReporteDanoSectorPor()));
+            Pantalla.Tocar("ic_puntos_pago_atencion");
+            Assert.IsType<DireccionSectorReporte>(Pantalla.Visible);
         }
     }
 }
