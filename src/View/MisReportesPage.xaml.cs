@@ -69,6 +69,8 @@ namespace DORDAVIO.View
 
         void PickerEstado_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
+            // A new state filter starts from page one.
+            MisReportesVM.Pagina = 1;
             MisReportesVM.FiltrarFacturasPoliza();
         }
     }

@@ -294,6 +294,7 @@ namespace DORDAVIO.ViewModel
                 NoExistenRegistros = false;
             }
 
+            controlarPaginacion();
             this.IsRunning = false;
         }
 
@@ -386,9 +387,9 @@ namespace DORDAVIO.ViewModel
 
             List<MiReporte> ListaFiltrada = new List<MiReporte>();
 
-            // Any Estado value other than these three, including the empty string set in the
-            // constructor, leaves ListaFiltrada empty, and the screen shows no records.
-            if (this.Estado == "Todos")
+            // No state chosen yet (the empty string set in the constructor) shows all, as the
+            // first load does; any other value than these leaves ListaFiltrada empty.
+            if (this.Estado == "Todos" || string.IsNullOrEmpty(this.Estado))
             {
                 ListaFiltrada = MisFacturasPoliza;
             }

@@ -91,18 +91,22 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("m_ReporteDanos");
             Pantalla.Tocar("Mis reportes");
 
-            Assert.Equal(5, Pantalla.Texto().Split('\n').Count(l => l.StartsWith("- ") && l.Contains("CL 90 # 1-0")));
-            Pantalla.Elegir("Filtrar estado", "Resuelto");
-            Ver("No hay registros para mostrar.");
-            Pantalla.Elegir("Filtrar estado", "Todos");
+            int Filas() => Pantalla.Texto().Split('\n').Count(l => l.StartsWith("- ") && l.Contains("CL 90 # 1-0"));
+            Assert.Equal(5, Filas());
             Pantalla.Tocar("nextpag");
             Ver("CL 90 #", false);
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129");
+            // A state filter starts again from page one.
+            Pantalla.Elegir("Filtrar estado", "No resuelto");
+            Assert.Equal(5, Filas());
             Pantalla.Elegir("Filtrar estado", "Resuelto");
+            Ver("No hay registros para mostrar.");
+            Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129", false);
             Pantalla.Elegir("Filtrar estado", "No resuelto");
+            Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40", false);
             Ver("CR 3 # 8-129");
         }
