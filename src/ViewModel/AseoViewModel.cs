@@ -376,8 +376,9 @@ namespace DORDAVIO.ViewModel
         {
             #region Cortar video
             // A trimmed video, when present, is copied in as paramVideo, so it supersedes the
-            // untrimmed recording, which becomes "Delete".
-            if (File.Exists(App.VIDEO_CORTADO))
+            // untrimmed recording, which becomes "Delete". A trim is used only while this report
+            // has a video of its own.
+            if (File.Exists(App.VIDEO_CORTADO) && LstFile.Any(x => x.Sw == paramVideo))
             {
                 string ruta = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, File.ReadAllBytes(App.VIDEO_CORTADO));
                 LstFileLogicaAdd(paramVideo, ruta);
@@ -582,9 +583,9 @@ namespace DORDAVIO.ViewModel
                 var path = file_.Path;
                 if (extImages.Contains(System.IO.Path.GetExtension(path).ToLower()))
                 {
+                    // The picked file is the user's own and stays where it is.
                     string rutaArchivo = CreateDirectoryAndFile(DirectoryName, file_.Path, File.ReadAllBytes(file_.Path));
                     LstFileLogicaAdd(paramFoto, rutaArchivo);
-                    DeleteFile(file_.Path);
                     FotoOk = "videoOk";
                     file_.Dispose();
                 }
@@ -683,9 +684,11 @@ namespace DORDAVIO.ViewModel
                 var path = file_.Path;
                 if (extVideos.Contains(System.IO.Path.GetExtension(path).ToLower()))
                 {
+                    // The picked file is the user's own and stays where it is; it replaces an
+                    // earlier trimmed recording.
                     string rutaArchivo = CreateDirectoryAndFile(DirectoryName, file_.Path, File.ReadAllBytes(file_.Path));
                     LstFileLogicaAdd(paramVideo, rutaArchivo);
-                    DeleteFile(file_.Path);
+                    App.VIDEO_CORTADO = string.Empty;
                     ImgVideoOk = "videoOk";
                 }
                 else

@@ -414,12 +414,12 @@ namespace DORDAVIO.ViewModel
         /// <summary>
         /// Builds zip.zip from the live entries (not "Delete" and not "Zip") and records it as the
         /// single "Zip" entry. A trimmed video in App.VIDEO_CORTADO is copied in first and takes
-        /// the AddVideo slot, replacing the untrimmed one.
+        /// the AddVideo slot, replacing the untrimmed one, while the report has a video of its own.
         /// </summary>
         private void AttachZip()
         {
             // adicion del video
-            if (File.Exists(App.VIDEO_CORTADO))
+            if (File.Exists(App.VIDEO_CORTADO) && LstFile.Any(x => x.Sw == paramVideo))
             {
                 // guarda el archivo en la carpeta especial
                 string FilePathVideo = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, System.IO.File.ReadAllBytes(App.VIDEO_CORTADO));
@@ -620,13 +620,10 @@ namespace DORDAVIO.ViewModel
                     string filePath = file_.Path;
                     if (extImages.Contains(Path.GetExtension(filePath).ToLower()))
                     {
-                        // guarda el archivo en la carpeta especial
+                        // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
                         string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
-
-                        // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
-                        DeleteFile(file_.Path);
 
                         FotoOk = ImageSource.FromStream(() => new System.IO.MemoryStream(System.IO.File.ReadAllBytes(FilePathFoto)));
                         file_.Dispose();
@@ -733,13 +730,13 @@ namespace DORDAVIO.ViewModel
                     string filePath = file_.Path;
                     if (extVideos.Contains(Path.GetExtension(filePath).ToLower()))
                     {
-                        // guarda el archivo en la carpeta especial
+                        // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
                         string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
 
-                        // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
-                        DeleteFile(file_.Path);
+                        // reemplaza un video cortado anterior.
+                        App.VIDEO_CORTADO = string.Empty;
 
 
                         ImgVideoOk = "videoOk"; // Aprobado, se muestra el botón editar

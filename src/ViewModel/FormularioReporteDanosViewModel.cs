@@ -245,11 +245,11 @@ namespace DORDAVIO.ViewModel
         void AttachZip()
         {
             //si el video esta cortado
-            if (File.Exists(App.VIDEO_CORTADO))
+            if (File.Exists(App.VIDEO_CORTADO) && LstFile.Any(x => x.Sw == paramVideo))
             {
-                // A trimmed video, when present, is copied into the report folder. It takes the
-                // place of the untrimmed video through LstFileLogicaAdd, so only the trimmed one
-                // goes into the zip.
+                // A trimmed video, when present while the report has a video of its own, is copied
+                // into the report folder. It takes the place of the untrimmed video through
+                // LstFileLogicaAdd, so only the trimmed one goes into the zip.
                 string FilePathVideoCut = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, File.ReadAllBytes(App.VIDEO_CORTADO));
                 string sw = LstFileLogicaAdd(paramVideo, FilePathVideoCut);
             }
@@ -470,12 +470,10 @@ namespace DORDAVIO.ViewModel
                 var extFile = Path.GetExtension(filePath).ToLower();
                 if (extImages.Contains(extFile))
                 {
-                    //creamos carpeta y almacenamos foto
+                    //creamos carpeta y almacenamos foto; el archivo elegido es del usuario y se conserva
                     string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file.Path, File.ReadAllBytes(file.Path));
                     //comprobacion de archivo
                     LstFileLogicaAdd(paramFoto, FilePathFoto);
-                    //intenar eliminar archivo en directorio inicial
-                    DeleteFile(file.Path);
 
                     FotoOk = ImageSource.FromStream(() => new MemoryStream(File.ReadAllBytes(FilePathFoto)));
 
@@ -587,12 +585,12 @@ namespace DORDAVIO.ViewModel
                 var extFile = Path.GetExtension(filePath).ToLower();
                 if (extVideos.Contains(extFile))
                 {
-                    //creamos carpeta y almacenamos video
+                    //creamos carpeta y almacenamos video; el archivo elegido es del usuario y se conserva
                     string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file.Path, File.ReadAllBytes(file.Path));
                     //comprobacion de archivo
                     LstFileLogicaAdd(paramVideo, FilePathVideo);
-                    //intenar eliminar archivo en directorio inicial
-                    DeleteFile(file.Path);
+                    //reemplaza un video cortado anterior
+                    App.VIDEO_CORTADO = string.Empty;
 
                     ImgVideoOk = "videoOk";
                 }

@@ -64,18 +64,21 @@ namespace Plugin.Media
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) =>
             Entregar(IsCameraAvailable, options.Directory, options.Name, PhotoPath, Placeholder.Jpeg, "foto.jpg");
 
-        public Task<MediaFile> PickPhotoAsync() => Entregar(true, null, null, PhotoPath, Placeholder.Jpeg, "foto.jpg");
+        public Task<MediaFile> PickPhotoAsync() => Entregar(true, null, null, PhotoPath, Placeholder.Jpeg, "foto.jpg", true);
 
         public Task<MediaFile> TakeVideoAsync(StoreVideoOptions options) =>
             Entregar(IsCameraAvailable && IsTakeVideoSupported, options.Directory, options.Name, VideoPath, Placeholder.Mp4, "video.mp4");
 
-        public Task<MediaFile> PickVideoAsync() => Entregar(true, null, null, VideoPath, Placeholder.Mp4, "video.mp4");
+        public Task<MediaFile> PickVideoAsync() => Entregar(true, null, null, VideoPath, Placeholder.Mp4, "video.mp4", true);
 
-        // Storage access is asked for first; every answer is a fresh copy in the temporary folder.
-        Task<MediaFile> Entregar(bool posible, string carpeta, string nombre, string origen, byte[] vacio, string nombreVacio)
+        // Storage access is asked for first; the gallery hands back the picked file itself (as on
+        // Android), every other answer is a fresh copy in the temporary folder.
+        Task<MediaFile> Entregar(bool posible, string carpeta, string nombre, string origen, byte[] vacio, string nombreVacio, bool galeria = false)
         {
             if (!posible || Cancel || !CrossPermissions.Current.Pedir(Permission.Storage))
                 return Task.FromResult<MediaFile>(null);
+            if (galeria && origen != null)
+                return Task.FromResult(new MediaFile(origen));
             string dir = Path.Combine(Path.GetTempPath(), "media", carpeta ?? "");
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, nombre ?? (origen == null ? nombreVacio : Path.GetFileName(origen)));

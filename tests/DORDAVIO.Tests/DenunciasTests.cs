@@ -35,6 +35,14 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("Aceptar");
         }
 
+        // A file of the phone's gallery (the gallery picker hands back the file itself).
+        static string EnLaGaleria(string nombre)
+        {
+            var ruta = Path.Combine(Telefono.Carpeta, nombre);
+            File.WriteAllBytes(ruta, new byte[] { 0, 0, 0, 8, 102, 114, 101, 101 });
+            return ruta;
+        }
+
         // The files in the zip that azurite holds for the report.
         static string[] Subido(string contenedor, JsonObject reporte) =>
             Entorno.EnElZip(Entorno.Blob(contenedor, reporte["Adjunto"]["FileName"].ToString()));
@@ -89,6 +97,10 @@ namespace DORDAVIO.Tests
             Telefono.GpsActivo = false;
             Pantalla.Tocar("mitevikgps");
             Assert.Contains("es necesario activar el GPS", Telefono.Avisos.Last());
+            CrossMedia.Current.PhotoPath = EnLaGaleria("medidor.jpg");
+            Pantalla.Tocar("camara");
+            Pantalla.Tocar("FilePicture");
+            Assert.True(File.Exists(CrossMedia.Current.PhotoPath));
             Assert.Equal(antes, Entorno.Servidor.Estado.denuncias.Count);
         }
 
@@ -100,17 +112,22 @@ namespace DORDAVIO.Tests
             Pantalla.Escribir("Digite municipio", "Cartagena");
             Pantalla.Elegir("pikTipoSoli", "Recolección de podas");
             Describir("Ramas cortadas frente a la casa");
-            CrossMedia.Current.VideoPath = Path.Combine(Telefono.Carpeta, "poda.m4v");
-            File.WriteAllBytes(CrossMedia.Current.VideoPath, new byte[] { 0, 0, 0, 8, 102, 114, 101, 101 });
+            // A recorded video (trimmed), then the gallery's video in its place, and the gallery's photo.
+            Pantalla.Tocar("Cargar video");
+            Pantalla.Tocar("deviceIconVideo");
+            CrossMedia.Current.VideoPath = EnLaGaleria("poda.m4v");
             Pantalla.Tocar("Cargar video");
             Pantalla.Tocar("FileVideo");
-            CrossMedia.Current.VideoPath = null;
+            CrossMedia.Current.PhotoPath = EnLaGaleria("ramas.jpg");
+            Pantalla.Tocar("Cargar foto");
+            Pantalla.Tocar("FilePicture");
             Pantalla.Tocar("Enviar");
 
             Assert.Contains("Su reporte ha sido recibido", Pantalla.Texto());
             var r = Entorno.Servidor.Estado.reportesAseo.Last();
             Assert.Equal("Ana|Maria Ruiz|123456|Recolección de podas|Cartagena", $"{r["cd_Nombres"]}|{r["cd_Apellidos"]}|{r["cd_Poliza"]}|{r["cd_TipoSolicitud"]}|{r["cd_Municipio"]}");
-            Assert.Equal(new[] { "poda.m4v" }, Subido("reporte-aseo", r));
+            Assert.Equal(new[] { "poda.m4v", "ramas.jpg" }, Subido("reporte-aseo", r));
+            Assert.True(File.Exists(CrossMedia.Current.VideoPath) && File.Exists(CrossMedia.Current.PhotoPath));
         }
 
         [Fact]
