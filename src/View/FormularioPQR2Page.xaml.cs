@@ -72,8 +72,7 @@ namespace DORDAVIO.View
 
         /// <summary>
         /// Handles the single attachment. The loaded flag makes a second tap return while the
-        /// picker is open. It is cleared on every handled path but not in the catch, so after an
-        /// exception the button stays inert until the page is rebuilt.
+        /// picker is open. It is cleared on every path, the catch included.
         /// </summary>
         private async void BtnArchivoClickedAsync(object sender, EventArgs e)
         {
@@ -104,7 +103,7 @@ namespace DORDAVIO.View
                     return;
                 }
                 string file = filedata.FileName; // Obtiene el nombre del archivo.
-                string extension = Path.GetExtension(file); // Para obtener la extensión del archivo.
+                string extension = Path.GetExtension(file).ToLower(); // Para obtener la extensión del archivo.
 
                 // Verifica si la extensión del archivo es permitida.
                 if (extension == ".pdf" || extension == ".doc" || extension == ".docx" || extension == ".xls" || extension == ".xlsx" || extension == ".jpg" || extension == ".png")
@@ -141,6 +140,7 @@ namespace DORDAVIO.View
             }
             catch (Exception ex)
             {
+                loaded = false; // Usado para consultar si ya cargó el selecionador de archivos.
                 await DisplayAlert("Error", ex.Message, "Ok");
             }
         }

@@ -108,9 +108,9 @@ namespace DORDAVIO.View
                 }
 
                 var filename = filedata.FileName;
-                // Path.GetExtension keeps the leading dot and is case-sensitive in this
-                // comparison, so "FOTO.JPG" or ".jpeg" is rejected.
-                var extension = Path.GetExtension(filename);
+                // Path.GetExtension keeps the leading dot; it is compared in lower case, so
+                // "FOTO.JPG" is accepted and ".jpeg" is rejected.
+                var extension = Path.GetExtension(filename).ToLower();
                 // The non-short-circuit | evaluates every comparison; the result is the same as
                 // ||.
                 if (extension == ".pdf" | extension == ".doc" |  extension == ".docx" | extension == ".xls" | extension == ".xlsx" | extension == ".jpg" | extension == ".png")

@@ -113,9 +113,9 @@ namespace DORDAVIO.View
                 }
 
                 string fileName = filedata.FileName;
-                string extension = Path.GetExtension(fileName);
+                string extension = Path.GetExtension(fileName).ToLower();
 
-                // The comparison is exact and case-sensitive, so ".PDF" or ".JPG" is rejected.
+                // The extension is compared in lower case, so ".PDF" or ".JPG" is accepted too.
                 // ".doc" and ".xls" are also accepted here although only ".docx" and ".xlsx" are
                 // otherwise listed.
                 if (extension == ".pdf" || extension == ".doc" || extension == ".docx" || extension == ".xls" || extension == ".xlsx"

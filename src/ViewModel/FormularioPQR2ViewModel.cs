@@ -346,10 +346,9 @@ namespace DORDAVIO.ViewModel
             var marked = LstPolizas.Where(p => p.Nic == App.NIC).FirstOrDefault();
             if (marked == null)
             {
-                // Falls back to index 1, which is normally the first real favourite after "Otra".
-                // This throws ArgumentOutOfRangeException when there are no favourites, because
-                // the list then holds only "Otra".
-                SelectedPolizas = LstPolizas[1];
+                // Falls back to index 1, which is normally the first real favourite after "Otra";
+                // with no favourites the list holds only "Otra", which is then chosen.
+                SelectedPolizas = LstPolizas[LstPolizas.Count > 1 ? 1 : 0];
             }
             else
             {

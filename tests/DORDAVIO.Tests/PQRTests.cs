@@ -71,6 +71,9 @@ namespace DORDAVIO.Tests
             Pantalla.Escribir("correo@dominio.com", "ana.ruiz@correo.example", 1);
             Adjuntar("factura.txt");
             Assert.StartsWith("Extensión inválida: La extensión del archivo no es válida.", Pantalla.Alertas.Last());
+            CrossFilePicker.Current.FilePath = Path.Combine(Telefono.Carpeta, "borrada.pdf");
+            Pantalla.Tocar("Seleccionar archivo");
+            Assert.StartsWith("Error: ", Pantalla.Alertas.Last());
             var contenido = Adjuntar("factura.pdf");
             Pantalla.Tocar("Enviar");
 
@@ -91,7 +94,7 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("2. Recurso de reposición y en subsidio apelación.");
             Llenar();
             Pantalla.Escribir("txtRadiPadre", padre);
-            var contenido = Adjuntar("recurso.png");
+            var contenido = Adjuntar("RECURSO.PNG");
             Pantalla.Tocar("Enviar");
 
             Assert.Contains("Presentación de recursos", Pantalla.Texto());
@@ -100,6 +103,15 @@ namespace DORDAVIO.Tests
             Assert.Equal("false", Ultima["ind_PQR"].ToString());
             Assert.Equal("true", Ultima["ind_RecursoReposicionApelacion"].ToString());
             Assert.Equal(contenido, Subido(Ultima));
+        }
+
+        [Fact]
+        public void RadicacionSinFavoritos()
+        {
+            Entorno.Registrado(e => e.usuarios.Single(u => u.id == 101).favoritos.Clear());
+            Abrir("Radicación de PQR");
+            Assert.IsType<FormularioPQR2Page>(Pantalla.Visible);
+            Assert.Contains("«Seleccione póliza»: Otra>", Pantalla.Texto());
         }
 
         [Fact]
