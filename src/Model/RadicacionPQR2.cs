@@ -15,6 +15,9 @@ namespace DORDAVIO.Model
         public string cd_Email { get; set; }
         public string cd_Celular { get; set; }
         public string ds_MotivoPQR { get; set; }
+        public int? id_TipoSolicitudPQR { get; set; }
+        public string id_ConceptoPQR { get; set; }
+        public string cd_ConceptoPQR { get; set; }
         public bool? ind_NotElectronica { get; set; }
         public string cd_NombreNotElectronica { get; set; }
         public string cd_EmailNotElectronica { get; set; }

@@ -844,6 +844,11 @@ namespace DORDAVIO.ViewModel
         /// </summary>
         private async void BtnClickedCommand()
         {
+            // A tap while the request is in flight is ignored, so the PQR is filed once.
+            if (IsRunning)
+            {
+                return;
+            }
             if (string.IsNullOrEmpty(Nombres))
             {
                 await messageService.ShowMessage("PQR", "El campo nombre es requerido.");
@@ -889,7 +894,7 @@ namespace DORDAVIO.ViewModel
                 await messageService.ShowMessage("PQR", "El campo número de identificación es requerido.");
                 return;
             }
-            // nm_Municipio is sent as null below.
+            // The city is sent as nm_Municipio below.
             if (string.IsNullOrEmpty(Ciudad)) {
 
                 await messageService.ShowMessage("PQR", "El campo Ciudad es requerido.");
@@ -937,19 +942,20 @@ namespace DORDAVIO.ViewModel
             userDto.cd_Identificacion = NumerodeIdentificacion;
             userDto.cd_Poliza = Poliza;
             userDto.cd_Direccion = Direccion;
-            // All notification-related fields are sent as null. The NotElectronica and NotPersonal
-            // values bound on this view model are not read here.
-            userDto.nm_Municipio = null;
+            userDto.nm_Municipio = Ciudad;
             userDto.cd_Email = CorreoElectronico;
             userDto.cd_Celular = Celular;
             userDto.ds_MotivoPQR = Comentarios;
-            userDto.ind_NotElectronica = null;
-            userDto.cd_NombreNotElectronica = null;
-            userDto.cd_EmailNotElectronica = null;
-            userDto.ind_NotPersonal = null;
-            userDto.cd_NombreNotPersonal = null;
-            userDto.cd_DireccionNotPersonal = null;
-            userDto.cd_CiudadNotPersonal = null;
+            userDto.id_TipoSolicitudPQR = IdTipoSolicitud;
+            userDto.id_ConceptoPQR = Id_Concepto;
+            userDto.cd_ConceptoPQR = Cd_Concepto;
+            userDto.ind_NotElectronica = NotElectronica;
+            userDto.cd_NombreNotElectronica = NombreNotElectronica;
+            userDto.cd_EmailNotElectronica = EmailNotElectronica;
+            userDto.ind_NotPersonal = NotPersonal;
+            userDto.cd_NombreNotPersonal = NombreNotPersonal;
+            userDto.cd_DireccionNotPersonal = DireccionNotPersonal;
+            userDto.cd_CiudadNotPersonal = CiudadNotPersonal;
 
             // The email-notification authorisation is what is sent as acceptance of the terms.
             userDto.ind_TerminosCondiciones = AutorizacionNotificacionCorreo;
@@ -971,7 +977,7 @@ namespace DORDAVIO.ViewModel
         }       
         /// <summary>
         /// Each read of this property creates a new RelayCommand. No CanExecute is given, so the
-        /// command is always enabled.
+        /// command is always enabled; BtnClickedCommand ignores it while a request is in flight.
         /// </summary>
         public ICommand EnviarDatosCommand
         {

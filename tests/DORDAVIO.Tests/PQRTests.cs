@@ -197,12 +197,17 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("");
             Pantalla.Escribir("ComentariosEditor", "Lectura errada del medidor");
             Pantalla.Tocar("Aceptar");
-            Pantalla.Tocar("Enviar");
+            // Two quick taps on Enviar file it once.
+            var enviar = (Xamarin.Forms.IButtonController)Pantalla.Buscar("Enviar");
+            var antes = Entorno.Servidor.Estado.pqrs.Count;
+            Telefono.Ejecutar(() => { enviar.SendClicked(); enviar.SendClicked(); });
 
             Assert.StartsWith("PQR: Para Servicios Costeros", Pantalla.Alertas.Last());
             Assert.IsType<ListaPQRPage>(Pantalla.Visible);
+            Assert.Equal(antes + 1, Entorno.Servidor.Estado.pqrs.Count);
             Assert.Equal("Lectura errada del medidor", Ultima["ds_MotivoPQR"].ToString());
             Assert.Equal("CL 30 # 17-40", Ultima["cd_Direccion"].ToString());
+            Assert.Equal("Cartagena|3|5|FACT", $"{Ultima["nm_Municipio"]}|{Ultima["id_TipoSolicitudPQR"]}|{Ultima["id_ConceptoPQR"]}|{Ultima["cd_ConceptoPQR"]}");
         }
     }
 }
