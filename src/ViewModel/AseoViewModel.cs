@@ -832,6 +832,12 @@ namespace DORDAVIO.ViewModel
                 var msj = await apiService.EnviarZipAseo(param, ReporteAseo);
                 IsRunning = false;
                 await PopupNavigation.Instance.PushAsync(new MessagePopUp(msj, "Reporte de aseo"), true);
+                // A report that was not received leaves the form as it is, to be sent again.
+                if (!msj.Contains("Su reporte ha sido recibido"))
+                {
+                    IsOpen = true;
+                    return;
+                }
                 LimpiarCampos();
                 // The trimmed-video path is cleared so the next report does not pick up this video
                 // again.

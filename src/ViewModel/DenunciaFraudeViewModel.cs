@@ -878,10 +878,14 @@ namespace DORDAVIO.ViewModel
 
             string resultado = await this.apiService.DenunciarFraude(file, denunciaFraude);
 
-            // Cleanup and navigation back run whatever result text the API returns, so a failed
-            // send also clears the form and deletes the files.
+            // Only a saved report clears the form, deletes the files and goes back; after a
+            // failure the form stays as it was, to be sent again.
             IsRunning = false;
             await this.messageService.ShowMessage("Denuncia de fraudes", resultado);
+            if (!resultado.EndsWith("guardada con éxito."))
+            {
+                return;
+            }
 
             // se limpian objetos de fotos y campos
             LimpiarCampos();

@@ -741,6 +741,12 @@ namespace DORDAVIO.ViewModel
             //modal mensaje
             await PopupNavigation.Instance.PushAsync(new View.Control.MessagePopUp(respuesta, "Reporte de daños"));
 
+            //si no se recibió el reporte, el formulario queda para enviarlo otra vez
+            if (!respuesta.Contains("Su reporte ha sido recibido"))
+            {
+                return;
+            }
+
             //limpiar todos los datos
             LimpiarCampos();
 

@@ -61,6 +61,12 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("deviceIconCamara");
             Pantalla.Tocar("tomarVideo");
             Pantalla.Tocar("deviceIconVideo");
+            // The server can't be reached: the form stays, with its photo and video, to be sent again.
+            var servidor = AppConfiguration.ApiHostMitevik;
+            AppConfiguration.ApiHostMitevik = "http://127.0.0.1:1/";
+            Pantalla.Tocar("Enviar");
+            AppConfiguration.ApiHostMitevik = servidor;
+            Assert.IsType<DenunciaFraudePage>(Pantalla.Visible);
             Pantalla.Tocar("Enviar");
 
             var d = Entorno.Servidor.Estado.denuncias.Last();
