@@ -779,9 +779,8 @@ namespace DORDAVIO.ViewModel
                     await messageService.ShowMessage("Reporte de aseo", "El campo municipio es requerido.");
                     return;
                 }
-                // The phone number is optional; only a non-empty value shorter than 6 characters
-                // is rejected.
-                if (!string.IsNullOrEmpty(Telefono) && Telefono.Length < 6)
+                // The phone number is optional; a non-empty value must have 7 to 10 digits.
+                if (!string.IsNullOrEmpty(Telefono) && (Telefono.Length < 7 || Telefono.Length > 10))
                 {
                     IsRunning = false;
                     IsOpen = true;

@@ -804,9 +804,8 @@ namespace DORDAVIO.ViewModel
             }
             if (!string.IsNullOrEmpty(this.Telefono))
             {
-                // The phone number is optional. When present, only fewer than 6 characters is
-                // rejected, even though the message asks for 7 to 10 digits.
-                if(this.Telefono.Length < 6)
+                // The phone number is optional. When present, it must have 7 to 10 digits.
+                if(this.Telefono.Length < 7 || this.Telefono.Length > 10)
                 {
                     IsRunning = false;
                     await messageService.ShowMessage("Denuncia de fraude", "El campo Teléfono debe tener entre 7 y 10 dígitos.");

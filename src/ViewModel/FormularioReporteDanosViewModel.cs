@@ -673,9 +673,8 @@ namespace DORDAVIO.ViewModel
                 await messageService.ShowMessage("Reporte de daños", "El campo Municipio es requerido.");
                 return;
             }
-            // An empty phone number is allowed. Only a non-empty value shorter than 6 characters
-            // is rejected.
-            if (!string.IsNullOrEmpty(Telefono) && Telefono.Length < 6)
+            // An empty phone number is allowed; any other must have 7 to 10 digits.
+            if (!string.IsNullOrEmpty(Telefono) && (Telefono.Length < 7 || Telefono.Length > 10))
             {
                 IsRunning = false;
                 await messageService.ShowMessage("Reporte de daños", "El campo Teléfono debe tener entre 7 y 10 dígitos.");

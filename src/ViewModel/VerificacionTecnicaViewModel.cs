@@ -183,6 +183,9 @@ namespace DORDAVIO.ViewModel
                 }
                 else
                 {
+                    // An earlier technician's data is hidden.
+                    IsVisibleDet = false;
+                    Cedula = string.Empty;
                     await PopupNavigation.Instance.PushAsync(new AdvertenciaTecnicoPage(), true);
                 }
 
