@@ -407,6 +407,8 @@ namespace DORDAVIO.ViewModel
             if (ListaFiltrada.Count == 0)
             {
                 this.TxtMensaje = "No hay registros para mostrar.";
+                // A page that the filter empties still leads on to the server's later pages.
+                Next = MisFacturasPoliza.Any(x => Pagina * Registros < x.TotalRowCount);
             }
             else
             {

@@ -97,15 +97,14 @@ namespace DORDAVIO.Tests
             Ver("CL 90 #", false);
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129");
-            // A state filter starts again from page one.
-            Pantalla.Elegir("Filtrar estado", "No resuelto");
-            Assert.Equal(5, Filas());
+            // A state filter starts again from page one, and leads on past a page that it empties.
             Pantalla.Elegir("Filtrar estado", "Resuelto");
             Ver("No hay registros para mostrar.");
             Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129", false);
             Pantalla.Elegir("Filtrar estado", "No resuelto");
+            Assert.Equal(5, Filas());
             Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40", false);
             Ver("CR 3 # 8-129");
