@@ -376,8 +376,9 @@ namespace DORDAVIO.ViewModel
         {
             #region Cortar video
             // A trimmed video, when present, is copied in as paramVideo, so it supersedes the
-            // untrimmed recording, which becomes "Delete".
-            if (File.Exists(App.VIDEO_CORTADO))
+            // untrimmed recording, which becomes "Delete". A trim is used only while this report
+            // has a video of its own.
+            if (File.Exists(App.VIDEO_CORTADO) && LstFile.Any(x => x.Sw == paramVideo))
             {
                 string ruta = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, File.ReadAllBytes(App.VIDEO_CORTADO));
                 LstFileLogicaAdd(paramVideo, ruta);
@@ -582,9 +583,9 @@ namespace DORDAVIO.ViewModel
                 var path = file_.Path;
                 if (extImages.Contains(System.IO.Path.GetExtension(path).ToLower()))
                 {
+                    // The picked file is the user's own and stays where it is.
                     string rutaArchivo = CreateDirectoryAndFile(DirectoryName, file_.Path, File.ReadAllBytes(file_.Path));
                     LstFileLogicaAdd(paramFoto, rutaArchivo);
-                    DeleteFile(file_.Path);
                     FotoOk = "videoOk";
                     file_.Dispose();
                 }
@@ -683,9 +684,11 @@ namespace DORDAVIO.ViewModel
                 var path = file_.Path;
                 if (extVideos.Contains(System.IO.Path.GetExtension(path).ToLower()))
                 {
+                    // The picked file is the user's own and stays where it is; it replaces an
+                    // earlier trimmed recording.
                     string rutaArchivo = CreateDirectoryAndFile(DirectoryName, file_.Path, File.ReadAllBytes(file_.Path));
                     LstFileLogicaAdd(paramVideo, rutaArchivo);
-                    DeleteFile(file_.Path);
+                    App.VIDEO_CORTADO = string.Empty;
                     ImgVideoOk = "videoOk";
                 }
                 else
@@ -776,9 +779,8 @@ namespace DORDAVIO.ViewModel
                     await messageService.ShowMessage("Reporte de aseo", "El campo municipio es requerido.");
                     return;
                 }
-                // The phone number is optional; only a non-empty value shorter than 6 characters
-                // is rejected.
-                if (!string.IsNullOrEmpty(Telefono) && Telefono.Length < 6)
+                // The phone number is optional; a non-empty value must have 7 to 10 digits.
+                if (!string.IsNullOrEmpty(Telefono) && (Telefono.Length < 7 || Telefono.Length > 10))
                 {
                     IsRunning = false;
                     IsOpen = true;
@@ -829,6 +831,12 @@ namespace DORDAVIO.ViewModel
                 var msj = await apiService.EnviarZipAseo(param, ReporteAseo);
                 IsRunning = false;
                 await PopupNavigation.Instance.PushAsync(new MessagePopUp(msj, "Reporte de aseo"), true);
+                // A report that was not received leaves the form as it is, to be sent again.
+                if (!msj.Contains("Su reporte ha sido recibido"))
+                {
+                    IsOpen = true;
+                    return;
+                }
                 LimpiarCampos();
                 // The trimmed-video path is cleared so the next report does not pick up this video
                 // again.

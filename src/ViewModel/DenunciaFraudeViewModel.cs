@@ -414,12 +414,12 @@ namespace DORDAVIO.ViewModel
         /// <summary>
         /// Builds zip.zip from the live entries (not "Delete" and not "Zip") and records it as the
         /// single "Zip" entry. A trimmed video in App.VIDEO_CORTADO is copied in first and takes
-        /// the AddVideo slot, replacing the untrimmed one.
+        /// the AddVideo slot, replacing the untrimmed one, while the report has a video of its own.
         /// </summary>
         private void AttachZip()
         {
             // adicion del video
-            if (File.Exists(App.VIDEO_CORTADO))
+            if (File.Exists(App.VIDEO_CORTADO) && LstFile.Any(x => x.Sw == paramVideo))
             {
                 // guarda el archivo en la carpeta especial
                 string FilePathVideo = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, System.IO.File.ReadAllBytes(App.VIDEO_CORTADO));
@@ -620,13 +620,10 @@ namespace DORDAVIO.ViewModel
                     string filePath = file_.Path;
                     if (extImages.Contains(Path.GetExtension(filePath).ToLower()))
                     {
-                        // guarda el archivo en la carpeta especial
+                        // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
                         string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
-
-                        // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
-                        DeleteFile(file_.Path);
 
                         FotoOk = ImageSource.FromStream(() => new System.IO.MemoryStream(System.IO.File.ReadAllBytes(FilePathFoto)));
                         file_.Dispose();
@@ -733,13 +730,13 @@ namespace DORDAVIO.ViewModel
                     string filePath = file_.Path;
                     if (extVideos.Contains(Path.GetExtension(filePath).ToLower()))
                     {
-                        // guarda el archivo en la carpeta especial
+                        // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
                         string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
 
-                        // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
-                        DeleteFile(file_.Path);
+                        // reemplaza un video cortado anterior.
+                        App.VIDEO_CORTADO = string.Empty;
 
 
                         ImgVideoOk = "videoOk"; // Aprobado, se muestra el botón editar
@@ -807,9 +804,8 @@ namespace DORDAVIO.ViewModel
             }
             if (!string.IsNullOrEmpty(this.Telefono))
             {
-                // The phone number is optional. When present, only fewer than 6 characters is
-                // rejected, even though the message asks for 7 to 10 digits.
-                if(this.Telefono.Length < 6)
+                // The phone number is optional. When present, it must have 7 to 10 digits.
+                if(this.Telefono.Length < 7 || this.Telefono.Length > 10)
                 {
                     IsRunning = false;
                     await messageService.ShowMessage("Denuncia de fraude", "El campo Teléfono debe tener entre 7 y 10 dígitos.");
@@ -881,10 +877,14 @@ namespace DORDAVIO.ViewModel
 
             string resultado = await this.apiService.DenunciarFraude(file, denunciaFraude);
 
-            // Cleanup and navigation back run whatever result text the API returns, so a failed
-            // send also clears the form and deletes the files.
+            // Only a saved report clears the form, deletes the files and goes back; after a
+            // failure the form stays as it was, to be sent again.
             IsRunning = false;
             await this.messageService.ShowMessage("Denuncia de fraudes", resultado);
+            if (!resultado.EndsWith("guardada con éxito."))
+            {
+                return;
+            }
 
             // se limpian objetos de fotos y campos
             LimpiarCampos();

@@ -91,18 +91,21 @@ namespace DORDAVIO.Tests
             Pantalla.Tocar("m_ReporteDanos");
             Pantalla.Tocar("Mis reportes");
 
-            Assert.Equal(5, Pantalla.Texto().Split('\n').Count(l => l.StartsWith("- ") && l.Contains("CL 90 # 1-0")));
-            Pantalla.Elegir("Filtrar estado", "Resuelto");
-            Ver("No hay registros para mostrar.");
-            Pantalla.Elegir("Filtrar estado", "Todos");
+            int Filas() => Pantalla.Texto().Split('\n').Count(l => l.StartsWith("- ") && l.Contains("CL 90 # 1-0"));
+            Assert.Equal(5, Filas());
             Pantalla.Tocar("nextpag");
             Ver("CL 90 #", false);
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129");
+            // A state filter starts again from page one, and leads on past a page that it empties.
             Pantalla.Elegir("Filtrar estado", "Resuelto");
+            Ver("No hay registros para mostrar.");
+            Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40");
             Ver("CR 3 # 8-129", false);
             Pantalla.Elegir("Filtrar estado", "No resuelto");
+            Assert.Equal(5, Filas());
+            Pantalla.Tocar("nextpag");
             Ver("CL 30 # 17-40", false);
             Ver("CR 3 # 8-129");
         }
@@ -160,6 +163,13 @@ namespace DORDAVIO.Tests
                 CrossPermissions.Current.Answers.Remove(Permission.Location);
                 CrossPermissions.Current.Status.Remove(Permission.Location);
             }
+
+            // No location fix comes: the address pages open all the same.
+            Pantalla.Tocar("ic_puntos_pago_atencion");
+            Assert.IsType<DireccionViviendaReporte>(Pantalla.Visible);
+            Telefono.Ejecutar(() => App.Navigator.PushAsync(new ReporteDanoSectorPor()));
+            Pantalla.Tocar("ic_puntos_pago_atencion");
+            Assert.IsType<DireccionSectorReporte>(Pantalla.Visible);
         }
     }
 }
