@@ -416,7 +416,7 @@ namespace DORDAVIO
             }
         }
 
-        private void Instagra_Tapped(object sender, EventArgs e)
+        private void Instagram_Tapped(object sender, EventArgs e)
         {
             Device.OpenUri(new Uri(AppConfiguration.urlInstagram));
         }
