@@ -306,7 +306,7 @@ namespace DORDAVIO
         /// <summary>
         /// Stores the latest token pushed by the Firebase plugin; OnStart reads it on iOS.
         /// </summary>
-        private void Currrent_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
+        private void Current_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
         {
             deviceTokenIOS = e.Token;
         }
