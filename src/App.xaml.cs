@@ -229,7 +229,7 @@ namespace DORDAVIO
         /// </summary>
         public static InternetModel ConnectedInternet { get; set; } = new InternetModel { IsSuccess = true, Message = "Ok" };
 
-        public static bool AporteVoluntatio { get; set; } = false;
+        public static bool AporteVoluntario { get; set; } = false;
 
         private static decimal valorAporte;
 

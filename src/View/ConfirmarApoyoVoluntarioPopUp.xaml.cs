@@ -45,7 +45,7 @@ namespace DORDAVIO.View
                         cantidad.Text = "0";
                     }
                     App.ValorAporte = Decimal.Parse(cantidad.Text);
-                    App.AporteVoluntatio = SwitchAporte.IsToggled;
+                    App.AporteVoluntario = SwitchAporte.IsToggled;
                     vm.PagarConAporte();
                     await PopupNavigation.Instance.PopAsync(true);
 
@@ -54,7 +54,7 @@ namespace DORDAVIO.View
             else
             {
                 App.ValorAporte = Decimal.Parse(cantidad.Text);
-                App.AporteVoluntatio = SwitchAporte.IsToggled;
+                App.AporteVoluntario = SwitchAporte.IsToggled;
                 vm.PagarConAporte();
                 await PopupNavigation.Instance.PopAsync(true);
             }
@@ -63,7 +63,7 @@ namespace DORDAVIO.View
         {
             // Resets the shared choice so a later payment does not reuse an earlier contribution.
             App.ValorAporte = 0;
-            App.AporteVoluntatio = false;
+            App.AporteVoluntario = false;
             await PopupNavigation.Instance.PopAsync(true);
         }
 

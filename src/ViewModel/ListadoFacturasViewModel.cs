@@ -787,12 +787,12 @@ namespace DORDAVIO.ViewModel
                 tipo_identificacion = infoUsuario.TipoIdentificacion
             };
 
-            objetoPago.aporteVoluntario = App.AporteVoluntatio;
+            objetoPago.aporteVoluntario = App.AporteVoluntario;
             objetoPago.valorAporte = App.ValorAporte;
 
             UrlPago responsePago = new UrlPago();
 
-            // aporteVoluntario is read through .Value, so App.AporteVoluntatio must be set. true
+            // aporteVoluntario is read through .Value, so App.AporteVoluntario must be set. true
             // routes the request through the contribution endpoint, and false through the plain
             // payment endpoint.
             if (objetoPago.aporteVoluntario.Value)
@@ -867,7 +867,7 @@ namespace DORDAVIO.ViewModel
                 }
                 objetoPago.userInfo.Apellido = Apellido;
 
-                objetoPago.aporteVoluntario = App.AporteVoluntatio;
+                objetoPago.aporteVoluntario = App.AporteVoluntario;
                 objetoPago.valorAporte = App.ValorAporte;
 
                 // This path always uses the plain payment endpoint, even when the contribution
