@@ -608,7 +608,7 @@ namespace DORDAVIO.Services
         /// </summary>
         /// <param name="lstFavoritos"></param>
         /// <returns></returns>
-        public async Task Deletefavoritos(List<ResponseFavorites> lstFavoritos)
+        public async Task DeleteFavoritos(List<ResponseFavorites> lstFavoritos)
         {
 
             if (App.IdUsuarioDnn <= 0)
@@ -1691,7 +1691,7 @@ namespace DORDAVIO.Services
         /// Método para obtener los conceptos de un tipo de solicitud de las PQR
         /// </summary>
         /// <returns></returns>
-        public async Task<List<TipoConcepto>> GetconceptoSolicitud(int idTipoSolicitud)
+        public async Task<List<TipoConcepto>> GetConceptoSolicitud(int idTipoSolicitud)
         {
             try
             {

@@ -734,7 +734,7 @@ namespace DORDAVIO.ViewModel
             this.IdTipoSolicitud = idTipoSolicitud;
             IsVisIndTipoSolicitud = true;
             TipoConceptos.Clear();
-            var tipoConceptos = await apiService.GetconceptoSolicitud(idTipoSolicitud);
+            var tipoConceptos = await apiService.GetConceptoSolicitud(idTipoSolicitud);
             // The reply is renumbered for display, and the entry whose cd_ConceptoPQR is "Otro" is
             // held back so it can be appended at the end of the list.
             if (tipoConceptos.Count > 0)

@@ -280,7 +280,7 @@ namespace DORDAVIO.ViewModel
         public async void DeleteFavoritos(List<ResponseFavorites> lstFavoritos)
         {
 
-            await apiService.Deletefavoritos(lstFavoritos);
+            await apiService.DeleteFavoritos(lstFavoritos);
             InicializarLista();
 
         }
