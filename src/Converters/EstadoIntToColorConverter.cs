@@ -9,8 +9,8 @@ namespace DORDAVIO.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
 			// Unboxing requires a boxed int; other numeric types throw InvalidCastException.
-			int EstadoInit = (int)value;
-			switch (EstadoInit)
+			int EstadoInt = (int)value;
+			switch (EstadoInt)
 			{
 				// Background colour per status code; codes other than 10, 30, 40 and 50 share the
 				// default colour.

@@ -11,8 +11,8 @@ namespace DORDAVIO.Converters
 	{
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int EstadoInit = (int)value;
-            switch (EstadoInit)
+            int EstadoInt = (int)value;
+            switch (EstadoInt)
             {
                 case 30:
                    return "APROBADA";
