@@ -261,7 +261,7 @@ namespace DORDAVIO
 
             // Created for its side effect of initializing the singleton; the returned instance is
             // not used here.
-            var x = MainPageSingleton.GetInstance();
+            MainPageSingleton.GetInstance();
 
             DORDAVIO.Model.ValidarCodigo validacionFor2Step = dataBaseService.GetValidarCodigo();
             // A stored phone number plus an existing two-step record that is marked validated

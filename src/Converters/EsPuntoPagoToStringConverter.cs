@@ -13,7 +13,6 @@ namespace DORDAVIO.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string StringBase64 = "";
             foreach (PuntoPagoResource item in App.PuntosResources)
             {
                 // The bound value must be a string; ids are compared as text, so the first item
@@ -23,7 +22,7 @@ namespace DORDAVIO.Converters
                  return  item.nm_PuntoPago;
                 }
             }
-            return StringBase64;
+            return "";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -447,7 +447,7 @@ namespace DORDAVIO.Services
                             lstDatosEnergyRequest.Add(
                                new DatosEnergyRequest
                                {
-                                   poliza = Convert.ToString(nic.Nic),
+                                   poliza = nic.Nic,
                                    email = email
                                }
                                );
@@ -2440,8 +2440,7 @@ namespace DORDAVIO.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var respuestaPago = JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync());
-                        return respuestaPago.Mensaje;
+                        return JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync()).Mensaje;
                     }
 
                     return JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync()).Mensaje;

@@ -271,8 +271,7 @@ namespace DORDAVIO.Services
 
                     case "CerrarPage":
                         // Kills the current process. Code after the switch does not run.
-                        var killApp = System.Diagnostics.Process.GetCurrentProcess();
-                        killApp.Kill();
+                        System.Diagnostics.Process.GetCurrentProcess().Kill();
                         break;
                     case "DenunciaFraudePage":
                         App.ContadorMenuHamburguesa += 1;

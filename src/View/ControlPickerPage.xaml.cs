@@ -80,9 +80,8 @@ namespace DORDAVIO.View
                 HistorialPagoViewModel vm = viewModel as HistorialPagoViewModel;
                 Banco banco = e.Item as Banco;
                 if (banco == null) { return; }
-                string bancoFilter = banco.financialInstitutionCode;
                 // Filter and name are set before GetHistorial so the reload uses the chosen bank.
-                vm.BancoFilter = bancoFilter;
+                vm.BancoFilter = banco.financialInstitutionCode;
                 vm.NombreBanco = banco.financialInstitutionName;
                 vm.GetHistorial();
             }
