@@ -71,7 +71,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<TipoIdentificacion> ls = new List<TipoIdentificacion>();
                         return JsonConvert.DeserializeObject<List<TipoIdentificacion>>(result);
                     }
 
@@ -193,8 +192,6 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHost);
                     string url = AppConfiguration.ApiHostMitevik + "API/Gateway.AppMobileExterno/ConsultaUsuario/Consultar?usuario=" + correoElectronico;
-
-                    var dic = JsonConvert.SerializeObject(correoElectronico);
 
 
                     HttpResponseMessage response = new HttpResponseMessage();
@@ -359,7 +356,6 @@ namespace DORDAVIO.Services
                         {
                             var res = await response.Content.ReadAsStringAsync();
                             string resHablame = res.Substring(0, res.IndexOf("\"sms\"")) + '}';
-                            string resultadoSHablame = res.Substring(1);
                             return JsonConvert.DeserializeObject<ResponseSMS>(resHablame);
 
                         }
@@ -689,7 +685,6 @@ namespace DORDAVIO.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-                    List<MantenimientoResponse> puntosMnatenimientosResponse = new List<MantenimientoResponse>();
                     return JsonConvert.DeserializeObject<List<MantenimientoResponse>>(result);
                 }
 
@@ -774,7 +769,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<ConsejoAhorro> ls = new List<ConsejoAhorro>();
                         return JsonConvert.DeserializeObject<List<ConsejoAhorro>>(result);
                     }
 
@@ -803,7 +797,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<ResponseFavorites> ls = new List<ResponseFavorites>();
                         return JsonConvert.DeserializeObject<List<ResponseFavorites>>(result);
                     }
 
@@ -835,7 +828,6 @@ namespace DORDAVIO.Services
                     {
                         var res = JObject.Parse(await response.Content.ReadAsStringAsync());
                         var obj = res["items"].ToString();
-                        List<TipoReclamo> ls = new List<TipoReclamo>();
                         return JsonConvert.DeserializeObject<List<TipoReclamo>>(obj);
 
                     }
@@ -1855,8 +1847,6 @@ namespace DORDAVIO.Services
                         JObject jdoc = JObject.Parse(result);
                         var noticiasJdoc = jdoc["items"].ToString();
 
-                        List<Noticia> lstNoticia = new List<Noticia>();
-
                         return JsonConvert.DeserializeObject<List<Noticia>>(noticiasJdoc);
 
                     }
@@ -1893,7 +1883,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<Pais> paises = new List<Pais>();
                         return JsonConvert.DeserializeObject<List<Pais>>(result);
                     }
 
@@ -1927,7 +1916,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<Ciudad> ciudades = new List<Ciudad>();
                         return JsonConvert.DeserializeObject<List<Ciudad>>(result);
                     }
 
@@ -2248,7 +2236,6 @@ namespace DORDAVIO.Services
                 try
                 {
                     response = await httpClient.GetAsync(url);
-                    ResponseRegistroUsuario rr = new ResponseRegistroUsuario();
                     List<MiReporte> data = new List<MiReporte>();
                     if (response.IsSuccessStatusCode)
                     {
@@ -2291,7 +2278,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         string result = await response.Content.ReadAsStringAsync();
-                        List<Finca> TipoMantenimiento = new List<Finca>();
                         return JsonConvert.DeserializeObject<List<Finca>>(result);
                     }
 
@@ -2473,7 +2459,6 @@ namespace DORDAVIO.Services
                 try
                 {
                     response = await httpClient.PostAsync(url, stringcontent);
-                    ResponseRegistroUsuario rr = new ResponseRegistroUsuario();
                     TuInformacion data = new TuInformacion();
                     if (response.IsSuccessStatusCode)
                     {
@@ -2510,7 +2495,6 @@ namespace DORDAVIO.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-                    List<CoordenadaResponse> puntosPagosAtencionResponse = new List<CoordenadaResponse>();
                     return JsonConvert.DeserializeObject<List<CoordenadaResponse>>(result);
                 }
 
