@@ -79,7 +79,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoIdentificacion>();
             }
 
@@ -365,7 +364,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return null;
             }
         }
@@ -468,7 +466,6 @@ namespace DORDAVIO.Services
                             }
                             catch (Exception ex)
                             {
-                                string msg = ex.Message;
                                 throw;
                             }
                         }
@@ -488,7 +485,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<ResponseFavorites>();
             }
 
@@ -585,7 +581,6 @@ namespace DORDAVIO.Services
                     }
                     catch (Exception ex)
                     {
-                        string msg = ex.Message;
                         return resp;
                     }
 
@@ -594,7 +589,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return resp;
             }
         }
@@ -1091,7 +1085,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Documento>();
             }
 
@@ -1523,7 +1516,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<EstadoTransaccion>();
             }
 
@@ -1635,7 +1627,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Noticia>();
             }
 
@@ -1672,7 +1663,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoSolicitud>();
             }
 
@@ -1709,7 +1699,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoConcepto>();
             }
 
@@ -1858,7 +1847,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Noticia>();
             }
 
@@ -2249,7 +2237,6 @@ namespace DORDAVIO.Services
                 }
                 catch (Exception ex)
                 {
-                    string msg = ex.Message;
                     throw;
                 }
             }

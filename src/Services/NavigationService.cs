@@ -197,7 +197,6 @@ namespace DORDAVIO.Services
                         }
                         catch (Exception ex)
                         {
-                            string mensa = ex.Message;
                             DependencyService.Get<IMessage>().LongAlert("Para acceder a los mantenimientos programados es necesario otorgar los permisos del GPS de su teléfono.");
 
                         }
@@ -373,7 +372,7 @@ namespace DORDAVIO.Services
                 Application.Current.MainPage = new GarmeRoMasterDetailPage();
             }
             catch (Exception ex)
-            { string mens = ex.Message;
+            {
                 Application.Current.MainPage = new GarmeRoMasterDetailPage();
             }
         }
