@@ -2103,9 +2103,9 @@ namespace DORDAVIO.Services
                             dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonres);
                             var ticket = dic["id"];
 
-                            string highLine = Environment.NewLine;
-                            return "Estimado usuario," + highLine + highLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + highLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
-                                   + highLine + highLine + "¡Gracias por contactarnos!";
+                            string newLine = Environment.NewLine;
+                            return "Estimado usuario," + newLine + newLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + newLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
+                                   + newLine + newLine + "¡Gracias por contactarnos!";
                         }
                         return "Ocurrio un error al enviar tu reporte de daños.";
                     }
@@ -2187,9 +2187,9 @@ namespace DORDAVIO.Services
                         dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonres);
                         var ticket = dic["id"];
 
-                        string highLine = Environment.NewLine;
-                        return "Hemos recibido su reporte por nuestra App ServiciosCosteros." + highLine + highLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + highLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
-                               + highLine + highLine + "¡Gracias por contactarnos!";
+                        string newLine = Environment.NewLine;
+                        return "Hemos recibido su reporte por nuestra App ServiciosCosteros." + newLine + newLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + newLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
+                               + newLine + newLine + "¡Gracias por contactarnos!";
                     }
                     return "Ocurrio un error al enviar tu reporte de daños.";
                 }
