@@ -229,7 +229,7 @@ namespace DORDAVIO
         /// </summary>
         public static InternetModel ConnectedInternet { get; set; } = new InternetModel { IsSuccess = true, Message = "Ok" };
 
-        public static bool AporteVoluntatio { get; set; } = false;
+        public static bool AporteVoluntario { get; set; } = false;
 
         private static decimal valorAporte;
 
@@ -261,7 +261,7 @@ namespace DORDAVIO
 
             // Created for its side effect of initializing the singleton; the returned instance is
             // not used here.
-            var x = MainPageSingleton.GetInstance();
+            MainPageSingleton.GetInstance();
 
             DORDAVIO.Model.ValidarCodigo validacionFor2Step = dataBaseService.GetValidarCodigo();
             // A stored phone number plus an existing two-step record that is marked validated
@@ -306,7 +306,7 @@ namespace DORDAVIO
         /// <summary>
         /// Stores the latest token pushed by the Firebase plugin; OnStart reads it on iOS.
         /// </summary>
-        private void Currrent_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
+        private void Current_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
         {
             deviceTokenIOS = e.Token;
         }
@@ -416,7 +416,7 @@ namespace DORDAVIO
             }
         }
 
-        private void Instagra_Tapped(object sender, EventArgs e)
+        private void Instagram_Tapped(object sender, EventArgs e)
         {
             Device.OpenUri(new Uri(AppConfiguration.urlInstagram));
         }

@@ -71,7 +71,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<TipoIdentificacion> ls = new List<TipoIdentificacion>();
                         return JsonConvert.DeserializeObject<List<TipoIdentificacion>>(result);
                     }
 
@@ -80,7 +79,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoIdentificacion>();
             }
 
@@ -193,8 +191,6 @@ namespace DORDAVIO.Services
                 {
                     httpClient.BaseAddress = new Uri(AppConfiguration.ApiHost);
                     string url = AppConfiguration.ApiHostMitevik + "API/Gateway.AppMobileExterno/ConsultaUsuario/Consultar?usuario=" + correoElectronico;
-
-                    var dic = JsonConvert.SerializeObject(correoElectronico);
 
 
                     HttpResponseMessage response = new HttpResponseMessage();
@@ -359,7 +355,6 @@ namespace DORDAVIO.Services
                         {
                             var res = await response.Content.ReadAsStringAsync();
                             string resHablame = res.Substring(0, res.IndexOf("\"sms\"")) + '}';
-                            string resultadoSHablame = res.Substring(1);
                             return JsonConvert.DeserializeObject<ResponseSMS>(resHablame);
 
                         }
@@ -369,7 +364,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return null;
             }
         }
@@ -447,7 +441,7 @@ namespace DORDAVIO.Services
                             lstDatosEnergyRequest.Add(
                                new DatosEnergyRequest
                                {
-                                   poliza = Convert.ToString(nic.Nic),
+                                   poliza = nic.Nic,
                                    email = email
                                }
                                );
@@ -472,7 +466,6 @@ namespace DORDAVIO.Services
                             }
                             catch (Exception ex)
                             {
-                                string msg = ex.Message;
                                 throw;
                             }
                         }
@@ -492,7 +485,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<ResponseFavorites>();
             }
 
@@ -589,7 +581,6 @@ namespace DORDAVIO.Services
                     }
                     catch (Exception ex)
                     {
-                        string msg = ex.Message;
                         return resp;
                     }
 
@@ -598,7 +589,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return resp;
             }
         }
@@ -608,7 +598,7 @@ namespace DORDAVIO.Services
         /// </summary>
         /// <param name="lstFavoritos"></param>
         /// <returns></returns>
-        public async Task Deletefavoritos(List<ResponseFavorites> lstFavoritos)
+        public async Task DeleteFavoritos(List<ResponseFavorites> lstFavoritos)
         {
 
             if (App.IdUsuarioDnn <= 0)
@@ -689,7 +679,6 @@ namespace DORDAVIO.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-                    List<MantenimientoResponse> puntosMnatenimientosResponse = new List<MantenimientoResponse>();
                     return JsonConvert.DeserializeObject<List<MantenimientoResponse>>(result);
                 }
 
@@ -774,7 +763,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<ConsejoAhorro> ls = new List<ConsejoAhorro>();
                         return JsonConvert.DeserializeObject<List<ConsejoAhorro>>(result);
                     }
 
@@ -803,7 +791,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<ResponseFavorites> ls = new List<ResponseFavorites>();
                         return JsonConvert.DeserializeObject<List<ResponseFavorites>>(result);
                     }
 
@@ -835,7 +822,6 @@ namespace DORDAVIO.Services
                     {
                         var res = JObject.Parse(await response.Content.ReadAsStringAsync());
                         var obj = res["items"].ToString();
-                        List<TipoReclamo> ls = new List<TipoReclamo>();
                         return JsonConvert.DeserializeObject<List<TipoReclamo>>(obj);
 
                     }
@@ -1099,7 +1085,6 @@ namespace DORDAVIO.Services
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Documento>();
             }
 
@@ -1531,7 +1516,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<EstadoTransaccion>();
             }
 
@@ -1643,7 +1627,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Noticia>();
             }
 
@@ -1680,7 +1663,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoSolicitud>();
             }
 
@@ -1691,7 +1673,7 @@ namespace DORDAVIO.Services
         /// Método para obtener los conceptos de un tipo de solicitud de las PQR
         /// </summary>
         /// <returns></returns>
-        public async Task<List<TipoConcepto>> GetconceptoSolicitud(int idTipoSolicitud)
+        public async Task<List<TipoConcepto>> GetConceptoSolicitud(int idTipoSolicitud)
         {
             try
             {
@@ -1717,7 +1699,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<TipoConcepto>();
             }
 
@@ -1855,8 +1836,6 @@ namespace DORDAVIO.Services
                         JObject jdoc = JObject.Parse(result);
                         var noticiasJdoc = jdoc["items"].ToString();
 
-                        List<Noticia> lstNoticia = new List<Noticia>();
-
                         return JsonConvert.DeserializeObject<List<Noticia>>(noticiasJdoc);
 
                     }
@@ -1868,7 +1847,6 @@ namespace DORDAVIO.Services
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return new List<Noticia>();
             }
 
@@ -1893,7 +1871,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<Pais> paises = new List<Pais>();
                         return JsonConvert.DeserializeObject<List<Pais>>(result);
                     }
 
@@ -1927,7 +1904,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        List<Ciudad> ciudades = new List<Ciudad>();
                         return JsonConvert.DeserializeObject<List<Ciudad>>(result);
                     }
 
@@ -2127,9 +2103,9 @@ namespace DORDAVIO.Services
                             dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonres);
                             var ticket = dic["id"];
 
-                            string highLine = Environment.NewLine;
-                            return "Estimado usuario," + highLine + highLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + highLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
-                                   + highLine + highLine + "¡Gracias por contactarnos!";
+                            string newLine = Environment.NewLine;
+                            return "Estimado usuario," + newLine + newLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + newLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
+                                   + newLine + newLine + "¡Gracias por contactarnos!";
                         }
                         return "Ocurrio un error al enviar tu reporte de daños.";
                     }
@@ -2211,9 +2187,9 @@ namespace DORDAVIO.Services
                         dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonres);
                         var ticket = dic["id"];
 
-                        string highLine = Environment.NewLine;
-                        return "Hemos recibido su reporte por nuestra App ServiciosCosteros." + highLine + highLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + highLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
-                               + highLine + highLine + "¡Gracias por contactarnos!";
+                        string newLine = Environment.NewLine;
+                        return "Hemos recibido su reporte por nuestra App ServiciosCosteros." + newLine + newLine + "Para Servicios Costeros del Norte S.A. E.S.P es un placer servirle." + newLine + "Su reporte ha sido recibido y para su seguimiento, por correo electrónico le informaremos el número del reporte."
+                               + newLine + newLine + "¡Gracias por contactarnos!";
                     }
                     return "Ocurrio un error al enviar tu reporte de daños.";
                 }
@@ -2248,7 +2224,6 @@ namespace DORDAVIO.Services
                 try
                 {
                     response = await httpClient.GetAsync(url);
-                    ResponseRegistroUsuario rr = new ResponseRegistroUsuario();
                     List<MiReporte> data = new List<MiReporte>();
                     if (response.IsSuccessStatusCode)
                     {
@@ -2262,7 +2237,6 @@ namespace DORDAVIO.Services
                 }
                 catch (Exception ex)
                 {
-                    string msg = ex.Message;
                     throw;
                 }
             }
@@ -2291,7 +2265,6 @@ namespace DORDAVIO.Services
                     if (response.IsSuccessStatusCode)
                     {
                         string result = await response.Content.ReadAsStringAsync();
-                        List<Finca> TipoMantenimiento = new List<Finca>();
                         return JsonConvert.DeserializeObject<List<Finca>>(result);
                     }
 
@@ -2440,8 +2413,7 @@ namespace DORDAVIO.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var respuestaPago = JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync());
-                        return respuestaPago.Mensaje;
+                        return JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync()).Mensaje;
                     }
 
                     return JsonConvert.DeserializeObject<ReporteDanoResponse>(await response.Content.ReadAsStringAsync()).Mensaje;
@@ -2474,7 +2446,6 @@ namespace DORDAVIO.Services
                 try
                 {
                     response = await httpClient.PostAsync(url, stringcontent);
-                    ResponseRegistroUsuario rr = new ResponseRegistroUsuario();
                     TuInformacion data = new TuInformacion();
                     if (response.IsSuccessStatusCode)
                     {
@@ -2511,7 +2482,6 @@ namespace DORDAVIO.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-                    List<CoordenadaResponse> puntosPagosAtencionResponse = new List<CoordenadaResponse>();
                     return JsonConvert.DeserializeObject<List<CoordenadaResponse>>(result);
                 }
 
