@@ -148,7 +148,7 @@ namespace DORDAVIO.ViewModel
         /// <summary>
         /// Guard against opening the terms popup twice while it is still showing.
         /// </summary>
-        bool IsOpenTerninos = true;
+        bool IsOpenTerminos = true;
         public RegistroViewModel()
         {
             apiService = new ApiService();
@@ -162,15 +162,15 @@ namespace DORDAVIO.ViewModel
             GetTiposDocumentos();
             // The handler is never removed, so the push plugin keeps this instance alive for as
             // long as the subscription exists.
-            CrossFirebasePushNotification.Current.OnTokenRefresh += Currrent_OnTokenRefresh;
+            CrossFirebasePushNotification.Current.OnTokenRefresh += Current_OnTokenRefresh;
         }
 
-        private void Currrent_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
+        private void Current_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
         {
             deviceTokenIOS = e.Token;
         }
 
-        public ICommand TerminosCondcionesClicCommand
+        public ICommand TerminosCondicionesClicCommand
         {
             get
             {
@@ -288,11 +288,11 @@ namespace DORDAVIO.ViewModel
         }
         public async void TerminosCondiciones(bool aceptaTerminos)
         {
-            if (IsOpenTerninos)
+            if (IsOpenTerminos)
             {
-                IsOpenTerninos = false;
+                IsOpenTerminos = false;
                 await PopupNavigation.Instance.PushAsync(new TerminosPage(), true);
-                IsOpenTerninos = true;
+                IsOpenTerminos = true;
             }
         }
 
