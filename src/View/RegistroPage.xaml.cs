@@ -174,14 +174,14 @@ namespace DORDAVIO.View
 
                 await apiService.AddFavoriteNic(favorito);
 
-                var NIC = new EditAliasRequest
+                var editAlias = new EditAliasRequest
                 {
                     poliza = user.NIC.ToString(),
                     email = user.CorreoElectronico,
                     alias = "SIN ALIAS"
                 };
 
-                await apiService.EditFavoriteNic(NIC);
+                await apiService.EditFavoriteNic(editAlias);
 
             }
 

@@ -182,7 +182,7 @@ namespace DORDAVIO.ViewModel
         /// Returns an empty response when validation or registration fails. The caller can tell
         /// success only by Celular being set.
         /// </summary>
-        public async Task<ResponseRegistroUsuario> RegistroUsuario(string token, RegistroRequest RegReq)
+        public async Task<ResponseRegistroUsuario> RegistroUsuario(string consultaUsuario, RegistroRequest RegReq)
         {
             IsRunning = true;
             // A token refresh is requested before registering so that a token can be ready by the
@@ -207,7 +207,7 @@ namespace DORDAVIO.ViewModel
                 UsuarioLocal.IdUsuarioDnn = App.IdUsuarioDnn;
                 // The user is saved locally and copied into App before the registration call, so
                 // these values remain even if registration fails.
-                ValidateRegisteredUserData(UsuarioLocal);
+                SaveRegisteredUserData(UsuarioLocal);
 
                 App.NumeroCelular = UsuarioLocal.NumeroCelular.ToString();
                 App.NIC = UsuarioLocal.NIC.ToString();
@@ -296,7 +296,7 @@ namespace DORDAVIO.ViewModel
             }
         }
 
-        private void ValidateRegisteredUserData(Usuario usuarioLocal)
+        private void SaveRegisteredUserData(Usuario usuarioLocal)
         {
             baseService.InsertUsuario(usuarioLocal);
         }
