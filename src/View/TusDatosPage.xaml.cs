@@ -47,7 +47,7 @@ namespace DORDAVIO.View
             TusDatosvm.EditFavorite(_favorite);
         }
 
-        public void AddFavoriteCommand(Object sender, EventArgs e)
+        public void AddFavorite_Tapped(Object sender, EventArgs e)
         {
             TusDatosvm.AddFavorite();
         }

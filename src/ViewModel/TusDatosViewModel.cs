@@ -386,14 +386,14 @@ namespace DORDAVIO.ViewModel
         {
             get
             {
-                return new RelayCommand(Deletefavorite);
+                return new RelayCommand(DeleteFavorite);
             }
         }
 
         /// <summary>
         /// Evento al precionar el botón de eliminar favoritos
         /// </summary>
-        async void Deletefavorite()
+        async void DeleteFavorite()
         {
             if (ListaNicFavoritos == null)
             {
@@ -459,11 +459,11 @@ namespace DORDAVIO.ViewModel
         }
 
         /// <summary>
-        /// The command parameter is expected to be the ResponseFavorites item itself, despite the
-        /// parameter name; the cast throws otherwise. It is marked selected so the delete call
+        /// The command parameter is expected to be the ResponseFavorites item itself, as the
+        /// parameter name says; the cast throws otherwise. It is marked selected so the delete call
         /// treats it like a checked item. The last favourite is kept.
         /// </summary>
-        async void TapCancelFavorite(object Alias)
+        async void TapCancelFavorite(object favoritoTocado)
         {
             if (ListaNicFavoritos.Count == 1)
             {
@@ -475,7 +475,7 @@ namespace DORDAVIO.ViewModel
             if (respuesta)
             {
                 List<ResponseFavorites> lstfavoritosEliminar = new List<ResponseFavorites>();
-                ResponseFavorites favorito = (ResponseFavorites)Alias;
+                ResponseFavorites favorito = (ResponseFavorites)favoritoTocado;
                 favorito.Seleccionado = true;
                 lstfavoritosEliminar.Add(favorito);
                 DeleteFavoritos(lstfavoritosEliminar);
@@ -499,7 +499,7 @@ namespace DORDAVIO.ViewModel
         /// Opens the alias editor popup for one favourite and prepares the request; the alias text
         /// is filled in later by AceptarAlias.
         /// </summary>
-        async void EditAlias2(ResponseFavorites AliasR)
+        async void EditAlias2(ResponseFavorites favorito)
         {
             var conexion = await apiService.CheckConnectionGenericAsync("www.google.com.co");
             if (conexion.IsSuccess)
@@ -509,11 +509,11 @@ namespace DORDAVIO.ViewModel
                     BtnTapEditAliasIsEnabled = false;
                     // Alias is shared view-model state that the popup binds to, so it is primed
                     // with the current value.
-                    Alias = AliasR.Alias;
+                    Alias = favorito.Alias;
 
                     AliasReq = new EditAliasRequest()
                     {
-                        poliza = AliasR.Nic,
+                        poliza = favorito.Nic,
                         email = App.CorreoElectronico,
 
 
