@@ -26,10 +26,10 @@ namespace DORDAVIO.View
                 NavigationPage.SetHasNavigationBar(Navigator, false);
             }
             // Opening the master pane pushes the popup menu in its place.
-            IsPresentedChanged += hideNavBar;
+            IsPresentedChanged += ShowPopupMenu;
         }
 
-        private async void hideNavBar(object sender, EventArgs args)
+        private async void ShowPopupMenu(object sender, EventArgs args)
         {
             // The popup is pushed only while the shared view model holds none, so repeated pane
             // toggles never stack popups.
