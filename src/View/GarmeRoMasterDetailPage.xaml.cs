@@ -44,8 +44,6 @@ namespace DORDAVIO.View
         {
             base.OnAppearing();
 
-            var currentPage = this.Detail;
-            var currentMainPage = Application.Current.MainPage;
             // Static references are refreshed on each appearance so other code reaches this shell
             // and its navigation stack.
             App.Navigator = Navigator;

@@ -108,8 +108,7 @@ namespace DORDAVIO.View
             }
             else
             {
-                var _android_requirement = DependencyService.Get<IMessage>();
-                _android_requirement.ShortAlert(statusConnection.Message);
+                DependencyService.Get<IMessage>().ShortAlert(statusConnection.Message);
             }
         }
 

@@ -534,7 +534,7 @@ namespace DORDAVIO.ViewModel
                         foreach (var item in TipoDocumento.items)
                         {
                             string TipoDocumentoLocal;
-                            TipoDocumentoLocal = item.Description.ToString().Trim();
+                            TipoDocumentoLocal = item.Description.Trim();
                             // Descriptions are trimmed; all except "NIT" are recapitalised with
                             // FirstCharToUpper, so the acronym keeps its casing.
                             if (TipoDocumentoLocal != "NIT")
