@@ -47,7 +47,7 @@ namespace DORDAVIO.View
             TusDatosvm.EditFavorite(_favorite);
         }
 
-        public void AddFavoriteCommand(Object sender, EventArgs e)
+        public void AddFavorite_Tapped(Object sender, EventArgs e)
         {
             TusDatosvm.AddFavorite();
         }
@@ -108,8 +108,7 @@ namespace DORDAVIO.View
             }
             else
             {
-                var _android_requirement = DependencyService.Get<IMessage>();
-                _android_requirement.ShortAlert(statusConnection.Message);
+                DependencyService.Get<IMessage>().ShortAlert(statusConnection.Message);
             }
         }
 

@@ -148,7 +148,7 @@ namespace DORDAVIO.ViewModel
         /// <summary>
         /// Guard against opening the terms popup twice while it is still showing.
         /// </summary>
-        bool IsOpenTerninos = true;
+        bool IsOpenTerminos = true;
         public RegistroViewModel()
         {
             apiService = new ApiService();
@@ -162,15 +162,15 @@ namespace DORDAVIO.ViewModel
             GetTiposDocumentos();
             // The handler is never removed, so the push plugin keeps this instance alive for as
             // long as the subscription exists.
-            CrossFirebasePushNotification.Current.OnTokenRefresh += Currrent_OnTokenRefresh;
+            CrossFirebasePushNotification.Current.OnTokenRefresh += Current_OnTokenRefresh;
         }
 
-        private void Currrent_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
+        private void Current_OnTokenRefresh(object source, FirebasePushNotificationTokenEventArgs e)
         {
             deviceTokenIOS = e.Token;
         }
 
-        public ICommand TerminosCondcionesClicCommand
+        public ICommand TerminosCondicionesClicCommand
         {
             get
             {
@@ -182,7 +182,7 @@ namespace DORDAVIO.ViewModel
         /// Returns an empty response when validation or registration fails. The caller can tell
         /// success only by Celular being set.
         /// </summary>
-        public async Task<ResponseRegistroUsuario> RegistroUsuario(string token, RegistroRequest RegReq)
+        public async Task<ResponseRegistroUsuario> RegistroUsuario(string consultaUsuario, RegistroRequest RegReq)
         {
             IsRunning = true;
             // A token refresh is requested before registering so that a token can be ready by the
@@ -207,7 +207,7 @@ namespace DORDAVIO.ViewModel
                 UsuarioLocal.IdUsuarioDnn = App.IdUsuarioDnn;
                 // The user is saved locally and copied into App before the registration call, so
                 // these values remain even if registration fails.
-                ValidateRegisteredUserData(UsuarioLocal);
+                SaveRegisteredUserData(UsuarioLocal);
 
                 App.NumeroCelular = UsuarioLocal.NumeroCelular.ToString();
                 App.NIC = UsuarioLocal.NIC.ToString();
@@ -288,15 +288,15 @@ namespace DORDAVIO.ViewModel
         }
         public async void TerminosCondiciones(bool aceptaTerminos)
         {
-            if (IsOpenTerninos)
+            if (IsOpenTerminos)
             {
-                IsOpenTerninos = false;
+                IsOpenTerminos = false;
                 await PopupNavigation.Instance.PushAsync(new TerminosPage(), true);
-                IsOpenTerninos = true;
+                IsOpenTerminos = true;
             }
         }
 
-        private void ValidateRegisteredUserData(Usuario usuarioLocal)
+        private void SaveRegisteredUserData(Usuario usuarioLocal)
         {
             baseService.InsertUsuario(usuarioLocal);
         }
