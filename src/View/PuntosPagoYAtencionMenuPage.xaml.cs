@@ -9,8 +9,8 @@ namespace DORDAVIO.View
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PuntosPagoYAtencionMenuPage : ContentPage
     {
-        PuntosPagoYAtencionPage listadoFacturas;
-        PuntosAtencionPage historialPago;      
+        PuntosPagoYAtencionPage puntosPagoYAtencion;
+        PuntosAtencionPage puntosAtencion;      
         ViewModel.PuntoPagoYAtencionMenuViewModel pfmVm;
 
 
@@ -40,31 +40,31 @@ namespace DORDAVIO.View
                 // opens PuntosAtencionPage.
                 if (item.texto == "Puntos de pago")
                 {
-                    if (listadoFacturas == null)
-                        listadoFacturas = new PuntosPagoYAtencionPage();
+                    if (puntosPagoYAtencion == null)
+                        puntosPagoYAtencion = new PuntosPagoYAtencionPage();
                         
                     // The cached page is pushed again unless its _canClose is set, in which case a
                     // new instance replaces it.
-                    if (listadoFacturas._canClose)
+                    if (puntosPagoYAtencion._canClose)
                     {
-                        listadoFacturas = new PuntosPagoYAtencionPage();
+                        puntosPagoYAtencion = new PuntosPagoYAtencionPage();
                     }
 
-                    await Navigation.PushAsync(listadoFacturas);
+                    await Navigation.PushAsync(puntosPagoYAtencion);
                     pfmVm.IsRunning = false;
                 }
                 else
                 {
                     item.IsRunning = true;
-                    if (historialPago == null)
-                        historialPago = new PuntosAtencionPage();
+                    if (puntosAtencion == null)
+                        puntosAtencion = new PuntosAtencionPage();
 
-                    if (historialPago._canClose)
+                    if (puntosAtencion._canClose)
                     {
-                        historialPago = new PuntosAtencionPage();
+                        puntosAtencion = new PuntosAtencionPage();
                     }
 
-                    await Navigation.PushAsync(historialPago);
+                    await Navigation.PushAsync(puntosAtencion);
                     pfmVm.IsRunning = false;
                 }
             }
