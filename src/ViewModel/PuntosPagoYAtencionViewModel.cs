@@ -205,8 +205,8 @@ namespace DORDAVIO.ViewModel
                     var stream = GetStream(puntoPago.url_PIN);
                     if (stream.Length > 0)
                     {
-                        var nombreImgae = puntoPago.url_PIN.Split('/').LastOrDefault();
-                        puntoPago.RutaImagenPin = DependencyService.Get<IFileService>().SavePicture(nombreImgae, stream, "imagesFolder");
+                        var nombreImagen = puntoPago.url_PIN.Split('/').LastOrDefault();
+                        puntoPago.RutaImagenPin = DependencyService.Get<IFileService>().SavePicture(nombreImagen, stream, "imagesFolder");
                     }
                 }
             }
@@ -241,7 +241,7 @@ namespace DORDAVIO.ViewModel
         {
             this.PosicionSeleccionada = position;
 
-            CustomPin pinPosiciSeleccionada = new CustomPin
+            CustomPin pinPosicionSeleccionada = new CustomPin
             {
                 Address = "",
                 Label = "Posición seleccionada",
@@ -258,7 +258,7 @@ namespace DORDAVIO.ViewModel
             {
                 mapa.Pins.Clear();
             }
-            mapa.Pins.Add(pinPosiciSeleccionada);
+            mapa.Pins.Add(pinPosicionSeleccionada);
             mapa.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), Distance.FromMeters(500)));
             ListaCoordenadas = await apiService.GetPuntosPagosYAtencion(position.Latitude, position.Longitude);
 
@@ -380,7 +380,7 @@ namespace DORDAVIO.ViewModel
 
             // Clearing map.Pins removed the selected-position marker too, so it is added again
             // from the position saved by RefreshMapa.
-            CustomPin pinPosiciSeleccionada = new CustomPin
+            CustomPin pinPosicionSeleccionada = new CustomPin
             {
                 Address = "",
                 Label = "Posición seleccionada",
@@ -388,7 +388,7 @@ namespace DORDAVIO.ViewModel
                 Type = PinType.SearchResult,
                 EsPuntoPago = "0"
             };
-            map.Pins.Add(pinPosiciSeleccionada);
+            map.Pins.Add(pinPosicionSeleccionada);
 
             IsRunning = false;
         }
