@@ -99,8 +99,8 @@ namespace DORDAVIO.View
 
                 // The same filter is run again only to count matches, so the overlay list is shown
                 // only when there is at least one result.
-                var Lst = (MttoProgVM.ListMantenimiento.Where(x => x.sectores.IndexOf(e.NewTextValue, StringComparison.OrdinalIgnoreCase) >= 0)).ToList().Count();                
-                if (Lst == 0)
+                var coincidencias = (MttoProgVM.ListMantenimiento.Where(x => x.sectores.IndexOf(e.NewTextValue, StringComparison.OrdinalIgnoreCase) >= 0)).ToList().Count();                
+                if (coincidencias == 0)
                 {
                     ListaDireccionesBusqueda.IsVisible = false;
                 }

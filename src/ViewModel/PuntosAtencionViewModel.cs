@@ -366,14 +366,14 @@ namespace DORDAVIO.ViewModel
         /// Sets Visible for every point of the given type, then rebuilds the pins from the visible
         /// type "7" points, as RefreshMapa does, with the selected-position pin last.
         /// </summary>
-        public void RedrawPinsOnMap(CustomMap map, string puntoPago, bool ocultar)
+        public void RedrawPinsOnMap(CustomMap map, string puntoPago, bool visible)
         {
             this.IsRunning = true;
             foreach (var item in ListaCoordenadas)
             {
                 if (item.cd_PuntoPago == puntoPago)
                 {
-                    item.Visible = ocultar;
+                    item.Visible = visible;
                 }
             }
             map.Pins.Clear();
