@@ -70,7 +70,6 @@ namespace DORDAVIO.View
             }
             catch (Exception m)
             {
-                var error = m.Message;
                 pfmVm.IsRunning = false;
                 // Any exception in this handler, including a failed navigation, ends here and
                 // shows the same GPS notice.

@@ -149,8 +149,7 @@ namespace DORDAVIO.ViewModel
             {
                 var locator = CrossGeolocator.Current;
                 // Waits up to 10 seconds; a timeout throws and goes to the catch below.
-                var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
-                posicion = position;
+                posicion = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
 
                 var _currentMapPosition = new Position(posicion.Latitude, posicion.Longitude);
                 mapa.CurrentMapPosition = _currentMapPosition;
@@ -198,9 +197,8 @@ namespace DORDAVIO.ViewModel
                 if (mante.Count == 0)
                 {
 
-                    // nombreView and IsRunningLocal are computed but not used afterwards.
+                    // nombreView is computed but not used afterwards.
                     var nombreView = (App.Navigator.Navigation.NavigationStack.Last()).GetType().ToString();
-                    bool IsRunningLocal = mainViewModel.IsRunning;
                     if (IsOpenPushAsync == true)
                     {
                         IsOpenPushAsync = false;
@@ -267,7 +265,6 @@ namespace DORDAVIO.ViewModel
             }
             catch (Exception e)
             {
-                var prueba = e.Message;
                 await messagingService.ShowMessage("Error RefreshMapa", $"{e.Message}");
                 mainViewModel.IsRunning = false;
             }

@@ -238,8 +238,7 @@ namespace DORDAVIO.ViewModel
             {
                 // Times out after 10 seconds; any failure, including the timeout, shows the
                 // location message and leaves the map uncentred.
-                Plugin.Geolocator.Abstractions.Position p = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
-                Posicion = p;
+                Posicion = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
                 var position = new Position(Posicion.Latitude, Posicion.Longitude);
                 this.CurrentMapa.CurrentMapPosition = position;
                 await this.RefreshMapa(mapa, position);

@@ -216,8 +216,7 @@ namespace DORDAVIO.ViewModel
             {
                 // The position request is given three seconds; a timeout or a disabled location
                 // service goes to the catch, which shows a message and leaves the map uncentred.
-                var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3));
-                Posicion = position;
+                Posicion = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3));
                 var posActual = new Position(Posicion.Latitude, Posicion.Longitude);
                 mapa.CurrentMapPosition = posActual;
                 await RefreshMapa(mapa, posActual);
