@@ -49,7 +49,7 @@ namespace DORDAVIO.View
                 {
                     Address = item.direccion,
                     Id = item.centro,
-                    Position = new Position(Convert.ToDouble(item.latitud), Convert.ToDouble(item.longitud)),
+                    Position = new Position(item.latitud, item.longitud),
                     Url = item.horario,
                     Type = PinType.Place,
                     Label = item.CentroCiudad,

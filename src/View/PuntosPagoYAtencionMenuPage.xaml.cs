@@ -34,7 +34,7 @@ namespace DORDAVIO.View
                 // The position itself is discarded; the request serves as a location check. A
                 // denied permission or no fix within 3 seconds throws, and the catch block then
                 // shows the GPS notice.
-                await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3)); ;
+                await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3));
                 GenericMenuItem item = (GenericMenuItem)e.Item;
                 // Only an exact "Puntos de pago" match opens payment points; every other item
                 // opens PuntosAtencionPage.

@@ -49,7 +49,7 @@ namespace DORDAVIO.View
                 {
                     Address = coordenadaPago.direccion,
                     Id = coordenadaPago.centro,
-                    Position = new Position(Convert.ToDouble(coordenadaPago.latitud), Convert.ToDouble(coordenadaPago.longitud)),
+                    Position = new Position(coordenadaPago.latitud, coordenadaPago.longitud),
                     Url = coordenadaPago.horario,
                     Type = PinType.Place,
                     Label = coordenadaPago.CentroCiudad,

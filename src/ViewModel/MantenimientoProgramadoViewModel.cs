@@ -40,7 +40,7 @@ namespace DORDAVIO.ViewModel
         #endregion
 
         #region Events
-        public new event PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
         #region Commands
