@@ -306,8 +306,8 @@ namespace DORDAVIO.ViewModel
 
 
 
-            // pinsOcultos is built up but not read afterward.
-            List<Pin> pinsOcultos = new List<Pin>();
+            // pines is built up but not read afterward.
+            List<Pin> pines = new List<Pin>();
 
 
             // Only type "7" points enter the bound list here, so the loop below never skips
@@ -318,7 +318,7 @@ namespace DORDAVIO.ViewModel
                 if (item.cd_PuntoPago == "7")
                 {
                     ListPuntosPagosAtencion.Add(item);
-                    pinsOcultos.Add(new Pin
+                    pines.Add(new Pin
                     { Label = item.centro, Address = item.direccion, Position = new Position(item.latitud, item.longitud) });
                 }
             }
