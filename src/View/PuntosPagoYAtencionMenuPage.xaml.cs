@@ -9,8 +9,8 @@ namespace DORDAVIO.View
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PuntosPagoYAtencionMenuPage : ContentPage
     {
-        PuntosPagoYAtencionPage listadoFacturas;
-        PuntosAtencionPage historialPago;      
+        PuntosPagoYAtencionPage puntosPagoYAtencion;
+        PuntosAtencionPage puntosAtencion;      
         ViewModel.PuntoPagoYAtencionMenuViewModel pfmVm;
 
 
@@ -34,43 +34,42 @@ namespace DORDAVIO.View
                 // The position itself is discarded; the request serves as a location check. A
                 // denied permission or no fix within 3 seconds throws, and the catch block then
                 // shows the GPS notice.
-                await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3)); ;
+                await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(3));
                 GenericMenuItem item = (GenericMenuItem)e.Item;
                 // Only an exact "Puntos de pago" match opens payment points; every other item
                 // opens PuntosAtencionPage.
                 if (item.texto == "Puntos de pago")
                 {
-                    if (listadoFacturas == null)
-                        listadoFacturas = new PuntosPagoYAtencionPage();
+                    if (puntosPagoYAtencion == null)
+                        puntosPagoYAtencion = new PuntosPagoYAtencionPage();
                         
                     // The cached page is pushed again unless its _canClose is set, in which case a
                     // new instance replaces it.
-                    if (listadoFacturas._canClose)
+                    if (puntosPagoYAtencion._canClose)
                     {
-                        listadoFacturas = new PuntosPagoYAtencionPage();
+                        puntosPagoYAtencion = new PuntosPagoYAtencionPage();
                     }
 
-                    await Navigation.PushAsync(listadoFacturas);
+                    await Navigation.PushAsync(puntosPagoYAtencion);
                     pfmVm.IsRunning = false;
                 }
                 else
                 {
                     item.IsRunning = true;
-                    if (historialPago == null)
-                        historialPago = new PuntosAtencionPage();
+                    if (puntosAtencion == null)
+                        puntosAtencion = new PuntosAtencionPage();
 
-                    if (historialPago._canClose)
+                    if (puntosAtencion._canClose)
                     {
-                        historialPago = new PuntosAtencionPage();
+                        puntosAtencion = new PuntosAtencionPage();
                     }
 
-                    await Navigation.PushAsync(historialPago);
+                    await Navigation.PushAsync(puntosAtencion);
                     pfmVm.IsRunning = false;
                 }
             }
             catch (Exception m)
             {
-                var error = m.Message;
                 pfmVm.IsRunning = false;
                 // Any exception in this handler, including a failed navigation, ends here and
                 // shows the same GPS notice.

@@ -238,8 +238,7 @@ namespace DORDAVIO.ViewModel
             {
                 // Times out after 10 seconds; any failure, including the timeout, shows the
                 // location message and leaves the map uncentred.
-                Plugin.Geolocator.Abstractions.Position p = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
-                Posicion = p;
+                Posicion = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
                 var position = new Position(Posicion.Latitude, Posicion.Longitude);
                 this.CurrentMapa.CurrentMapPosition = position;
                 await this.RefreshMapa(mapa, position);
@@ -307,8 +306,8 @@ namespace DORDAVIO.ViewModel
 
 
 
-            // pinsOcultos is built up but not read afterward.
-            List<Pin> pinsOcultos = new List<Pin>();
+            // pines is built up but not read afterward.
+            List<Pin> pines = new List<Pin>();
 
 
             // Only type "7" points enter the bound list here, so the loop below never skips
@@ -319,7 +318,7 @@ namespace DORDAVIO.ViewModel
                 if (item.cd_PuntoPago == "7")
                 {
                     ListPuntosPagosAtencion.Add(item);
-                    pinsOcultos.Add(new Pin
+                    pines.Add(new Pin
                     { Label = item.centro, Address = item.direccion, Position = new Position(item.latitud, item.longitud) });
                 }
             }
@@ -366,14 +365,14 @@ namespace DORDAVIO.ViewModel
         /// Sets Visible for every point of the given type, then rebuilds the pins from the visible
         /// type "7" points, as RefreshMapa does, with the selected-position pin last.
         /// </summary>
-        public void RedrawPinsOnMap(CustomMap map, string puntoPago, bool ocultar)
+        public void RedrawPinsOnMap(CustomMap map, string puntoPago, bool visible)
         {
             this.IsRunning = true;
             foreach (var item in ListaCoordenadas)
             {
                 if (item.cd_PuntoPago == puntoPago)
                 {
-                    item.Visible = ocultar;
+                    item.Visible = visible;
                 }
             }
             map.Pins.Clear();
