@@ -287,7 +287,7 @@ namespace DORDAVIO.View
                         SeleccionarPolizaVM.Polizas.Add(pol);
                     }
 
-                    ListaPlolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
+                    ListaPolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
                 }
             }
         }
@@ -308,14 +308,14 @@ namespace DORDAVIO.View
         #region Eventos
         async void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // An empty search restores the full list from PolizasParaFiltar and clears every
+            // An empty search restores the full list from PolizasParaFiltrar and clears every
             // selection and the select-all switch.
             if (string.IsNullOrEmpty(e.NewTextValue))
             {
                 SeleccionarPolizaVM.Polizas.Clear();
-                foreach (var pliza in SeleccionarPolizaVM.PolizasParaFiltar)
+                foreach (var poliza in SeleccionarPolizaVM.PolizasParaFiltrar)
                 {
-                    SeleccionarPolizaVM.Polizas.Add(pliza);
+                    SeleccionarPolizaVM.Polizas.Add(poliza);
                 }
 
                 if (SeleccionarPolizaVM.Polizas.Count == 0)
@@ -331,7 +331,7 @@ namespace DORDAVIO.View
 
                 todasSwitch.IsToggled = false;
                 SeleccionarPolizaVM.SeleccionarTodoOnOff(false);
-                ListaPlolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
+                ListaPolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
             }
             else
             {
@@ -339,7 +339,7 @@ namespace DORDAVIO.View
                 // case-insensitive.
                 string filter = e.NewTextValue.ToLower().Trim();
 
-                var query = SeleccionarPolizaVM.PolizasParaFiltar.Where(l => l.NicAlias.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0);
+                var query = SeleccionarPolizaVM.PolizasParaFiltrar.Where(l => l.NicAlias.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0);
 
                 // With no matches the ListView is bound straight to the empty query. Polizas keeps
                 // its previous contents, and select-all is hidden, which Aceptar treats as nothing
@@ -348,7 +348,7 @@ namespace DORDAVIO.View
                 {
                     todasSwitch.IsToggled = false;
                     SeleccionarPolizaVM.SeleccionarTodoOnOff(false);
-                    ListaPlolizasBusqueda.ItemsSource = (query);
+                    ListaPolizasBusqueda.ItemsSource = (query);
                     todasSwitch.IsVisible = false;
                     lbTodas.IsVisible = false;
                 }
@@ -371,7 +371,7 @@ namespace DORDAVIO.View
                     todasSwitch.IsVisible = true;
                     lbTodas.IsVisible = true;
 
-                    ListaPlolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
+                    ListaPolizasBusqueda.ItemsSource = (SeleccionarPolizaVM.Polizas);
                 }
             }
         }

@@ -10,12 +10,12 @@ using System.Linq;
 namespace DORDAVIO.ViewModel
 {
     /// <summary>
-    /// Lists favourite accounts for payment selection; PolizasParaFiltar keeps a parallel copy with
+    /// Lists favourite accounts for payment selection; PolizasParaFiltrar keeps a parallel copy with
     /// the same entries.
     /// </summary>
     public class SeleccionarPolizaViewModel : INotifyPropertyChanged
     {
-        public ObservableCollection<ResponseFavorites2> PolizasParaFiltar;
+        public ObservableCollection<ResponseFavorites2> PolizasParaFiltrar;
         private ApiService apiService;
 
         private ObservableCollection<ResponseFavorites2> _polizas;
@@ -42,7 +42,7 @@ namespace DORDAVIO.ViewModel
         {
             apiService = new ApiService();
             Polizas = new ObservableCollection<ResponseFavorites2>();
-            PolizasParaFiltar = new ObservableCollection<ResponseFavorites2>();
+            PolizasParaFiltrar = new ObservableCollection<ResponseFavorites2>();
            
             // Only the synchronous loader runs here; it uses the App lists as they already are and
             // makes no service call.
@@ -88,7 +88,7 @@ namespace DORDAVIO.ViewModel
                         Alias = item.Alias
                     });
 
-                    PolizasParaFiltar.Add(
+                    PolizasParaFiltrar.Add(
                         new ResponseFavorites2
                         {
                             Nic = item.Nic.ToString(),
@@ -110,7 +110,7 @@ namespace DORDAVIO.ViewModel
                     });
 
                     //Lista Filtro
-                    PolizasParaFiltar.Add(new ResponseFavorites2
+                    PolizasParaFiltrar.Add(new ResponseFavorites2
                     {
                         Nic = item.Nic.ToString(),
                         Seleccionado = item.Seleccionado,
@@ -144,7 +144,7 @@ namespace DORDAVIO.ViewModel
                         amt_ValorDeuda = item.amt_ValorDeuda
                     });
 
-                    PolizasParaFiltar.Add(
+                    PolizasParaFiltrar.Add(
                         new ResponseFavorites2
                         {
                             Nic = item.Nic.ToString(),
@@ -163,7 +163,7 @@ namespace DORDAVIO.ViewModel
                         amt_ValorDeuda = item.amt_ValorDeuda
                     });
 
-                    PolizasParaFiltar.Add(
+                    PolizasParaFiltrar.Add(
                         new ResponseFavorites2
                         {
                             Nic = item.Nic.ToString(),
