@@ -183,27 +183,27 @@ namespace DORDAVIO.View
                     // val is reused here as a first-item flag: 0 until the first selected entry
                     // has been written.
                     val = 0;
-                    foreach (var factura in SeleccionarPolizaVM.Polizas.Where(f => f.Seleccionado))
+                    foreach (var poliza in SeleccionarPolizaVM.Polizas.Where(f => f.Seleccionado))
                     {
-                        if(String.IsNullOrEmpty(factura.Alias))
-                            factura.Alias = factura.Nic;
+                        if(String.IsNullOrEmpty(poliza.Alias))
+                            poliza.Alias = poliza.Nic;
 
                         if (val == 0)
                         {
-                            polizasS = factura.Nic;
-                            if (factura.Alias.ToLower().Contains(alias.ToLower()))
-                                polizasStr = "(" + factura.Nic + ")";
+                            polizasS = poliza.Nic;
+                            if (poliza.Alias.ToLower().Contains(alias.ToLower()))
+                                polizasStr = "(" + poliza.Nic + ")";
                             else
-                                polizasStr = "(" + factura.Alias + ")";
+                                polizasStr = "(" + poliza.Alias + ")";
                             val++;
                         }
                         else
                         {
-                            polizasS = polizasS + "," + factura.Nic;
-                            if (factura.Alias.ToLower().Contains(alias.ToLower()))
-                                polizasStr += ",(" + factura.Nic + ")";
+                            polizasS = polizasS + "," + poliza.Nic;
+                            if (poliza.Alias.ToLower().Contains(alias.ToLower()))
+                                polizasStr += ",(" + poliza.Nic + ")";
                             else
-                                polizasStr += ",(" + factura.Alias + ")";
+                                polizasStr += ",(" + poliza.Alias + ")";
                         }
                     }
 
@@ -263,7 +263,7 @@ namespace DORDAVIO.View
             }
         }
 
-        private async void SwSeleccionarFactura(object sender, ToggledEventArgs e)
+        private async void SwSeleccionarPoliza(object sender, ToggledEventArgs e)
         {
             if (todasSwitch.IsToggled == true)
             {
