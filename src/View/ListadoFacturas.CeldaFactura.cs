@@ -42,15 +42,15 @@ namespace DORDAVIO.View
             // updates as well as on taps.
             swSeleccionarFactura.Toggled += SwSeleccionarFactura;
 
-            Label tituloTipoFactura = new Label
+            Label tituloNumeroFactura = new Label
             {
                 Text = "N° Factura",
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                 FontAttributes = FontAttributes.Bold,
             };
-            tituloTipoFactura.SetValue(Grid.ColumnProperty, 1);
-            tituloTipoFactura.SetValue(Grid.RowProperty, 0);
-            tituloTipoFactura.SetValue(Label.TextColorProperty, Color.FromRgb(97,196,214));
+            tituloNumeroFactura.SetValue(Grid.ColumnProperty, 1);
+            tituloNumeroFactura.SetValue(Grid.RowProperty, 0);
+            tituloNumeroFactura.SetValue(Label.TextColorProperty, Color.FromRgb(97,196,214));
 
             Label tituloPeriodo = new Label
             {
@@ -73,18 +73,18 @@ namespace DORDAVIO.View
             tituloVence.SetValue(Grid.RowProperty, 2);
             tituloVence.SetValue(Label.TextColorProperty, Color.FromRgb(97, 196, 214));
 
-            Label detNumero = new Label
+            Label detAlias = new Label
             {
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                 FontAttributes = FontAttributes.Bold,
             };
-            detNumero.SetBinding(Label.TextProperty, "Alias");
-            detNumero.SetValue(Grid.ColumnProperty, 2);
-            detNumero.SetValue(Grid.RowProperty, 2);
-            detNumero.SetValue(Label.TextColorProperty, Color.FromRgb(97, 196, 214));
+            detAlias.SetBinding(Label.TextProperty, "Alias");
+            detAlias.SetValue(Grid.ColumnProperty, 2);
+            detAlias.SetValue(Grid.RowProperty, 2);
+            detAlias.SetValue(Label.TextColorProperty, Color.FromRgb(97, 196, 214));
             // Truncation keeps a long alias on one line inside its 20-unit row instead of
             // wrapping out of the cell.
-            detNumero.SetValue(Label.LineBreakModeProperty, LineBreakMode.TailTruncation);
+            detAlias.SetValue(Label.LineBreakModeProperty, LineBreakMode.TailTruncation);
 
             Label tituloValor = new Label
             {
@@ -105,14 +105,14 @@ namespace DORDAVIO.View
             detNumeroFactura.SetValue(Grid.RowProperty, 1);
             detNumeroFactura.SetValue(Label.TextColorProperty, Color.FromRgb(118, 118, 118));
 
-            Label detSerie = new Label
+            Label detPeriodo = new Label
             {
                 FontSize = new OnPlatform<double> { Platforms = { new On { Platform = new List<string> { Device.iOS }, Value = 10d } } },
             };
-            detSerie.SetBinding(Label.TextProperty, "Periodo");
-            detSerie.SetValue(Grid.ColumnProperty, 2);
-            detSerie.SetValue(Grid.RowProperty, 1);
-            detSerie.SetValue(Label.TextColorProperty, Color.FromRgb(118, 118, 118));
+            detPeriodo.SetBinding(Label.TextProperty, "Periodo");
+            detPeriodo.SetValue(Grid.ColumnProperty, 2);
+            detPeriodo.SetValue(Grid.RowProperty, 1);
+            detPeriodo.SetValue(Label.TextColorProperty, Color.FromRgb(118, 118, 118));
 
             Label detVence = new Label
             {
@@ -166,13 +166,13 @@ namespace DORDAVIO.View
             slv.Children.Add(EstadoImage);
 
             grid.Children.Add(swSeleccionarFactura);
-            grid.Children.Add(tituloTipoFactura);
+            grid.Children.Add(tituloNumeroFactura);
             grid.Children.Add(tituloPeriodo);
             grid.Children.Add(tituloVence);
-            grid.Children.Add(detNumero);
+            grid.Children.Add(detAlias);
             grid.Children.Add(tituloValor);
             grid.Children.Add(detNumeroFactura);
-            grid.Children.Add(detSerie);
+            grid.Children.Add(detPeriodo);
             grid.Children.Add(detVence);
             grid.Children.Add(detNIC);
             grid.Children.Add(detValor);
