@@ -1056,9 +1056,9 @@ namespace DORDAVIO.ViewModel
 
             // Each favourite is added one at a time, so bound views get one change notification
             // per account. A null response would throw here.
-            foreach(ResponseFavorites polizas in response)
+            foreach(ResponseFavorites poliza in response)
             {
-                Polizas.Add(polizas);
+                Polizas.Add(poliza);
             }
 
             this.IsRunning = false;
