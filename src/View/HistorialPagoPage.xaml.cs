@@ -56,7 +56,7 @@ public partial class HistorialPagoPage : global::Xamarin.Forms.ContentPage {
         }
         void DatePicker_DateSelected_Inicio(object sender, DateChangedEventArgs e)
         {
-            hpvm.FechainicialFilter = e.NewDate;
+            hpvm.FechaInicialFilter = e.NewDate;
             // The end picker cannot go earlier than the chosen start.
             hpvm.FechaFinalMinima = e.NewDate;
             // The two handlers chase each other: this set raises the end picker's DateSelected,

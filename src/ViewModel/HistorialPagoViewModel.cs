@@ -28,7 +28,7 @@ namespace DORDAVIO.ViewModel
         ObservableCollection<EstadoTransaccion> _EstadoTransaccionesFilter;
         string _EstadoTransaccionFilter;
         string _BancoFilter;
-        DateTime? _FechainicialFilter;
+        DateTime? _FechaInicialFilter;
         DateTime? _FechaFinalFilter;
 
         DateTime _FechaInicialMaxima;
@@ -230,19 +230,19 @@ namespace DORDAVIO.ViewModel
             }
             get { return _BancoFilter; }
         }
-        public DateTime? FechainicialFilter
+        public DateTime? FechaInicialFilter
         {
             set
             {
-                if (_FechainicialFilter != value)
+                if (_FechaInicialFilter != value)
                 {
-                    _FechainicialFilter = value;
+                    _FechaInicialFilter = value;
                 }
                 PropertyChanged?.Invoke(
                     this,
-                    new PropertyChangedEventArgs(nameof(FechainicialFilter)));
+                    new PropertyChangedEventArgs(nameof(FechaInicialFilter)));
             }
-            get { return _FechainicialFilter; }
+            get { return _FechaInicialFilter; }
         }
 
         public DateTime? FechaFinalFilter
@@ -430,12 +430,12 @@ namespace DORDAVIO.ViewModel
 
             string FechaInicial = "";
             string FechaFinal = "";
-            if (FechainicialFilter.HasValue)
+            if (FechaInicialFilter.HasValue)
             {
                 // An unset date stays an empty string rather than a formatted value, so the query
                 // sends "" for an open start; the "s" format yields a sortable timestamp such as
                 // 2024-03-05T00:00:00.
-                FechaInicial = DateTime.Parse(FechainicialFilter.ToString()).ToString("s");
+                FechaInicial = DateTime.Parse(FechaInicialFilter.ToString()).ToString("s");
             }
             if (FechaFinalFilter.HasValue)
             {
