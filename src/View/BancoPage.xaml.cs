@@ -73,7 +73,7 @@ namespace DORDAVIO.View
                 // page is still removed below.
                 if (confirmarPago != null && confirmarPago.PaymentStatus == "APROBADA")
                 {
-                    await apiService.EnviarIndicadorPagoDesdeApp(confirmarPago.Transaccion.cd_Ticket, @confirmarPago.Transaccion.ds_ConceptoGeneral);
+                    await apiService.EnviarIndicadorPagoDesdeApp(confirmarPago.Transaccion.cd_Ticket, confirmarPago.Transaccion.ds_ConceptoGeneral);
                 }
 
                 // Removes whatever page is last in the navigator's stack, without animation,

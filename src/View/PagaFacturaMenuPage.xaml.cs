@@ -16,8 +16,7 @@ namespace DORDAVIO.View
         public PagaFacturaMenuPage()
         {
             InitializeComponent();
-            var layoutAptoMedico = new PagaFacturaMenuViewModel();
-            BindingContext = layoutAptoMedico;
+            BindingContext = new PagaFacturaMenuViewModel();
             //El título.
             if (Device.RuntimePlatform == Device.iOS)
             {
