@@ -1,22 +1,24 @@
 using System;
 using System.Linq;
 using DORDAVIO.Model;
+using DORDAVIO.ViewModel;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DORDAVIO.View
 {
-[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-public partial class HistorialPagoPage : global::Xamarin.Forms.ContentPage {
-    public global::DORDAVIO.ViewModel.HistorialPagoViewModel hpvm;
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class HistorialPagoPage : ContentPage {
+    public HistorialPagoViewModel hpvm;
     public bool _canClose;
     
     public HistorialPagoPage() {
             InitializeComponent();
-            hpvm = new global::DORDAVIO.ViewModel.HistorialPagoViewModel();
+            hpvm = new HistorialPagoViewModel();
             
             BindingContext = hpvm;
-            if (global::Xamarin.Forms.Device.RuntimePlatform != "iOS")
-                global::Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+            if (Device.RuntimePlatform != "iOS")
+                NavigationPage.SetHasNavigationBar(this, false);
             else
                 Title = string.Empty;
             // Start six months back so the default range is the widest allowed; setting Date here
