@@ -84,7 +84,7 @@ namespace DORDAVIO.View
             // A null reason opens no popup.
             if (vm.PQRConsultada.ds_MotivoPQR != null)
             {
-                comentario = vm.PQRConsultada.ds_MotivoPQR.ToString();
+                comentario = vm.PQRConsultada.ds_MotivoPQR;
 
                 await PopupNavigation.Instance.PushAsync(new ComentariosEditorPopupViewPage("Comentarios", comentario));
             }
@@ -95,7 +95,7 @@ namespace DORDAVIO.View
             string comentario = string.Empty;
             if (vm.PQRConsultada.ds_MotivoPQR != null)
             {
-                comentario = vm.PQRConsultada.ds_MotivoPQR.ToString();
+                comentario = vm.PQRConsultada.ds_MotivoPQR;
 
                 await PopupNavigation.Instance.PushAsync(new ComentariosEditorPopupViewPage("Comentarios", comentario));
             }

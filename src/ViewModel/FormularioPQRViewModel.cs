@@ -786,7 +786,7 @@ namespace DORDAVIO.ViewModel
             var tiposIdentificacion = await apiService.GetTiposIdentificacion();
             foreach (var tipoIdentificacion in tiposIdentificacion)
             {
-                string nm_TipoIdentificacion = tipoIdentificacion.nm_TipoIdentificacion.ToString().Trim();
+                string nm_TipoIdentificacion = tipoIdentificacion.nm_TipoIdentificacion.Trim();
                 if (nm_TipoIdentificacion != "NIT")
                 {
                     nm_TipoIdentificacion = nm_TipoIdentificacion.FirstCharToUpper();
