@@ -39,13 +39,9 @@ namespace DORDAVIO.View
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            bool servicioInternet;
-
-            servicioInternet = CrossConnectivity.Current.IsConnected;
-
             // When offline, show a message and stay on this page instead of opening the
             // new-request form.
-            if (!servicioInternet)
+            if (!CrossConnectivity.Current.IsConnected)
             {
                 await messageService.ShowMessage("Conectividad", "Verifique su conexión a internet.");
                 return;

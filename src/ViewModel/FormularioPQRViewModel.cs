@@ -818,8 +818,7 @@ namespace DORDAVIO.ViewModel
         /// </summary>
         public async Task<string> EnviarPQR(FileToApi archivo, RadicacionPQR2 PQR)
         {
-            string Response = await apiService.EnviarPQR(archivo, PQR);
-            return Response;
+            return await apiService.EnviarPQR(archivo, PQR);
         }
 
 
