@@ -748,7 +748,7 @@ namespace DORDAVIO.ViewModel
                 {
                     if (_TipoConcepto.cd_ConceptoPQR != "Otro")
                     {
-                        _TipoConcepto.nm_ConceptoPQR = _TipoConcepto.nm_ConceptoPQR = _TipoConcepto.nm_ConceptoPQR.Trim().FirstCharToUpper();
+                        _TipoConcepto.nm_ConceptoPQR = _TipoConcepto.nm_ConceptoPQR.Trim().FirstCharToUpper();
                         _TipoConcepto.nm_ConceptoPQR_num = $"{index}. " + _TipoConcepto.nm_ConceptoPQR;
                         TipoConceptos.Add(_TipoConcepto);
                     }
