@@ -715,12 +715,12 @@ namespace DORDAVIO.ViewModel
             ConceptoLoaded = false;
             var tipoSolicitud = await apiService.GetTipoSolicitud();
             int index = 1;
-            foreach (var _TipoSolicitud in tipoSolicitud)
+            foreach (var solicitud in tipoSolicitud)
             {
-                string nm_TipoSolicitudPQR = _TipoSolicitud.nm_TipoSolicitudPQR.Trim().FirstCharToUpper();
-                _TipoSolicitud.nm_TipoSolicitudPQR = nm_TipoSolicitudPQR;
-                _TipoSolicitud.nm_TipoSolicitudPQR_num = $"{index}. " + nm_TipoSolicitudPQR;
-                TipoSolicitud.Add(_TipoSolicitud);
+                string nm_TipoSolicitudPQR = solicitud.nm_TipoSolicitudPQR.Trim().FirstCharToUpper();
+                solicitud.nm_TipoSolicitudPQR = nm_TipoSolicitudPQR;
+                solicitud.nm_TipoSolicitudPQR_num = $"{index}. " + nm_TipoSolicitudPQR;
+                TipoSolicitud.Add(solicitud);
                 index++;
             }
         }
@@ -743,28 +743,28 @@ namespace DORDAVIO.ViewModel
                 // so it counts every item returned. For example, a reply of A, Otro, B shows "1.
                 // A", "3. B" and then "4. Otro".
                 int index = 1;
-                TipoConcepto _tipoConceptoOt = null;
-                foreach (var _TipoConcepto in tipoConceptos)
+                TipoConcepto conceptoOtro = null;
+                foreach (var concepto in tipoConceptos)
                 {
-                    if (_TipoConcepto.cd_ConceptoPQR != "Otro")
+                    if (concepto.cd_ConceptoPQR != "Otro")
                     {
-                        _TipoConcepto.nm_ConceptoPQR = _TipoConcepto.nm_ConceptoPQR.Trim().FirstCharToUpper();
-                        _TipoConcepto.nm_ConceptoPQR_num = $"{index}. " + _TipoConcepto.nm_ConceptoPQR;
-                        TipoConceptos.Add(_TipoConcepto);
+                        concepto.nm_ConceptoPQR = concepto.nm_ConceptoPQR.Trim().FirstCharToUpper();
+                        concepto.nm_ConceptoPQR_num = $"{index}. " + concepto.nm_ConceptoPQR;
+                        TipoConceptos.Add(concepto);
                     }
                     else
                     {
-                        _tipoConceptoOt = _TipoConcepto;
+                        conceptoOtro = concepto;
                     }
                     index++;
                 }
                 // Adding the held-back "Otro" entry after the loop keeps it last, whatever
                 // position the service gave it.
-                if (_tipoConceptoOt != null)
+                if (conceptoOtro != null)
                 {
-                    TipoConceptos.Remove(_tipoConceptoOt);
-                    _tipoConceptoOt.nm_ConceptoPQR_num = $"{index}. " + _tipoConceptoOt.nm_ConceptoPQR;
-                    TipoConceptos.Add(_tipoConceptoOt);
+                    TipoConceptos.Remove(conceptoOtro);
+                    conceptoOtro.nm_ConceptoPQR_num = $"{index}. " + conceptoOtro.nm_ConceptoPQR;
+                    TipoConceptos.Add(conceptoOtro);
                 }
             }
             else
