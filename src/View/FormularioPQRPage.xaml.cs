@@ -155,11 +155,11 @@ namespace DORDAVIO.View
         {
             formularioPQRViewModel.ConceptoLoaded = false;
             var picker = sender as Picker;
-            TipoSolicitud tipoSelecionado = picker.SelectedItem as TipoSolicitud;
+            TipoSolicitud tipoSeleccionado = picker.SelectedItem as TipoSolicitud;
             // id_TipoSolicitudPQR is parsed with int.Parse, so a non-numeric id throws here.
             // ConceptoLoaded is set false first so the cause picker is disabled until GetConceptos
             // fills it.
-            formularioPQRViewModel.GetConceptos(int.Parse(tipoSelecionado.id_TipoSolicitudPQR));
+            formularioPQRViewModel.GetConceptos(int.Parse(tipoSeleccionado.id_TipoSolicitudPQR));
             ctCd_Concepto.Text = string.Empty;
             ctCd_Concepto.IsVisible = false;
         }
@@ -168,25 +168,25 @@ namespace DORDAVIO.View
         private void ConceptoSolicitud_SelectedIndexChanged(object sender, EventArgs e)
         {
             var picker = sender as Picker;
-            TipoConcepto conceptoSelecionado = picker.SelectedItem as TipoConcepto;
+            TipoConcepto conceptoSeleccionado = picker.SelectedItem as TipoConcepto;
 
             // Rebinding TipoConceptos can raise this event with no selected item, which is
             // ignored.
-            if (conceptoSelecionado != null)
+            if (conceptoSeleccionado != null)
             {
                 // Only the cause named exactly "Otro" shows the free-text entry; its id is kept
                 // and the typed text supplies the cause, while any other cause is sent as
                 // selected.
-                if (conceptoSelecionado.nm_ConceptoPQR == "Otro")
+                if (conceptoSeleccionado.nm_ConceptoPQR == "Otro")
                 {
                     ctCd_Concepto.IsVisible = true;
-                    formularioPQRViewModel.Id_Concepto = conceptoSelecionado.id_ConceptoPQR;
+                    formularioPQRViewModel.Id_Concepto = conceptoSeleccionado.id_ConceptoPQR;
                     ctCd_Concepto.Text = string.Empty;
                 }
                 else
                 {
                     ctCd_Concepto.IsVisible = false;
-                    formularioPQRViewModel.SetConceptoAEnviar(conceptoSelecionado);
+                    formularioPQRViewModel.SetConceptoAEnviar(conceptoSeleccionado);
                 }
             }
         }
@@ -275,16 +275,16 @@ namespace DORDAVIO.View
 
         private void ListaPaises_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var selectITem = (Pais)e.Item;
+            var selectItem = (Pais)e.Item;
             // TrimEnd removes trailing padding from the names, so the stored value and paisSelec
             // compare equal to the entry text in Pais_TextChanged.
-            formularioPQRViewModel.Pais = selectITem.nm_Pais.TrimEnd();
-            paisSelec = selectITem.nm_Pais.TrimEnd();
+            formularioPQRViewModel.Pais = selectItem.nm_Pais.TrimEnd();
+            paisSelec = selectItem.nm_Pais.TrimEnd();
             formularioPQRViewModel.ListaVisible = false;
             // Clearing the city before loading the new country's cities keeps a city from the
             // previous country from being kept.
             entryCiudad.Text = "";
-            formularioPQRViewModel.GetCiudades(selectITem.id_Pais);
+            formularioPQRViewModel.GetCiudades(selectItem.id_Pais);
         }
 
         private void Ciudad_TextChanged(object sender, TextChangedEventArgs e)
@@ -314,15 +314,15 @@ namespace DORDAVIO.View
 
         private void ListaCiudades_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var selectITem = (Ciudad)e.Item;
-            formularioPQRViewModel.Ciudad = selectITem.nm_Ciudad.TrimEnd();
+            var selectItem = (Ciudad)e.Item;
+            formularioPQRViewModel.Ciudad = selectItem.nm_Ciudad.TrimEnd();
             // ciudadSelec is set together with Ciudad so the TextChanged raised by this assignment
             // keeps the list hidden.
-            ciudadSelec = selectITem.nm_Ciudad.TrimEnd();
+            ciudadSelec = selectItem.nm_Ciudad.TrimEnd();
             formularioPQRViewModel.ListaVisibleCiudad = false;
             // idCiudad is set only by a tap, so a city counts as chosen only when picked from the
             // list.
-            formularioPQRViewModel.idCiudad = selectITem.id_Ciudad;
+            formularioPQRViewModel.idCiudad = selectItem.id_Ciudad;
         }
     }
 }
