@@ -99,7 +99,7 @@ namespace DORDAVIO.View
             pickerTipoIdentificacion.SetBinding(Picker.ItemsSourceProperty, "TiposIdentificacion");
             pickerTipoIdentificacion.ItemDisplayBinding = new Binding("cd_TipoIdentificacion");
             pickerTipoIdentificacion.SelectedIndex = 0;
-            pickerTipoIdentificacion.SetBinding(Picker.SelectedItemProperty, "IdTipoIdentificacion");
+            pickerTipoIdentificacion.SetBinding(Picker.SelectedItemProperty, "TipoIdentificacionSeleccionado");
             pickerTipoIdentificacion.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Picker));
             pickerTipoIdentificacion.TextColor = colorValor;
             gridConsulta.Children.Add(pickerTipoIdentificacion);

@@ -41,7 +41,7 @@ namespace DORDAVIO.ViewModel
 
         string _DocumentoIdentificacion;
 
-        TipoIdentificacion _idTipoIdentificacion;
+        TipoIdentificacion _tipoIdentificacionSeleccionado;
 
         #endregion
 
@@ -208,23 +208,23 @@ namespace DORDAVIO.ViewModel
             }
         }
 
-        public TipoIdentificacion IdTipoIdentificacion
+        public TipoIdentificacion TipoIdentificacionSeleccionado
         {
             get
             {
-                return _idTipoIdentificacion;
+                return _tipoIdentificacionSeleccionado;
             }
             set
             {
-                if (_idTipoIdentificacion != value)
+                if (_tipoIdentificacionSeleccionado != value)
                 {
 
-                    _idTipoIdentificacion = value;
+                    _tipoIdentificacionSeleccionado = value;
 
                 }
                 if (this.PropertyChanged != null)
                 {
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("IdTipoIdentificacion"));
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("TipoIdentificacionSeleccionado"));
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace DORDAVIO.ViewModel
                 return;
             }
 
-            if (IdTipoIdentificacion == null)
+            if (TipoIdentificacionSeleccionado == null)
             {
                 await this.messageService.ShowMessage("Consulta de PQR", "El campo tipo identificación es requerido.");
                 return;
@@ -321,7 +321,7 @@ namespace DORDAVIO.ViewModel
             // The blank object is overwritten as soon as the call returns.
             PQRConsultada = new PQRRadicada2();
 
-            PQRConsultada = await apiService.GetPQR(Radicado, DocumentoIdentificacion, IdTipoIdentificacion.id_TipoIdentificacion);
+            PQRConsultada = await apiService.GetPQR(Radicado, DocumentoIdentificacion, TipoIdentificacionSeleccionado.id_TipoIdentificacion);
 
             // A null result means no match; the form is hidden again so that details from an
             // earlier lookup do not stay on screen.
