@@ -29,7 +29,7 @@ namespace DORDAVIO.View
             BtnArchivo.Clicked += BtnArchivoClickedAsync; // Cuando se presione el botón cargar archivo.
 
             // Only iOS keeps the navigation bar, with an empty title; other platforms hide it.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
             }

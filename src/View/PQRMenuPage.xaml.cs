@@ -24,7 +24,7 @@ namespace DORDAVIO.View
             BindingContext = PQRMenuVM;
             messageService = new MessagingService();
             // Only iOS keeps the navigation bar, with an empty title.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
             }
