@@ -39,13 +39,9 @@ namespace DORDAVIO.View
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            bool servicioInternet;
-
-            servicioInternet = CrossConnectivity.Current.IsConnected;
-
             // When offline, show a message and stay on this page instead of opening the
             // new-request form.
-            if (!servicioInternet)
+            if (!CrossConnectivity.Current.IsConnected)
             {
                 await messageService.ShowMessage("Conectividad", "Verifique su conexión a internet.");
                 return;
@@ -84,7 +80,7 @@ namespace DORDAVIO.View
             // A null reason opens no popup.
             if (vm.PQRConsultada.ds_MotivoPQR != null)
             {
-                comentario = vm.PQRConsultada.ds_MotivoPQR.ToString();
+                comentario = vm.PQRConsultada.ds_MotivoPQR;
 
                 await PopupNavigation.Instance.PushAsync(new ComentariosEditorPopupViewPage("Comentarios", comentario));
             }
@@ -95,7 +91,7 @@ namespace DORDAVIO.View
             string comentario = string.Empty;
             if (vm.PQRConsultada.ds_MotivoPQR != null)
             {
-                comentario = vm.PQRConsultada.ds_MotivoPQR.ToString();
+                comentario = vm.PQRConsultada.ds_MotivoPQR;
 
                 await PopupNavigation.Instance.PushAsync(new ComentariosEditorPopupViewPage("Comentarios", comentario));
             }
