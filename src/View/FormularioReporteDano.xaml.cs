@@ -132,7 +132,7 @@ namespace DORDAVIO.View
             var picker = (Picker)sender;
             var selectedItem = (ResponseFavorites)picker.SelectedItem;
             // A Nic of "0" or the Vm.sinDirec entry means the user must type the address. The
-            // entry is shown empty and Vm.Dirrecion is not set from the list.
+            // entry is shown empty and Vm.Direccion is not set from the list.
             if (selectedItem.Nic == "0" || selectedItem.Direccion == Vm.sinDirec)
             {
                 ctDirrecion.IsVisible = true;
@@ -141,7 +141,7 @@ namespace DORDAVIO.View
             else
             {
                 ctDirrecion.IsVisible = false;
-                Vm.Dirrecion = selectedItem.Direccion;
+                Vm.Direccion = selectedItem.Direccion;
             }
 
             // Selecting an address also selects the policy at the same index. This assumes

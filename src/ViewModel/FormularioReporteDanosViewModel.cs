@@ -55,7 +55,7 @@ namespace DORDAVIO.ViewModel
 
         ReporteDanosModel ReporteDanos;
 
-        string _Nombre, _Apellidos, _Correo, _Dirrecion, _municipio, _Telefono, _Poliza, _TipoDano, _DescDano;
+        string _Nombre, _Apellidos, _Correo, _Direccion, _municipio, _Telefono, _Poliza, _TipoDano, _DescDano;
         ImageSource _FotoOk, _VideoOk;
         ObservableCollection<Causa> _causasPadre, _causasHijas;
         ObservableCollection<ResponseFavorites2> _LstPolizas;
@@ -71,7 +71,7 @@ namespace DORDAVIO.ViewModel
         public string Nombre { set { if (_Nombre != value) _Nombre = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Nombre))); } get { return _Nombre; } }
         public string Apellidos { set { if (_Apellidos != value) _Apellidos = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Apellidos))); } get { return _Apellidos; } }
         public string Correo { set { if (_Correo != value) _Correo = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Correo))); } get { return _Correo; } }
-        public string Dirrecion { set { if (_Dirrecion != value) _Dirrecion = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Dirrecion))); } get { return _Dirrecion; } }
+        public string Direccion { set { if (_Direccion != value) _Direccion = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Direccion))); } get { return _Direccion; } }
         public string Municipio { set { if (_municipio != value) _municipio = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Municipio))); } get { return _municipio; } }
         public string Telefono { set { if (_Telefono != value) _Telefono = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Telefono))); } get { return _Telefono; } }
         public string Poliza { set { if (_Poliza != value) _Poliza = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Poliza))); } get { return _Poliza; } }
@@ -661,7 +661,7 @@ namespace DORDAVIO.ViewModel
                 await messageService.ShowMessage("Reporte de daños", "Correo inválido.");
                 return;
             }
-            if (string.IsNullOrEmpty(Dirrecion))
+            if (string.IsNullOrEmpty(Direccion))
             {
                 IsRunning = false;
                 await messageService.ShowMessage("Reporte de daños", "El campo Dirreción o punto de referencia es requerido.");
@@ -720,7 +720,7 @@ namespace DORDAVIO.ViewModel
                 cd_Nombres = Nombre,
                 cd_Apellidos = Apellidos,
                 cd_Email = Correo,
-                cd_Direccion = Dirrecion,
+                cd_Direccion = Direccion,
                 cd_PuntoReferencia = string.Empty,
                 cd_Municipio = Municipio,
                 cd_Telefono = Telefono,
