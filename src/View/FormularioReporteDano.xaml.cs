@@ -33,7 +33,7 @@ namespace DORDAVIO.View
             Vm = DORDAVIO.ViewModel.MainViewModel.GetInstance().FormularioReporteDanos;
             Vm.NumeroContacto = App.NumeroCelular;
             ctPoliza.IsVisible = false;
-            ctDirrecion.IsVisible = false;
+            ctDireccion.IsVisible = false;
 
             // The navigation bar is hidden on every platform but iOS, where only the title is
             // blanked.
@@ -135,12 +135,12 @@ namespace DORDAVIO.View
             // entry is shown empty and Vm.Direccion is not set from the list.
             if (selectedItem.Nic == "0" || selectedItem.Direccion == Vm.sinDirec)
             {
-                ctDirrecion.IsVisible = true;
-                ctDirrecion.Text = string.Empty;
+                ctDireccion.IsVisible = true;
+                ctDireccion.Text = string.Empty;
             }
             else
             {
-                ctDirrecion.IsVisible = false;
+                ctDireccion.IsVisible = false;
                 Vm.Direccion = selectedItem.Direccion;
             }
 
@@ -151,7 +151,7 @@ namespace DORDAVIO.View
 
         void Entry_Focused(Object sender, FocusEventArgs e)
         {
-            ctDirrecion.CursorPosition = 0;
+            ctDireccion.CursorPosition = 0;
         }
     }
 }

@@ -65,7 +65,7 @@ namespace DORDAVIO.Tests
             Pantalla.Escribir("Digite correo electrónico", "ana.ruiz@correo.example");
             Enviar("Reporte de daños: El campo Dirreción o punto de referencia es requerido.");
             Pantalla.Elegir("Seleccione dirección o punto de referencia", "Otra");
-            Pantalla.Escribir("ctDirrecion", "Parque de Manga");
+            Pantalla.Escribir("ctDireccion", "Parque de Manga");
             Enviar("Reporte de daños: El campo Municipio es requerido.");
             Pantalla.Escribir("Digite municipio", "Cartagena");
             Pantalla.Escribir("Digite teléfono", "12345");
