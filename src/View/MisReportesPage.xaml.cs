@@ -36,7 +36,7 @@ namespace DORDAVIO.View
             // the new filter starts from page one.
             MisReportesVM.IsRunning = true;
             MisReportesVM.Pagina = 1;
-            MisReportesVM.FiltrarFacturasPoliza();
+            MisReportesVM.FiltrarMisReportes();
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace DORDAVIO.View
         {
             // A new state filter starts from page one.
             MisReportesVM.Pagina = 1;
-            MisReportesVM.FiltrarFacturasPoliza();
+            MisReportesVM.FiltrarMisReportes();
         }
     }
 }

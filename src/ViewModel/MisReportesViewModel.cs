@@ -34,7 +34,7 @@ namespace DORDAVIO.ViewModel
         bool _SinRegistros;
         short _Registros;
         string _TxtMensaje;
-        public bool swFiltrarFacturasPoliza;
+        public bool swFiltrarMisReportes;
         string _Estado;
         bool _NoExistenRegistros;
 
@@ -274,13 +274,13 @@ namespace DORDAVIO.ViewModel
 
             // Pagina and Registros are sent to the service, so the server does the paging; each
             // call returns one page only.
-            var MisFacturasPoliza = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
+            var reportes = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
 
             MisReportes.Clear();
 
-            foreach (var misreportes in MisFacturasPoliza)
+            foreach (var reporte in reportes)
             {
-                MisReportes.Add(misreportes);
+                MisReportes.Add(reporte);
             }
 
             // NoExistenRegistros only reflects this initial load; the filtered path reports empty
@@ -311,7 +311,7 @@ namespace DORDAVIO.ViewModel
 
             Pagina = (short)(Pagina - 1);
             this.IsRunning = true;
-            FiltrarFacturasPoliza();
+            FiltrarMisReportes();
         }
 
         /// <summary>
@@ -322,7 +322,7 @@ namespace DORDAVIO.ViewModel
         {
             Pagina = (short)(Pagina + 1);
             this.IsRunning = true;
-            FiltrarFacturasPoliza();
+            FiltrarMisReportes();
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace DORDAVIO.ViewModel
         /// narrows only the current server page, so a page can show fewer than Registros items
         /// while Next is still driven by the unfiltered total.
         /// </summary>
-        public async void FiltrarFacturasPoliza()
+        public async void FiltrarMisReportes()
         {
 
             //Verificar si hay conexión a internet
@@ -382,8 +382,8 @@ namespace DORDAVIO.ViewModel
                 return;
             }
 
-            var MisFacturasPoliza = new List<MiReporte>();
-            MisFacturasPoliza = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
+            var reportes = new List<MiReporte>();
+            reportes = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
 
             List<MiReporte> ListaFiltrada = new List<MiReporte>();
 
@@ -391,15 +391,15 @@ namespace DORDAVIO.ViewModel
             // first load does; any other value than these leaves ListaFiltrada empty.
             if (this.Estado == "Todos" || string.IsNullOrEmpty(this.Estado))
             {
-                ListaFiltrada = MisFacturasPoliza;
+                ListaFiltrada = reportes;
             }
             else if (Estado == "Resuelto")
             {
-                ListaFiltrada = MisFacturasPoliza.Where(x => x.ind_resuelto == true).ToList();
+                ListaFiltrada = reportes.Where(x => x.ind_resuelto == true).ToList();
             }
             else if (Estado == "No resuelto")
             {
-                ListaFiltrada = MisFacturasPoliza.Where(x => x.ind_resuelto == false).ToList();
+                ListaFiltrada = reportes.Where(x => x.ind_resuelto == false).ToList();
             }            
 
             this.MisReportes.Clear();
@@ -408,13 +408,13 @@ namespace DORDAVIO.ViewModel
             {
                 this.TxtMensaje = "No hay registros para mostrar.";
                 // A page that the filter empties still leads on to the server's later pages.
-                Next = MisFacturasPoliza.Any(x => Pagina * Registros < x.TotalRowCount);
+                Next = reportes.Any(x => Pagina * Registros < x.TotalRowCount);
             }
             else
             {
-                foreach (var coinci in ListaFiltrada)
+                foreach (var reporte in ListaFiltrada)
                 {
-                    this.MisReportes.Add(coinci);
+                    this.MisReportes.Add(reporte);
                 }
             }
 
