@@ -424,7 +424,7 @@ namespace DORDAVIO.ViewModel
                 // guarda el archivo en la carpeta especial
                 string FilePathVideo = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, System.IO.File.ReadAllBytes(App.VIDEO_CORTADO));
                 // solo guarda en la lista del modelo local.
-                string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                LstFileLogicaAdd(paramVideo, FilePathVideo);
             }
 
             // The list is snapshotted before the zip entry is added below, so the zip never
@@ -448,7 +448,7 @@ namespace DORDAVIO.ViewModel
                         // the whole archive.
                         if (File.Exists(file.FilePath))
                         {
-                            var entry = archive.CreateEntryFromFile(file.FilePath, file.GetFileName);
+                            archive.CreateEntryFromFile(file.FilePath, file.GetFileName);
                         }
                     }
                 }
@@ -573,7 +573,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
+                        LstFileLogicaAdd(paramFoto, FilePathFoto);
 
                         // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
                         DeleteFile(file_.Path);
@@ -623,7 +623,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
+                        LstFileLogicaAdd(paramFoto, FilePathFoto);
 
                         FotoOk = ImageSource.FromStream(() => new System.IO.MemoryStream(System.IO.File.ReadAllBytes(FilePathFoto)));
                         file_.Dispose();
@@ -681,7 +681,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                        LstFileLogicaAdd(paramVideo, FilePathVideo);
 
                         // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
                         DeleteFile(file_.Path);
@@ -733,7 +733,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                        LstFileLogicaAdd(paramVideo, FilePathVideo);
 
                         // reemplaza un video cortado anterior.
                         App.VIDEO_CORTADO = string.Empty;

@@ -251,7 +251,7 @@ namespace DORDAVIO.ViewModel
                 // into the report folder. It takes the place of the untrimmed video through
                 // LstFileLogicaAdd, so only the trimmed one goes into the zip.
                 string FilePathVideoCut = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, File.ReadAllBytes(App.VIDEO_CORTADO));
-                string sw = LstFileLogicaAdd(paramVideo, FilePathVideoCut);
+                LstFileLogicaAdd(paramVideo, FilePathVideoCut);
             }
 
             // Keeps only the current photo and video. Replaced files and an earlier zip must not
