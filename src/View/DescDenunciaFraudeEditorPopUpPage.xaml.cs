@@ -44,8 +44,7 @@ namespace DORDAVIO.View
             base.OnAppearing();
             // Width is read when the page appears, possibly before the first layout pass, when it
             // can still be -1; a negative width passes the <= 320 test and shrinks the heading.
-            double widthButton = this.Width;
-            if (widthButton <= 320)
+            if (this.Width <= 320)
             {
                 lblDescripcionFraude.FontSize = 16;
             }

@@ -49,14 +49,12 @@ namespace DORDAVIO.View
 
         async void Handle_Tapped(object sender, EventArgs e)
         {
-            var mh = Main.Height;
-            var bh = body.Height;
             // At or above half height the panel is open, so slide it down until only the header
             // label shows. Otherwise bring it back to half height. For example, with a height of
             // 800 and a label of 50, the panel's top goes to 750.
             if (body.TranslationY <= Main.Height / 2)
             {
-                await body.TranslateTo(0, mh - lblDirEncontradas.Height, 250, Easing.SinIn);
+                await body.TranslateTo(0, Main.Height - lblDirEncontradas.Height, 250, Easing.SinIn);
             }
             else
             {
@@ -93,9 +91,8 @@ namespace DORDAVIO.View
                     var mensaje = ex.Message;
                 }
             }
-            var p = new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude);
             // Show a 500-metre radius around the position so nearby addresses are visible.
-            MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(p.Latitude, p.Longitude), Distance.FromMeters(500)));
+            MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude), Distance.FromMeters(500)));
         }
     }
 }

@@ -102,8 +102,7 @@ namespace DORDAVIO.View
                 }
             }
 
-            var Posicion = new Xamarin.Forms.Maps.Position(posicion.Latitude, posicion.Longitude);
-            MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(Posicion.Latitude, Posicion.Longitude), Distance.FromKilometers(0.5)));
+            MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(posicion.Latitude, posicion.Longitude), Distance.FromKilometers(0.5)));
         }
 
     }

@@ -234,7 +234,7 @@ namespace DORDAVIO.ViewModel
 
             // The policy list copies only Nic and Alias into new ResponseFavorites2 objects, so
             // the sentinel rewrite in SelectedPolizas does not touch the favourites themselves.
-            var northWinds = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(App.ListaFavoritos.OrderBy(x => x.Nic).ToList().
+            LstPolizas = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(App.ListaFavoritos.OrderBy(x => x.Nic).ToList().
                                                                                                         Select(y => new ResponseFavorites2()
                                                                                                         {
                                                                                                             Nic = y.Nic,
@@ -242,7 +242,6 @@ namespace DORDAVIO.ViewModel
                                                                                                         }).ToList()) {
                                                                                                          new ResponseFavorites2() { Nic = "0", Alias = "Otra" }
                                                                                                         }.OrderBy(x => x.Nic));
-            LstPolizas = northWinds;
             // The current App.NIC is preselected when it is among the favourites; otherwise the
             // first entry after sorting is used.
             var poliza = LstPolizas.Where(p => p.Nic == App.NIC).FirstOrDefault();
@@ -357,8 +356,7 @@ namespace DORDAVIO.ViewModel
             if (statusStorage == PermissionStatus.Granted)
             {
                 DependencyService.Register<INativePages>();
-                var resultado = DependencyService.Get<INativePages>();
-                resultado.StartNativePage(path);
+                DependencyService.Get<INativePages>().StartNativePage(path);
             }
             else
             {

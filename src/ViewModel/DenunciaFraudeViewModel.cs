@@ -540,7 +540,6 @@ namespace DORDAVIO.ViewModel
             try
             {
                 // obtiene la foto de la cámara, la guarda en el directorio del dispositivo y luego elimina el archivo temporal.
-                IMedia objIMedia = CrossMedia.Current;
                 var config = new StoreCameraMediaOptions()
                 {
                     Directory = "media",
@@ -552,7 +551,7 @@ namespace DORDAVIO.ViewModel
                 config.CustomPhotoSize = 50;
                 config.PhotoSize = PhotoSize.MaxWidthHeight;
                 config.MaxWidthHeight = 500;
-                MediaFile file_ = await objIMedia.TakePhotoAsync(config);
+                MediaFile file_ = await CrossMedia.Current.TakePhotoAsync(config);
                 // A null result covers both a cancelled capture and denied access. A message is
                 // shown only when storage is explicitly Denied.
                 if (file_ == null)

@@ -163,8 +163,7 @@ namespace DORDAVIO.ViewModel
             }
             else
             {
-                ValidacionNicResponse Retorno = new ValidacionNicResponse();
-                Retorno = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuesta);
+                ValidacionNicResponse Retorno = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuesta);
                 // Assumes at least one '|'. A value without one makes Valores[1] throw inside this
                 // async void method.
                 string[] Valores = Retorno.Poliza.Split('|');

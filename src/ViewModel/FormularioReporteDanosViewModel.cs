@@ -134,14 +134,13 @@ namespace DORDAVIO.ViewModel
         void LoadPolizas()
         {
             //polizas
-            var polizas = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(
+            LstPolizas = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(
                 App.ListaFavoritos.OrderBy(x => x.Nic).ToList().Select(y => new ResponseFavorites2 { Nic = y.Nic, Alias = y.Alias }).ToList()
             )
             {
                 new ResponseFavorites2 { Nic = "0", Alias = "Otra" }
             }
             .OrderBy(x => x.Nic));
-            LstPolizas = polizas;
 
             //direcciones
             List<ResponseFavorites> puntosref = new List<ResponseFavorites>(App.ListaFavoritos);
@@ -385,8 +384,7 @@ namespace DORDAVIO.ViewModel
             await PopupNavigation.Instance.PopAsync();
             try
             {
-                var photo = CrossMedia.Current;
-                var file = await photo.TakePhotoAsync(new StoreCameraMediaOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "media",
                     Name = fileNameFoto,
@@ -424,8 +422,7 @@ namespace DORDAVIO.ViewModel
 
                     FotoOk = ImageSource.FromStream(() => new MemoryStream(File.ReadAllBytes(FilePathFoto)));
 
-                    string tempo = "videoOk";
-                    FotoOk = tempo;
+                    FotoOk = "videoOk";
 
                     // Disposed only on the accepted path. On the rejected-extension path the
                     // MediaFile is left for the garbage collector.
@@ -504,10 +501,9 @@ namespace DORDAVIO.ViewModel
             await PopupNavigation.Instance.PopAsync();
             try
             {
-                var video = CrossMedia.Current;
                 // Asks for about 30 seconds of low-quality video. SaveToAlbum also keeps a copy in
                 // the device gallery, and DeleteFile below does not touch that copy.
-                var file_ = await video.TakeVideoAsync(new StoreVideoOptions
+                var file_ = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions
                 {
                     Name = fileNameVideo,
                     Directory = "media",

@@ -382,8 +382,7 @@ namespace DORDAVIO.ViewModel
                 return;
             }
 
-            var reportes = new List<MiReporte>();
-            reportes = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
+            var reportes = await apiService.GetMisReportes(App.CorreoElectronico, Pagina, Registros);
 
             List<MiReporte> ListaFiltrada = new List<MiReporte>();
 

@@ -143,8 +143,7 @@ namespace DORDAVIO.ViewModel
                     return;
                 }
 
-                ValidacionNicResponse validacionNI = new ValidacionNicResponse();
-                validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
+                ValidacionNicResponse validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
 
 
                 // Poliza holds two flags separated by '|', e.g. "ok|ok": the first is the account

@@ -134,8 +134,7 @@ namespace DORDAVIO.ViewModel
                     return;
                 }
 
-                ValidacionNicResponse validacionNI = new ValidacionNicResponse();
-                validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
+                ValidacionNicResponse validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
 
                 // Poliza is expected as "state|payment", e.g. "ok|ok"; both parts must be "ok" to
                 // reach the form.
