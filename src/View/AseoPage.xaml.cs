@@ -49,10 +49,10 @@ namespace DORDAVIO.View
             // throw.
             if (selectedIndex != -1)
             {
-                var carDescription = (string)picker.ItemsSource[selectedIndex];
-                if (!string.IsNullOrEmpty(carDescription))
+                var tipoSolicitud = (string)picker.ItemsSource[selectedIndex];
+                if (!string.IsNullOrEmpty(tipoSolicitud))
                 {
-                    AseoVM.TipoSolicitud = carDescription;
+                    AseoVM.TipoSolicitud = tipoSolicitud;
                 }
             }
         }

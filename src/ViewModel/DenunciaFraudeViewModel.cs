@@ -49,10 +49,10 @@ namespace DORDAVIO.ViewModel
         private string directorioVideo1 = "";
         private string directorioVideo2 = "";
         private string archivoZip = "";
-        public string filePatch = "";
+        public string filePath = "";
         private string nombreFoto = "";
         public string fileName = "";
-        public string filePatchVideo = "";
+        public string filePathVideo = "";
         private string nombreVideo = "";
         private string fileVideo1 = "";
         public FileToApi filedata;
@@ -431,14 +431,14 @@ namespace DORDAVIO.ViewModel
             // contains itself or an earlier zip.
             List<DORDAVIO.Model.FileModel> lstfiles = LstFile.Where(x => x.Sw != "Delete" && x.Sw != "Zip").ToList();
 
-            string path1 = App.AbsolutePath + "/zip.zip";
+            string zipFile = App.AbsolutePath + "/zip.zip";
             // The old zip is deleted first because OpenOrCreate with Update mode would otherwise
             // open the previous archive and add entries to it.
-            if (System.IO.File.Exists(path1))
+            if (System.IO.File.Exists(zipFile))
             {
-                System.IO.File.Delete(path1);
+                System.IO.File.Delete(zipFile);
             }
-            using (var fs = new FileStream(path1, FileMode.OpenOrCreate))
+            using (var fs = new FileStream(zipFile, FileMode.OpenOrCreate))
             {
                 using (var archive = new System.IO.Compression.ZipArchive(fs, System.IO.Compression.ZipArchiveMode.Update))
                 {
@@ -457,7 +457,7 @@ namespace DORDAVIO.ViewModel
             // has to be cleared between submissions, which LstDeleteFiles does.
             this.LstFile.Add(new DORDAVIO.Model.FileModel()
             {
-                FilePath = path1,
+                FilePath = zipFile,
                 Sw = "Zip"
             });
         }

@@ -143,17 +143,17 @@ namespace DORDAVIO.ViewModel
                     return;
                 }
 
-                ValidacionNicResponse validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
+                ValidacionNicResponse validacionNic = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
 
 
                 // Poliza holds two flags separated by '|', e.g. "ok|ok": the first is the account
                 // state, the second the online payment registration.
-                var polizaSplited = validacionNI.Poliza.Split('|');
+                var polizaPartes = validacionNic.Poliza.Split('|');
 
-                var estadoNic1 = polizaSplited[0];
-                var estadoPagoOnLine = polizaSplited[1];
+                var estadoNic = polizaPartes[0];
+                var estadoPagoOnLine = polizaPartes[1];
                 
-                if (estadoNic1 == "ok" && estadoPagoOnLine == "ok")
+                if (estadoNic == "ok" && estadoPagoOnLine == "ok")
                 {
                     // App.NicReporte and App.DireccionNicAfectado are set before navigating so the
                     // damage form can read them.

@@ -134,17 +134,17 @@ namespace DORDAVIO.ViewModel
                     return;
                 }
 
-                ValidacionNicResponse validacionNI = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
+                ValidacionNicResponse validacionNic = JsonConvert.DeserializeObject<ValidacionNicResponse>(respuestaValidoNIC);
 
                 // Poliza is expected as "state|payment", e.g. "ok|ok"; both parts must be "ok" to
                 // reach the form.
-                var polizaSplited = validacionNI.Poliza.Split('|');
+                var polizaPartes = validacionNic.Poliza.Split('|');
 
-                var estadoNic1 = polizaSplited[0];
+                var estadoNic = polizaPartes[0];
                 
-                var estadoPagoOnLine = polizaSplited[1];
+                var estadoPagoOnLine = polizaPartes[1];
 
-                if (estadoNic1 == "ok" && estadoPagoOnLine == "ok")
+                if (estadoNic == "ok" && estadoPagoOnLine == "ok")
                 {
                     // The number and its address are stored in App before navigating so the form
                     // page can use them.
