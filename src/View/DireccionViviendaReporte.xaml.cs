@@ -26,7 +26,7 @@ namespace DORDAVIO.View
             fvm = new FincaViewModel(MainMap);
             this.BindingContext = fvm;
 
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
             }
@@ -80,7 +80,7 @@ namespace DORDAVIO.View
             Plugin.Geolocator.Abstractions.Position posicion = new Plugin.Geolocator.Abstractions.Position();
 
             // A failed or timed-out fix is swallowed, so the map centres on a default Position.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 try
                 {

@@ -20,7 +20,7 @@ namespace DORDAVIO.View
             BindingContext = MisReportesVM;
 
             // Only non-iOS platforms hide the navigation bar; iOS keeps it with an empty title.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
             }

@@ -36,7 +36,7 @@ namespace DORDAVIO.View
             var favorito = (Model.NicFavorito)((Picker)sender).SelectedItem;
             this.rdvm.NIC = favorito.nic;
             App.NicReporte = favorito.nic;
-            App.OrigenDano = "VIVIENDA";
+            App.OrigenDano = Enum.OrigenDano.VIVIENDA.ToString();
             // The address stored earlier for the affected account wins unless it holds the
             // "NoExisteDireccion" marker; only then is the favourite's own address used.
             App.DireccionReporte = App.DireccionNicAfectado != "NoExisteDireccion" ? App.DireccionNicAfectado : favorito.direccion;

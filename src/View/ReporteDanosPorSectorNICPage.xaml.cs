@@ -22,7 +22,7 @@ namespace DORDAVIO.View
             rdpsvm.IsRunning = true;
 
             // Only iOS keeps the navigation bar, with an empty title.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
                 NavigationPage.SetHasNavigationBar(this, false);
             else
                 Title = string.Empty;
