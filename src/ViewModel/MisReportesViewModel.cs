@@ -345,7 +345,7 @@ namespace DORDAVIO.ViewModel
                 // Converting both values to double avoids integer division, which would drop the
                 // partial last page.
                 Double CalculoPaginas = Math.Ceiling(Convert.ToDouble(MisReportes.First().TotalRowCount) / Convert.ToDouble(Registros));
-                if (Convert.ToDouble(Pagina) < CalculoPaginas)
+                if (Pagina < CalculoPaginas)
                 {
                     Next = true;
                 }
