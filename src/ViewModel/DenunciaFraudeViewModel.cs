@@ -49,10 +49,10 @@ namespace DORDAVIO.ViewModel
         private string directorioVideo1 = "";
         private string directorioVideo2 = "";
         private string archivoZip = "";
-        public string filePatch = "";
+        public string filePath = "";
         private string nombreFoto = "";
         public string fileName = "";
-        public string filePatchVideo = "";
+        public string filePathVideo = "";
         private string nombreVideo = "";
         private string fileVideo1 = "";
         public FileToApi filedata;
@@ -424,21 +424,21 @@ namespace DORDAVIO.ViewModel
                 // guarda el archivo en la carpeta especial
                 string FilePathVideo = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, System.IO.File.ReadAllBytes(App.VIDEO_CORTADO));
                 // solo guarda en la lista del modelo local.
-                string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                LstFileLogicaAdd(paramVideo, FilePathVideo);
             }
 
             // The list is snapshotted before the zip entry is added below, so the zip never
             // contains itself or an earlier zip.
             List<DORDAVIO.Model.FileModel> lstfiles = LstFile.Where(x => x.Sw != "Delete" && x.Sw != "Zip").ToList();
 
-            string path1 = App.AbsolutePath + "/zip.zip";
+            string zipFile = App.AbsolutePath + "/zip.zip";
             // The old zip is deleted first because OpenOrCreate with Update mode would otherwise
             // open the previous archive and add entries to it.
-            if (System.IO.File.Exists(path1))
+            if (System.IO.File.Exists(zipFile))
             {
-                System.IO.File.Delete(path1);
+                System.IO.File.Delete(zipFile);
             }
-            using (var fs = new FileStream(path1, FileMode.OpenOrCreate))
+            using (var fs = new FileStream(zipFile, FileMode.OpenOrCreate))
             {
                 using (var archive = new System.IO.Compression.ZipArchive(fs, System.IO.Compression.ZipArchiveMode.Update))
                 {
@@ -448,7 +448,7 @@ namespace DORDAVIO.ViewModel
                         // the whole archive.
                         if (File.Exists(file.FilePath))
                         {
-                            var entry = archive.CreateEntryFromFile(file.FilePath, file.GetFileName);
+                            archive.CreateEntryFromFile(file.FilePath, file.GetFileName);
                         }
                     }
                 }
@@ -457,7 +457,7 @@ namespace DORDAVIO.ViewModel
             // has to be cleared between submissions, which LstDeleteFiles does.
             this.LstFile.Add(new DORDAVIO.Model.FileModel()
             {
-                FilePath = path1,
+                FilePath = zipFile,
                 Sw = "Zip"
             });
         }
@@ -540,7 +540,6 @@ namespace DORDAVIO.ViewModel
             try
             {
                 // obtiene la foto de la cámara, la guarda en el directorio del dispositivo y luego elimina el archivo temporal.
-                IMedia objIMedia = CrossMedia.Current;
                 var config = new StoreCameraMediaOptions()
                 {
                     Directory = "media",
@@ -552,7 +551,7 @@ namespace DORDAVIO.ViewModel
                 config.CustomPhotoSize = 50;
                 config.PhotoSize = PhotoSize.MaxWidthHeight;
                 config.MaxWidthHeight = 500;
-                MediaFile file_ = await objIMedia.TakePhotoAsync(config);
+                MediaFile file_ = await CrossMedia.Current.TakePhotoAsync(config);
                 // A null result covers both a cancelled capture and denied access. A message is
                 // shown only when storage is explicitly Denied.
                 if (file_ == null)
@@ -573,7 +572,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
+                        LstFileLogicaAdd(paramFoto, FilePathFoto);
 
                         // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
                         DeleteFile(file_.Path);
@@ -623,7 +622,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathFoto = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramFoto, FilePathFoto);
+                        LstFileLogicaAdd(paramFoto, FilePathFoto);
 
                         FotoOk = ImageSource.FromStream(() => new System.IO.MemoryStream(System.IO.File.ReadAllBytes(FilePathFoto)));
                         file_.Dispose();
@@ -681,7 +680,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                        LstFileLogicaAdd(paramVideo, FilePathVideo);
 
                         // se elimina el archivo recién tomado de la carpeta temporal, ya que se copió a la carpeta especial.
                         DeleteFile(file_.Path);
@@ -733,7 +732,7 @@ namespace DORDAVIO.ViewModel
                         // guarda el archivo en la carpeta especial; el archivo elegido es del usuario y se conserva.
                         string FilePathVideo = CreateDirectoryAndFile(DirectoryName, file_.Path, System.IO.File.ReadAllBytes(file_.Path));
                         // solo guarda en la lista del modelo local.
-                        string metodo = LstFileLogicaAdd(paramVideo, FilePathVideo);
+                        LstFileLogicaAdd(paramVideo, FilePathVideo);
 
                         // reemplaza un video cortado anterior.
                         App.VIDEO_CORTADO = string.Empty;

@@ -55,7 +55,7 @@ namespace DORDAVIO.ViewModel
 
         ReporteDanosModel ReporteDanos;
 
-        string _Nombre, _Apellidos, _Correo, _Dirrecion, _municipio, _Telefono, _Poliza, _TipoDano, _DescDano;
+        string _Nombre, _Apellidos, _Correo, _Direccion, _municipio, _Telefono, _Poliza, _TipoDano, _DescDano;
         ImageSource _FotoOk, _VideoOk;
         ObservableCollection<Causa> _causasPadre, _causasHijas;
         ObservableCollection<ResponseFavorites2> _LstPolizas;
@@ -71,7 +71,7 @@ namespace DORDAVIO.ViewModel
         public string Nombre { set { if (_Nombre != value) _Nombre = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Nombre))); } get { return _Nombre; } }
         public string Apellidos { set { if (_Apellidos != value) _Apellidos = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Apellidos))); } get { return _Apellidos; } }
         public string Correo { set { if (_Correo != value) _Correo = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Correo))); } get { return _Correo; } }
-        public string Dirrecion { set { if (_Dirrecion != value) _Dirrecion = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Dirrecion))); } get { return _Dirrecion; } }
+        public string Direccion { set { if (_Direccion != value) _Direccion = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Direccion))); } get { return _Direccion; } }
         public string Municipio { set { if (_municipio != value) _municipio = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Municipio))); } get { return _municipio; } }
         public string Telefono { set { if (_Telefono != value) _Telefono = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Telefono))); } get { return _Telefono; } }
         public string Poliza { set { if (_Poliza != value) _Poliza = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Poliza))); } get { return _Poliza; } }
@@ -134,14 +134,13 @@ namespace DORDAVIO.ViewModel
         void LoadPolizas()
         {
             //polizas
-            var polizas = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(
+            LstPolizas = new ObservableCollection<ResponseFavorites2>(new List<ResponseFavorites2>(
                 App.ListaFavoritos.OrderBy(x => x.Nic).ToList().Select(y => new ResponseFavorites2 { Nic = y.Nic, Alias = y.Alias }).ToList()
             )
             {
                 new ResponseFavorites2 { Nic = "0", Alias = "Otra" }
             }
             .OrderBy(x => x.Nic));
-            LstPolizas = polizas;
 
             //direcciones
             List<ResponseFavorites> puntosref = new List<ResponseFavorites>(App.ListaFavoritos);
@@ -251,7 +250,7 @@ namespace DORDAVIO.ViewModel
                 // into the report folder. It takes the place of the untrimmed video through
                 // LstFileLogicaAdd, so only the trimmed one goes into the zip.
                 string FilePathVideoCut = CreateDirectoryAndFile(DirectoryName, App.VIDEO_CORTADO, File.ReadAllBytes(App.VIDEO_CORTADO));
-                string sw = LstFileLogicaAdd(paramVideo, FilePathVideoCut);
+                LstFileLogicaAdd(paramVideo, FilePathVideoCut);
             }
 
             // Keeps only the current photo and video. Replaced files and an earlier zip must not
@@ -385,8 +384,7 @@ namespace DORDAVIO.ViewModel
             await PopupNavigation.Instance.PopAsync();
             try
             {
-                var photo = CrossMedia.Current;
-                var file = await photo.TakePhotoAsync(new StoreCameraMediaOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "media",
                     Name = fileNameFoto,
@@ -424,8 +422,7 @@ namespace DORDAVIO.ViewModel
 
                     FotoOk = ImageSource.FromStream(() => new MemoryStream(File.ReadAllBytes(FilePathFoto)));
 
-                    string tempo = "videoOk";
-                    FotoOk = tempo;
+                    FotoOk = "videoOk";
 
                     // Disposed only on the accepted path. On the rejected-extension path the
                     // MediaFile is left for the garbage collector.
@@ -504,10 +501,9 @@ namespace DORDAVIO.ViewModel
             await PopupNavigation.Instance.PopAsync();
             try
             {
-                var video = CrossMedia.Current;
                 // Asks for about 30 seconds of low-quality video. SaveToAlbum also keeps a copy in
                 // the device gallery, and DeleteFile below does not touch that copy.
-                var file_ = await video.TakeVideoAsync(new StoreVideoOptions
+                var file_ = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions
                 {
                     Name = fileNameVideo,
                     Directory = "media",
@@ -661,7 +657,7 @@ namespace DORDAVIO.ViewModel
                 await messageService.ShowMessage("Reporte de daños", "Correo inválido.");
                 return;
             }
-            if (string.IsNullOrEmpty(Dirrecion))
+            if (string.IsNullOrEmpty(Direccion))
             {
                 IsRunning = false;
                 await messageService.ShowMessage("Reporte de daños", "El campo Dirreción o punto de referencia es requerido.");
@@ -720,7 +716,7 @@ namespace DORDAVIO.ViewModel
                 cd_Nombres = Nombre,
                 cd_Apellidos = Apellidos,
                 cd_Email = Correo,
-                cd_Direccion = Dirrecion,
+                cd_Direccion = Direccion,
                 cd_PuntoReferencia = string.Empty,
                 cd_Municipio = Municipio,
                 cd_Telefono = Telefono,
