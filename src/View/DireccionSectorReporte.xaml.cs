@@ -86,9 +86,9 @@ namespace DORDAVIO.View
                 try
                 {
                     position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(500));
-                }catch(Exception ex)
+                }
+                catch (Exception)
                 {
-                    var mensaje = ex.Message;
                 }
             }
             // Show a 500-metre radius around the position so nearby addresses are visible.

@@ -80,26 +80,12 @@ namespace DORDAVIO.View
             Plugin.Geolocator.Abstractions.Position posicion = new Plugin.Geolocator.Abstractions.Position();
 
             // A failed or timed-out fix is swallowed, so the map centres on a default Position.
-            if (Device.RuntimePlatform == Device.iOS)
+            try
             {
-                try
-                {
-                    posicion = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
-                }
-                catch (Exception)
-                {
-                }
-                
+                posicion = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
             }
-            else
+            catch (Exception)
             {
-                try
-                {
-                    posicion = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
-                }
-                catch (Exception)
-                {
-                }
             }
 
             MainMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(posicion.Latitude, posicion.Longitude), Distance.FromKilometers(0.5)));
